@@ -732,11 +732,11 @@ namespace braviRel
         /// <param name="identity"></param>
         public void SetFolioToObject(Int32 folioTypeMode, Int32 identity)
         {
-            if (FolioType.Reservation.ToInteger() == folioTypeMode)
+            if ((int)Enums.FolioType.Reservation == folioTypeMode)
             {
                 innUserContainer.getReservationObject(identity).CurrentFolio = this;
             }
-            else if (FolioType.Account.ToInteger() == folioTypeMode)
+            else if ((int)Enums.FolioType.Account == folioTypeMode)
             {
                 innUserContainer.getAccountObject(identity).CurrentFolio = this;
             }

@@ -567,7 +567,7 @@ namespace braviRel
                 {
                     // An ID with no data is marked as cancelled by manager, so callers see it as
                     // inactive and not as a blank new booking.
-                    statusID = Convert.ToString((int)ReservationStatus.CancelByManager);// status set to Cancel by Manager on non existing reservation
+                    statusID = Convert.ToString((int)Enums.ReservationStatus.CancelByManager);// status set to Cancel by Manager on non existing reservation
                 }
             }
         }

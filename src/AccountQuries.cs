@@ -1,0 +1,26 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace braviRel
+{
+    public class AccountQuries : taldeNiaBase
+    {
+        public AccountQuries(SqlConnection conn)
+        {
+            this.ConnBraviRel = conn;
+        }
+        public DataSet getAccountDetails(int accountID)
+        {
+            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+        }
+    }
+}

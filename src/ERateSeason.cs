@@ -1,0 +1,35 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace braviRel
+{
+    public enum ERateSeason
+    {
+        Rate,
+        Property,
+        Name,
+        DateStart,
+        DateEnd,
+        Sunday,
+        Monday,
+        Tuesday,
+        Wednesday,
+        Thursday,
+        Friday,
+        Saturday,
+        Active,
+        Status,
+        Description,
+        RateSeasonID,
+        RateName
+    }
+}

@@ -1,0 +1,22 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace braviRel.Enums
+{
+    public enum FolioItemLedgerType
+    {
+        Charge = 1,
+        RoomCharge = 2,
+        Package = 4,
+        SCharge = 5
+    }
+}

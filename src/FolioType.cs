@@ -1,0 +1,23 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace braviRel.Enums
+{
+    public enum FolioType
+    {
+        Generic = 3,
+        DueTo = 4,
+        GuestLedger = 5,
+        Reservation = 1,
+        Account = 2
+    }
+}

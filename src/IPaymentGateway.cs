@@ -1,0 +1,21 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace zenraLix.PaymentProcessing
+{
+    public interface IPaymentGateway
+    {
+        CardAuthResponse GetCreditCardNumber(CardAuthRequestInfo request);
+        CardAuthResponse GetTokenNumber(CardAuthRequestInfo request);
+        CardAuthResponse UpdateCCInfo(CardAuthRequestInfo request);
+    }
+}

@@ -1,0 +1,22 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace braviRel
+{
+    public static class Log
+    {
+        public static void error(string message, SqlConnection conn)
+        {
+            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+        }
+    }
+}

@@ -1,0 +1,44 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace braviRel
+{
+    public class RoomAssignment
+    {
+        public string ArriveDate { get; set; }
+        public string DepartDate { get; set; }
+        public string ReservationID { get; set; }
+        public string dateEffective;
+        public string roomClassID;
+        public string roomClassName;
+        public string roomID;
+        public string roomNumber;
+        public string roomDisplayName;
+        public string maxAdults;
+        public string maxChildren;
+        public string propertyID;
+        public string propertyName;
+        public string rateID;
+        public string rateName;
+        public string rateValue;
+        public string ratePlanID;
+        public string BlockID { get; set; }
+        public string RoomSetID { get; set; }
+        public int InvRate { get; set; }
+        public int RateOverrideIdV1 { get; set; }
+        public int DerivedRateID { get; set; }
+        public object Clone()
+        {
+            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+        }
+    }
+}

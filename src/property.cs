@@ -1,0 +1,35 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace braviRel
+{
+    public class property : taldeNiaBase
+    {
+        public property(SqlConnection conn, int propertyID)
+        {
+            this.ConnBraviRel = conn;
+        }
+        public DataSet PropertyDetail { get; set; }
+        public void fillPropertyPreferences()
+        {
+            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+        }
+        public int CallAccountingPostsTo { get; set; }
+        public int VideoOnDemandPostsTo { get; set; }
+        public int MiniBarPostTo { get; set; }
+        public int InternetChargesPostsTo { get; set; }
+        public int PointOfSalePostsTo { get; set; }
+        public int OtherDevicesPostsTo { get; set; }
+        public string UnassignedPostingsTo { get; set; }
+        public string PIpAddress { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+#region NameSpaces
+
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+using System.Web.SessionState;
+
+#endregion NameSpaces
+
+namespace CalculateLowestRate
+{
+    public class rates
+    {
+        public DateTime FromDate;
+        public DateTime ToDate;
+        public rate[] rate;
+    }
+}
