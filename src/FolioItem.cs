@@ -16,6 +16,8 @@ namespace braviRel
     {
         public FolioItem(bool master, FolioClass parent)
         {
+            this.masterItem = master;
+            this.Parent = parent;
         }
         public FolioClass Parent { get; set; }
         public Guid itemID;
@@ -99,7 +101,7 @@ namespace braviRel
         }
         public object Clone()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return this.MemberwiseClone();
         }
         public void setIsModifiedToFalseFItem()
         {

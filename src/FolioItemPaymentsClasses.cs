@@ -1,34 +1,42 @@
 #region NameSpaces
 
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
-using System.Web.UI.WebControls;
-using System.Web.SessionState;
 
 #endregion NameSpaces
 
 namespace braviRel
 {
+    /// <summary>
+    /// The payment allocations chosen on the screen before they are saved, kept by the item they
+    /// belong to.
+    /// </summary>
     public class FolioItemPaymentsClasses
     {
+        private Dictionary<Guid, List<FolioItemPayment>> folioItemPayments = new Dictionary<Guid, List<FolioItemPayment>>();
+
+        /// <summary>
+        /// Returns the allocations kept for the key, or null when there are none.
+        /// </summary>
         public List<FolioItemPayment> getFolioItemPayObject(Guid keyType)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            List<FolioItemPayment> payments;
+            return folioItemPayments.TryGetValue(keyType, out payments) ? payments : null;
         }
+
         public void setFolioItemPayObject(Guid keyType, List<FolioItemPayment> payments)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            folioItemPayments[keyType] = payments;
         }
+
         public void removeFolioItemPayObjectkeyType(Guid keyType)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            folioItemPayments.Remove(keyType);
         }
+
         public void clearHashTable()
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            folioItemPayments.Clear();
         }
     }
 }

@@ -20,7 +20,7 @@ namespace braviRel
         public int ReferenceTypeID { get; set; }
         public object Clone()
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            return this.MemberwiseClone();
         }
     }
 }

@@ -31,7 +31,7 @@ namespace braviRel
         }
         public static DataTable CreateTable(DataView view)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            return view.ToTable();
         }
         public static DataSet LoadResDetail(int reservationID, SqlConnection conn)
         {

@@ -38,7 +38,7 @@ namespace braviRel
         public int DerivedRateID { get; set; }
         public object Clone()
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            return this.MemberwiseClone();
         }
     }
 }

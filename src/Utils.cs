@@ -6,12 +6,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
-using System.Web.SessionState;
+using System.Text.RegularExpressions;
 
 #endregion NameSpaces
 
 namespace braviRel
 {
+    /// <summary>
+    /// Shared helpers: rounding, strings, card numbers and look-ups used across the business layer.
+    /// </summary>
     public class Utils : taldeNiaBase
     {
         public Utils(SqlConnection conn)
@@ -24,11 +27,11 @@ namespace braviRel
         }
         public static double getRoundValue(double value)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return Math.Round(value, 2, MidpointRounding.AwayFromZero);
         }
         public static object getValueForDataColumn(object value)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return Convert.IsDBNull(value) || value == null ? (object)0 : value;
         }
         public static DataSet getInitialLockDate(int propertyID, SqlConnection conn)
         {
@@ -40,15 +43,44 @@ namespace braviRel
         }
         public static bool IsEmptyDataSet(DataSet ds)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0;
         }
         public static bool IsStringEmptyOrNull(string value)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return value == null || value.Trim().Length == 0;
         }
         public static bool isValidCreditCard(string ccNumber)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            if (IsStringEmptyOrNull(ccNumber))
+            {
+                return false;
+            }
+            string digits = ccNumber.Replace(" ", string.Empty).Replace("-", string.Empty);
+            if (digits.Length < 13 || digits.Length > 19)
+            {
+                return false;
+            }
+            // Luhn check digit: from the right, every second digit is doubled.
+            int sum = 0;
+            for (int i = 0; i < digits.Length; i++)
+            {
+                char c = digits[digits.Length - 1 - i];
+                if (c < '0' || c > '9')
+                {
+                    return false;
+                }
+                int digit = c - '0';
+                if (i % 2 == 1)
+                {
+                    digit = digit * 2;
+                    if (digit > 9)
+                    {
+                        digit = digit - 9;
+                    }
+                }
+                sum = sum + digit;
+            }
+            return sum % 10 == 0;
         }
         public static bool IsValidXML(string xml, SqlConnection conn)
         {
@@ -56,11 +88,16 @@ namespace braviRel
         }
         public static string GetMonth(string expDate)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            // Expiry dates are written month first: "MM/yy" or "MM/yyyy".
+            string[] parts = expDate.Split('/', '-');
+            return parts[0].Trim().PadLeft(2, '0');
         }
         public static string GetYear(string expDate)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            // Takes "MM/yy", "MM/yyyy", "yy" or "yyyy" and gives the four-digit year.
+            string[] parts = expDate.Split('/', '-');
+            string year = parts[parts.Length - 1].Trim();
+            return year.Length == 2 ? "20" + year : year;
         }
         public static string GetDecryptCCNumber(string encrypted)
         {
@@ -72,11 +109,12 @@ namespace braviRel
         }
         public static string ReplaceAllSpecialChar(string value)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return value == null ? value : Regex.Replace(value, "[^A-Za-z0-9]", string.Empty);
         }
         public static string ReplaceRepeatedSpecialCharacter(string value)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            // A run of the same special character becomes one, so "555--0100" reads "555-0100".
+            return value == null ? value : Regex.Replace(value, "([^A-Za-z0-9])\\1+", "$1");
         }
         public static int GetAccountIDBasedonAccountNO(string accountNO, int propertyID, SqlConnection conn)
         {
@@ -104,7 +142,7 @@ namespace braviRel
         }
         public static void InsertItemIntoDropDown(DropDownList list, string text, string value, int index)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            list.Items.Insert(index, new ListItem(text, value));
         }
     }
 }
