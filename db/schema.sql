@@ -9,7 +9,248 @@ DELIMITER //
 
 -- ==== Travel-agent and unit-owner items =========================================================
 
+-- The users whose ids the items record as userUpdate.
+CREATE TABLE users (
+    userID INT NOT NULL PRIMARY KEY,
+    loginID VARCHAR(50) NOT NULL
+)//
+
+CREATE TABLE travelAgentItemType (
+    travelAgentItemTypeID INT NOT NULL PRIMARY KEY,
+    travelAgentItemTypeName VARCHAR(50) NOT NULL
+)//
+INSERT INTO travelAgentItemType VALUES (1, 'Extra'), (2, 'Tax')//
+
+CREATE TABLE travelAgentItem (
+    travelAgentItemID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    propertyID INT NOT NULL,
+    travelAgentItemName VARCHAR(100) NOT NULL,
+    travelAgentItemDescription VARCHAR(500) NULL,
+    travelAgentItemDisplayName VARCHAR(100) NULL,
+    travelAgentItemValue DECIMAL(19,4) NOT NULL DEFAULT 0,
+    category INT NOT NULL DEFAULT 0,
+    travelAgentItemType INT NOT NULL DEFAULT 0,
+    groupIndividualItems TINYINT(1) NULL,
+    active INT NOT NULL DEFAULT 1,
+    isPercent INT NOT NULL DEFAULT 0,
+    userUpdate INT NOT NULL DEFAULT 0,
+    dateUpdate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+CREATE TABLE travelAgentItemLedgerAccount (
+    travelAgentItemID INT NOT NULL,
+    propertyID INT NOT NULL,
+    ledgerAccountID INT NOT NULL
+)//
+
+
+CREATE PROCEDURE get_TravelAgentItemTypes()
+BEGIN
+    SELECT travelAgentItemTypeID, travelAgentItemTypeName FROM travelAgentItemType ORDER BY travelAgentItemTypeID;
+END//
+
+-- status and type -1 list every item of the property.
+CREATE PROCEDURE get_travelAgentItem_list(IN propertyID INT, IN status INT, IN type INT)
+BEGIN
+    SELECT i.travelAgentItemID, i.propertyID, i.travelAgentItemName, i.travelAgentItemDescription, i.travelAgentItemDisplayName,
+           i.travelAgentItemValue, i.category, i.travelAgentItemType, t.travelAgentItemTypeName, i.active, i.isPercent
+    FROM travelAgentItem i LEFT JOIN travelAgentItemType t ON t.travelAgentItemTypeID = i.travelAgentItemType
+    WHERE i.propertyID = propertyID
+      AND (status IS NULL OR status = -1 OR i.active = status)
+      AND (type IS NULL OR type = -1 OR i.travelAgentItemType = type)
+    ORDER BY i.travelAgentItemName;
+END//
+
+-- Two result sets: the item, then its ledger accounts.
+CREATE PROCEDURE get_travelAgentItem_detail(IN travelAgentItemID INT)
+BEGIN
+    SELECT i.propertyID, i.travelAgentItemName, i.travelAgentItemDescription, i.travelAgentItemDisplayName, i.travelAgentItemValue,
+           i.category, i.travelAgentItemType, i.groupIndividualItems, i.active, i.isPercent,
+           i.userUpdate, u.loginID, i.dateUpdate
+    FROM travelAgentItem i LEFT JOIN users u ON u.userID = i.userUpdate
+    WHERE i.travelAgentItemID = travelAgentItemID;
+    SELECT l.ledgerAccountID, a.ledgerAccountName
+    FROM travelAgentItemLedgerAccount l JOIN ledgerAccount a ON a.ledgerAccountID = l.ledgerAccountID
+    WHERE l.travelAgentItemID = travelAgentItemID
+    ORDER BY a.ledgerAccountName;
+END//
+
+-- Inserts the item when its ID is -1, else updates it and drops its ledger links (the caller sends
+-- the whole list again). Returns the item's ID.
+CREATE PROCEDURE save_travelAgentItem(IN travelAgentItemID INT, IN propertyID INT, IN travelAgentItemName VARCHAR(100),
+    IN travelAgentItemDescription VARCHAR(500), IN travelAgentItemDisplayName VARCHAR(100), IN travelAgentItemValue DECIMAL(19,4),
+    IN category INT, IN travelAgentItemType INT, IN groupIndividualItems TINYINT(1), IN active INT, IN userUpdate INT,
+    IN isPercent INT)
+BEGIN
+    DECLARE itemID INT DEFAULT travelAgentItemID;
+    IF itemID IS NULL OR itemID = -1 THEN
+        INSERT INTO travelAgentItem (propertyID, travelAgentItemName, travelAgentItemDescription, travelAgentItemDisplayName, travelAgentItemValue,
+            category, travelAgentItemType, groupIndividualItems, active, isPercent, userUpdate, dateUpdate)
+        VALUES (propertyID, travelAgentItemName, travelAgentItemDescription, travelAgentItemDisplayName, travelAgentItemValue,
+            category, travelAgentItemType, groupIndividualItems, active, isPercent, userUpdate, NOW());
+        SET itemID = LAST_INSERT_ID();
+    ELSE
+        UPDATE travelAgentItem i SET i.propertyID = propertyID, i.travelAgentItemName = travelAgentItemName,
+            i.travelAgentItemDescription = travelAgentItemDescription, i.travelAgentItemDisplayName = travelAgentItemDisplayName,
+            i.travelAgentItemValue = travelAgentItemValue, i.category = category, i.travelAgentItemType = travelAgentItemType,
+            i.groupIndividualItems = groupIndividualItems, i.active = active, i.isPercent = isPercent,
+            i.userUpdate = userUpdate, i.dateUpdate = NOW()
+        WHERE i.travelAgentItemID = itemID;
+        DELETE FROM travelAgentItemLedgerAccount WHERE travelAgentItemLedgerAccount.travelAgentItemID = itemID;
+    END IF;
+    SELECT itemID AS travelAgentItemID;
+END//
+
+CREATE PROCEDURE save_travelAgent_ledgerAccounts(IN propertyID INT, IN travelAgentItemID INT, IN ledgeraccountID INT)
+BEGIN
+    INSERT INTO travelAgentItemLedgerAccount (travelAgentItemID, propertyID, ledgerAccountID)
+    VALUES (travelAgentItemID, propertyID, ledgeraccountID);
+    SELECT travelAgentItemID;
+END//
+
+-- The ledger accounts an item of the given type can post to: those of the property (or of every
+-- property of the client when propertyID is -1) whose ledger account type is the item type.
+CREATE PROCEDURE get_travelAgentType_ledgerAccounts(IN clientID INT, IN propertyID INT, IN type INT)
+BEGIN
+    SELECT a.ledgerAccountID, a.ledgerAccountName
+    FROM ledgerAccount a
+    WHERE (a.propertyID = propertyID OR (propertyID = -1 AND a.clientID = clientID))
+      AND a.ledgerAccountTypeID = type
+    ORDER BY a.ledgerAccountName;
+END//
+
+CREATE PROCEDURE delete_travelAgentItem(IN travelAgentItemID INT)
+BEGIN
+    DELETE FROM travelAgentItemLedgerAccount WHERE travelAgentItemLedgerAccount.travelAgentItemID = travelAgentItemID;
+    DELETE FROM travelAgentItem WHERE travelAgentItem.travelAgentItemID = travelAgentItemID;
+END//
+
+CREATE TABLE unitOwnerItemType (
+    unitOwnerItemTypeID INT NOT NULL PRIMARY KEY,
+    unitOwnerItemTypeName VARCHAR(50) NOT NULL
+)//
+INSERT INTO unitOwnerItemType VALUES (1, 'Expense'), (2, 'Revenue')//
+
+CREATE TABLE unitOwnerItem (
+    unitOwnerItemID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    propertyID INT NOT NULL,
+    unitOwnerItemName VARCHAR(100) NOT NULL,
+    unitOwnerItemDescription VARCHAR(500) NULL,
+    unitOwnerItemDisplayName VARCHAR(100) NULL,
+    unitOwnerItemValue DECIMAL(19,4) NOT NULL DEFAULT 0,
+    category INT NOT NULL DEFAULT 0,
+    unitOwnerItemType INT NOT NULL DEFAULT 0,
+    groupIndividualItems TINYINT(1) NULL,
+    active INT NOT NULL DEFAULT 1,
+    netOfExpenses TINYINT(1) NULL,
+    netExpRank INT NULL,
+    includeOtherNetExpenses TINYINT(1) NULL,
+    isPercent INT NOT NULL DEFAULT 0,
+    userUpdate INT NOT NULL DEFAULT 0,
+    dateUpdate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+CREATE TABLE unitOwnerItemLedgerAccount (
+    unitOwnerItemID INT NOT NULL,
+    propertyID INT NOT NULL,
+    ledgerAccountID INT NOT NULL
+)//
+
+
+CREATE PROCEDURE get_unitOwnerItemTypes()
+BEGIN
+    SELECT unitOwnerItemTypeID, unitOwnerItemTypeName FROM unitOwnerItemType ORDER BY unitOwnerItemTypeID;
+END//
+
+-- status and type -1 list every item of the property.
+CREATE PROCEDURE get_unitOwnerItem_list(IN propertyID INT, IN status INT, IN type INT)
+BEGIN
+    SELECT i.unitOwnerItemID, i.propertyID, i.unitOwnerItemName, i.unitOwnerItemDescription, i.unitOwnerItemDisplayName,
+           i.unitOwnerItemValue, i.category, i.unitOwnerItemType, t.unitOwnerItemTypeName, i.active, i.isPercent
+    FROM unitOwnerItem i LEFT JOIN unitOwnerItemType t ON t.unitOwnerItemTypeID = i.unitOwnerItemType
+    WHERE i.propertyID = propertyID
+      AND (status IS NULL OR status = -1 OR i.active = status)
+      AND (type IS NULL OR type = -1 OR i.unitOwnerItemType = type)
+    ORDER BY i.unitOwnerItemName;
+END//
+
+-- Two result sets: the item, then its ledger accounts.
+CREATE PROCEDURE get_unitOwnerItem_detail(IN unitOwnerItemID INT)
+BEGIN
+    SELECT i.propertyID, i.unitOwnerItemName, i.unitOwnerItemDescription, i.unitOwnerItemDisplayName, i.unitOwnerItemValue,
+           i.category, i.unitOwnerItemType, i.groupIndividualItems, i.active, i.netOfExpenses, i.netExpRank, i.includeOtherNetExpenses, i.isPercent,
+           i.userUpdate, u.loginID, i.dateUpdate
+    FROM unitOwnerItem i LEFT JOIN users u ON u.userID = i.userUpdate
+    WHERE i.unitOwnerItemID = unitOwnerItemID;
+    SELECT l.ledgerAccountID, a.ledgerAccountName
+    FROM unitOwnerItemLedgerAccount l JOIN ledgerAccount a ON a.ledgerAccountID = l.ledgerAccountID
+    WHERE l.unitOwnerItemID = unitOwnerItemID
+    ORDER BY a.ledgerAccountName;
+END//
+
+-- Inserts the item when its ID is -1, else updates it and drops its ledger links (the caller sends
+-- the whole list again). Returns the item's ID.
+CREATE PROCEDURE save_unitOwnerItem(IN unitOwnerItemID INT, IN propertyID INT, IN unitOwnerItemName VARCHAR(100),
+    IN unitOwnerItemDescription VARCHAR(500), IN unitOwnerItemDisplayName VARCHAR(100), IN unitOwnerItemValue DECIMAL(19,4),
+    IN category INT, IN unitOwnerItemType INT, IN groupIndividualItems TINYINT(1), IN active INT, IN userUpdate INT,
+    IN netOfExpenses TINYINT(1), IN `rank` INT, IN includeOtherNetExpenses TINYINT(1),
+    IN isPercent INT)
+BEGIN
+    DECLARE itemID INT DEFAULT unitOwnerItemID;
+    IF itemID IS NULL OR itemID = -1 THEN
+        INSERT INTO unitOwnerItem (propertyID, unitOwnerItemName, unitOwnerItemDescription, unitOwnerItemDisplayName, unitOwnerItemValue,
+            category, unitOwnerItemType, groupIndividualItems, active, netOfExpenses, netExpRank, includeOtherNetExpenses, isPercent, userUpdate, dateUpdate)
+        VALUES (propertyID, unitOwnerItemName, unitOwnerItemDescription, unitOwnerItemDisplayName, unitOwnerItemValue,
+            category, unitOwnerItemType, groupIndividualItems, active, netOfExpenses, `rank`, includeOtherNetExpenses, isPercent, userUpdate, NOW());
+        SET itemID = LAST_INSERT_ID();
+    ELSE
+        UPDATE unitOwnerItem i SET i.propertyID = propertyID, i.unitOwnerItemName = unitOwnerItemName,
+            i.unitOwnerItemDescription = unitOwnerItemDescription, i.unitOwnerItemDisplayName = unitOwnerItemDisplayName,
+            i.unitOwnerItemValue = unitOwnerItemValue, i.category = category, i.unitOwnerItemType = unitOwnerItemType,
+            i.groupIndividualItems = groupIndividualItems, i.active = active, i.netOfExpenses = netOfExpenses, i.netExpRank = `rank`, i.includeOtherNetExpenses = includeOtherNetExpenses, i.isPercent = isPercent,
+            i.userUpdate = userUpdate, i.dateUpdate = NOW()
+        WHERE i.unitOwnerItemID = itemID;
+        DELETE FROM unitOwnerItemLedgerAccount WHERE unitOwnerItemLedgerAccount.unitOwnerItemID = itemID;
+    END IF;
+    SELECT itemID AS unitOwnerItemID;
+END//
+
+CREATE PROCEDURE save_unitOwner_ledgerAccounts(IN propertyID INT, IN unitOwnerItemID INT, IN ledgeraccountID INT)
+BEGIN
+    INSERT INTO unitOwnerItemLedgerAccount (unitOwnerItemID, propertyID, ledgerAccountID)
+    VALUES (unitOwnerItemID, propertyID, ledgeraccountID);
+    SELECT unitOwnerItemID;
+END//
+
+-- The ledger accounts an item of the given type can post to: those of the property (or of every
+-- property of the client when propertyID is -1) whose ledger account type is the item type.
+CREATE PROCEDURE get_unitOwnerType_ledgerAccounts(IN clientID INT, IN propertyID INT, IN type INT)
+BEGIN
+    SELECT a.ledgerAccountID, a.ledgerAccountName
+    FROM ledgerAccount a
+    WHERE (a.propertyID = propertyID OR (propertyID = -1 AND a.clientID = clientID))
+      AND a.ledgerAccountTypeID = type
+    ORDER BY a.ledgerAccountName;
+END//
+
+CREATE PROCEDURE delete_unitOwnerItem(IN unitOwnerItemID INT)
+BEGIN
+    DELETE FROM unitOwnerItemLedgerAccount WHERE unitOwnerItemLedgerAccount.unitOwnerItemID = unitOwnerItemID;
+    DELETE FROM unitOwnerItem WHERE unitOwnerItem.unitOwnerItemID = unitOwnerItemID;
+END//
+
 -- ==== Properties, ledger accounts and taxes =====================================================
+
+-- The accounts that folio items post to, by property; ledgerAccountTypeID says what kind of
+-- account it is (2 room charge, 3 payment, 6/7 unit-owner expense/revenue, 8 travel-agent
+-- commission, ...).
+CREATE TABLE ledgerAccount (
+    ledgerAccountID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    clientID INT NOT NULL DEFAULT -1,
+    propertyID INT NOT NULL,
+    ledgerAccountName VARCHAR(100) NOT NULL,
+    ledgerAccountTypeID INT NOT NULL
+)//
 
 -- ==== Folios and folio items ===================================================================
 

@@ -1,22 +1,17 @@
-#region NameSpaces
-
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
-using System.Web.UI.WebControls;
-using System.Web.SessionState;
-
-#endregion NameSpaces
-
 namespace innBoardControl
 {
+    /// <summary>
+    /// The status flag of the setup screens' items, as it is stored and filtered on.
+    /// </summary>
     public static class StatusFlag
     {
+        /// <summary>
+        /// Returns the stored form of a status: 1 active, 0 inactive, and -1 (no filter) as it is.
+        /// Applying it twice gives the same value, so a loaded item saves back unchanged.
+        /// </summary>
         public static int Value(int flag)
         {
-            throw new NotImplementedException("The SQL Server stand-in, SqlHelper and the schema; travel-agent and unit-owner items work end to end");
+            return flag > 0 ? 1 : flag;
         }
     }
 }
