@@ -266,6 +266,275 @@ CREATE TABLE ledgerAccount (
 
 -- ==== PBX and POS interfaces ===================================================================
 
+-- The interface services' log (Log.error): errors and progress lines, newest last.
+CREATE TABLE errorLog (
+    logID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    message TEXT NOT NULL,
+    dateInsert DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+-- The property's interface mapping of rooms: the room number the devices send for each room and
+-- the telephone station (extension) in it.
+CREATE TABLE interfaceRoomMapping (
+    propertyID INT NOT NULL,
+    roomID INT NOT NULL,
+    roomNumber VARCHAR(20) NOT NULL,
+    stationID VARCHAR(20) NULL
+)//
+
+-- The property's own value for a device's code: a room condition ID for a PBX maid code, a name
+-- for a POS terminal, meal period or item category (sysReferenceType as innConstants.SysReferenceType,
+-- deviceInterface as innConstants.deviceInterfaces).
+CREATE TABLE interfaceEventMapping (
+    propertyID INT NOT NULL,
+    deviceInterface INT NOT NULL,
+    sysReferenceType INT NOT NULL,
+    interfaceValue INT NOT NULL,
+    mappedValue VARCHAR(100) NOT NULL
+)//
+
+-- The call types the PBX sends with a call, and the text shown for them on the folio.
+CREATE TABLE callType (
+    callTypeValue VARCHAR(20) NOT NULL PRIMARY KEY,
+    callTypeDescription VARCHAR(100) NOT NULL
+)//
+
+-- The housekeeping condition of each room over time; the latest row is the room's condition.
+CREATE TABLE housekeepingRoomCondition (
+    roomConditionTransID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    roomID INT NOT NULL,
+    roomConditionID INT NOT NULL,
+    dateEffective DATETIME NOT NULL,
+    userUpdate INT NOT NULL,
+    dateUpdate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+-- Where a property's interface charges post: a ledger account for each kind of charge and the
+-- account for postings that match no guest (-1 = not set), and the PBX interface's address.
+CREATE TABLE propertyInterfacePreferences (
+    propertyID INT NOT NULL PRIMARY KEY,
+    callAccountingPostsTo INT NOT NULL DEFAULT -1,
+    videoOnDemandPostsTo INT NOT NULL DEFAULT -1,
+    miniBarPostTo INT NOT NULL DEFAULT -1,
+    internetChargesPostsTo INT NOT NULL DEFAULT -1,
+    pointOfSalePostsTo INT NOT NULL DEFAULT -1,
+    otherDevicesPostsTo INT NOT NULL DEFAULT -1,
+    unassignedPostingsTo INT NOT NULL DEFAULT -1,
+    pbxIpAddress VARCHAR(50) NOT NULL DEFAULT ''
+)//
+
+-- The house account that takes a property's calls when the guest's folio is closed.
+CREATE TABLE propertyHouseAccount (
+    propertyID INT NOT NULL PRIMARY KEY,
+    clientID INT NOT NULL,
+    accountID INT NOT NULL
+)//
+
+-- A POS check's header, one row for each POSPOSTREQUESTEVENT; itemStatus 1 once it is posted.
+CREATE TABLE Pos_RequestInfo (
+    posRequestID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    roomNumber VARCHAR(20) NULL,
+    status VARCHAR(20) NULL,
+    accountNumber VARCHAR(50) NULL,
+    guestID VARCHAR(50) NULL,
+    time VARCHAR(20) NULL,
+    duration VARCHAR(20) NULL,
+    expirationDate VARCHAR(20) NULL,
+    chargeDescription VARCHAR(200) NULL,
+    totalChargeAmount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    prePaymentAmount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    tipAmount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    revenueCode VARCHAR(20) NULL,
+    folioPostingTransCode VARCHAR(20) NULL,
+    terminalNumber VARCHAR(20) NULL,
+    posTransactionIDNumber VARCHAR(50) NULL,
+    agentID VARCHAR(50) NULL,
+    tableID VARCHAR(20) NULL,
+    numberOfCovers INT NOT NULL DEFAULT 0,
+    mealTimePeriod VARCHAR(20) NULL,
+    serverID VARCHAR(50) NULL,
+    checkNumber VARCHAR(50) NULL,
+    chargeNumber VARCHAR(50) NULL,
+    tenderKeyNumber VARCHAR(20) NULL,
+    splitIndicator TINYINT(1) NOT NULL DEFAULT 0,
+    fullName VARCHAR(100) NULL,
+    track VARCHAR(200) NULL,
+    posIdentifier VARCHAR(50) NULL,
+    accountType VARCHAR(20) NULL,
+    pmsIdentifier VARCHAR(50) NULL,
+    numberOfChildCovers INT NOT NULL DEFAULT 0,
+    transID INT NOT NULL,
+    sequenceNumber INT NOT NULL,
+    propertyID INT NOT NULL,
+    itemStatus TINYINT(1) NOT NULL DEFAULT 0,
+    clientCode VARCHAR(20) NULL,
+    dateInsert DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+-- A POS check's items, one row for each POSPOSTREQUESTDATAEVENT with an amount.
+CREATE TABLE Pos_RequestDataInfo (
+    posRequestDataID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    chargeAmount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    tipAmount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    terminalNumber VARCHAR(20) NULL,
+    category VARCHAR(20) NULL,
+    serviceCharge DECIMAL(19,4) NOT NULL DEFAULT 0,
+    taxAmount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    discount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    selectedItemDescription VARCHAR(200) NULL,
+    selectedItemNumber VARCHAR(50) NULL,
+    tenderKeyNumber VARCHAR(20) NULL,
+    transID INT NOT NULL,
+    sequenceNumber INT NOT NULL,
+    propertyID INT NOT NULL,
+    itemStatus TINYINT(1) NOT NULL DEFAULT 0,
+    clientCode VARCHAR(20) NULL,
+    dateInsert DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+-- Log.error
+CREATE PROCEDURE insert_errorLog(IN message TEXT)
+BEGIN
+    INSERT INTO errorLog (message) VALUES (message);
+END//
+
+-- Utils.GetInterfaceMappingRoomID: the room the devices' room number stands for, or -1.
+CREATE PROCEDURE get_interfaceMappingRoomID(IN propertyID INT, IN roomNumber VARCHAR(20))
+BEGIN
+    SELECT COALESCE((SELECT MIN(m.roomID) FROM interfaceRoomMapping m
+                     WHERE m.propertyID = propertyID AND m.roomNumber = roomNumber), -1) AS roomID;
+END//
+
+-- PBXReservation.getRoomIDAndRoomNobasedOnStationID: the room at a telephone station.
+CREATE PROCEDURE get_roomIDAndRoomNoBasedOnStationID(IN stationID VARCHAR(20), IN propertyID INT)
+BEGIN
+    SELECT m.roomID, m.roomNumber
+    FROM interfaceRoomMapping m
+    WHERE m.propertyID = propertyID AND m.stationID = stationID;
+END//
+
+-- Utils.GetInterfaceEventMappingValue: the property's value for a device code; no row when the
+-- code is not mapped.
+CREATE PROCEDURE get_interfaceEventMappingValue(IN propertyID INT, IN value INT, IN sysReferenceType INT, IN deviceInterface INT)
+BEGIN
+    SELECT e.mappedValue
+    FROM interfaceEventMapping e
+    WHERE e.propertyID = propertyID AND e.interfaceValue = value
+      AND e.sysReferenceType = sysReferenceType AND e.deviceInterface = deviceInterface;
+END//
+
+-- Utils.GetLedgerAccountDetailByID
+CREATE PROCEDURE get_ledgerAccountDetailByID(IN ledgerAccountID INT, IN propertyID INT)
+BEGIN
+    SELECT l.ledgerAccountID, l.ledgerAccountName, l.ledgerAccountTypeID
+    FROM ledgerAccount l
+    WHERE l.ledgerAccountID = ledgerAccountID AND l.propertyID = propertyID;
+END//
+
+-- property.fillPropertyPreferences
+CREATE PROCEDURE get_propertyInterfacePreferences(IN propertyID INT)
+BEGIN
+    SELECT p.callAccountingPostsTo, p.videoOnDemandPostsTo, p.miniBarPostTo, p.internetChargesPostsTo,
+           p.pointOfSalePostsTo, p.otherDevicesPostsTo, p.unassignedPostingsTo, p.pbxIpAddress
+    FROM propertyInterfacePreferences p
+    WHERE p.propertyID = propertyID;
+END//
+
+-- PBXAdapter.getDefaultHouseAccountIDBasedonPropertyID: the property's house account, or -1.
+-- A client of -1 (or NULL) leaves the client out.
+CREATE PROCEDURE get_HouseAccountIDBasedonPropertyID(IN ClientID INT, IN PropertyID INT)
+BEGIN
+    SELECT COALESCE((SELECT h.accountID FROM propertyHouseAccount h
+                     WHERE h.propertyID = PropertyID
+                       AND (ClientID IS NULL OR ClientID = -1 OR h.clientID = ClientID)), -1) AS accountID;
+END//
+
+-- PBXAdapter.CallTypeDescbyCallTypeID: the call type's text; "" for a code with no call type, so
+-- the caption leaves it out.
+CREATE PROCEDURE get_CallTypeDescBasedonCallTypeID(IN callTypeValue VARCHAR(20))
+BEGIN
+    SELECT COALESCE((SELECT c.callTypeDescription FROM callType c WHERE c.callTypeValue = callTypeValue), '') AS callTypeDescription;
+END//
+
+-- PBXAdapter.UpdateMaidCodeStatus: records the room's new housekeeping condition.
+CREATE PROCEDURE save_housekeeping_roomCondition_trans(IN dateEffective DATETIME, IN roomID INT, IN roomConditionID INT, IN userUpdate INT)
+BEGIN
+    INSERT INTO housekeepingRoomCondition (roomID, roomConditionID, dateEffective, userUpdate)
+    VALUES (roomID, roomConditionID, dateEffective, userUpdate);
+END//
+
+CREATE PROCEDURE insert_POSPostRequest(IN roomNumber VARCHAR(20), IN status VARCHAR(20), IN accountNo VARCHAR(50),
+    IN guestID VARCHAR(50), IN time VARCHAR(20), IN duration VARCHAR(20), IN expirationDate VARCHAR(20),
+    IN chargeDescription VARCHAR(200), IN totalChargeAmount DECIMAL(19,4), IN prePaymentAmount DECIMAL(19,4),
+    IN tipAmount DECIMAL(19,4), IN revenueCode VARCHAR(20), IN folioPostingTransCode VARCHAR(20),
+    IN terminalNumber VARCHAR(20), IN posTransactionIDNumber VARCHAR(50), IN agentID VARCHAR(50), IN tableID VARCHAR(20),
+    IN numberOfCovers INT, IN mealTimePeriod VARCHAR(20), IN serverID VARCHAR(50), IN checkNumber VARCHAR(50),
+    IN chargeNumber VARCHAR(50), IN tenderKeyNumber VARCHAR(20), IN splitIndicator TINYINT(1), IN fullName VARCHAR(100),
+    IN track VARCHAR(200), IN posIdentifier VARCHAR(50), IN accountType VARCHAR(20), IN pmsIdentifier VARCHAR(50),
+    IN numberOfChileCovers INT, IN transID INT, IN sequenceNumber INT, IN propertyID INT, IN itemStatus TINYINT(1),
+    IN clientCode VARCHAR(20))
+BEGIN
+    INSERT INTO Pos_RequestInfo (roomNumber, status, accountNumber, guestID, time, duration, expirationDate,
+        chargeDescription, totalChargeAmount, prePaymentAmount, tipAmount, revenueCode, folioPostingTransCode,
+        terminalNumber, posTransactionIDNumber, agentID, tableID, numberOfCovers, mealTimePeriod, serverID, checkNumber,
+        chargeNumber, tenderKeyNumber, splitIndicator, fullName, track, posIdentifier, accountType, pmsIdentifier,
+        numberOfChildCovers, transID, sequenceNumber, propertyID, itemStatus, clientCode)
+    VALUES (roomNumber, status, accountNo, guestID, time, duration, expirationDate,
+        chargeDescription, COALESCE(totalChargeAmount, 0), COALESCE(prePaymentAmount, 0), COALESCE(tipAmount, 0), revenueCode, folioPostingTransCode,
+        terminalNumber, posTransactionIDNumber, agentID, tableID, COALESCE(numberOfCovers, 0), mealTimePeriod, serverID, checkNumber,
+        chargeNumber, tenderKeyNumber, COALESCE(splitIndicator, 0), fullName, track, posIdentifier, accountType, pmsIdentifier,
+        COALESCE(numberOfChileCovers, 0), transID, sequenceNumber, propertyID, COALESCE(itemStatus, 0), clientCode);
+END//
+
+CREATE PROCEDURE insert_POSPostRequestData(IN chargeAmount DECIMAL(19,4), IN tipAmount DECIMAL(19,4),
+    IN terminalNumber VARCHAR(20), IN category VARCHAR(20), IN serviceCharge DECIMAL(19,4), IN taxAmount DECIMAL(19,4),
+    IN discount DECIMAL(19,4), IN selectedItemDescription VARCHAR(200), IN selectedItemNumber VARCHAR(50),
+    IN tenderKeyNumber VARCHAR(20), IN transID INT, IN sequenceNumber INT, IN propertyID INT, IN itemStatus TINYINT(1),
+    IN clientCode VARCHAR(20))
+BEGIN
+    INSERT INTO Pos_RequestDataInfo (chargeAmount, tipAmount, terminalNumber, category, serviceCharge, taxAmount, discount,
+        selectedItemDescription, selectedItemNumber, tenderKeyNumber, transID, sequenceNumber, propertyID, itemStatus, clientCode)
+    VALUES (COALESCE(chargeAmount, 0), COALESCE(tipAmount, 0), terminalNumber, category, COALESCE(serviceCharge, 0),
+        COALESCE(taxAmount, 0), COALESCE(discount, 0), selectedItemDescription, selectedItemNumber, tenderKeyNumber,
+        transID, sequenceNumber, propertyID, COALESCE(itemStatus, 0), clientCode);
+END//
+
+-- POSAdapter.RetrivePOSInfo. With a transID: the check's headers and items not yet posted. With a
+-- transID of 0 (or NULL): the header posRequestID and its check's items.
+CREATE PROCEDURE get_PosRequestData(IN transID INT, IN propertyID INT, IN posRequestID INT)
+BEGIN
+    IF transID IS NULL OR transID = 0 THEN
+        SELECT r.posRequestID, r.checkNumber, r.fullName, r.accountNumber, r.pmsIdentifier, r.roomNumber,
+               r.chargeDescription AS ChargeDescription, r.totalChargeAmount, r.transID
+        FROM Pos_RequestInfo r
+        WHERE r.posRequestID = posRequestID AND r.propertyID = propertyID;
+        SELECT d.tipAmount AS TipAmount, d.serviceCharge, d.taxAmount, d.discount, d.chargeAmount AS ChargeAmount,
+               d.category AS Category, d.propertyID AS PropertyID
+        FROM Pos_RequestDataInfo d
+        JOIN Pos_RequestInfo r ON r.transID = d.transID AND r.propertyID = d.propertyID
+        WHERE r.posRequestID = posRequestID AND r.propertyID = propertyID
+        ORDER BY d.posRequestDataID;
+    ELSE
+        SELECT r.posRequestID, r.checkNumber, r.fullName, r.accountNumber, r.pmsIdentifier, r.roomNumber,
+               r.chargeDescription AS ChargeDescription, r.totalChargeAmount, r.transID
+        FROM Pos_RequestInfo r
+        WHERE r.transID = transID AND r.propertyID = propertyID AND r.itemStatus = 0
+        ORDER BY r.posRequestID DESC;
+        SELECT d.tipAmount AS TipAmount, d.serviceCharge, d.taxAmount, d.discount, d.chargeAmount AS ChargeAmount,
+               d.category AS Category, d.propertyID AS PropertyID
+        FROM Pos_RequestDataInfo d
+        WHERE d.transID = transID AND d.propertyID = propertyID AND d.itemStatus = 0
+        ORDER BY d.posRequestDataID;
+    END IF;
+END//
+
+-- POSAdapter.updatePOSStatusForEachRequestData: marks the check's header and items posted.
+CREATE PROCEDURE update_POSRequestData(IN transID INT, IN propertyID INT)
+BEGIN
+    UPDATE Pos_RequestInfo r SET r.itemStatus = 1 WHERE r.transID = transID AND r.propertyID = propertyID;
+    UPDATE Pos_RequestDataInfo d SET d.itemStatus = 1 WHERE d.transID = transID AND d.propertyID = propertyID;
+END//
+
 -- ==== Card tokens ==============================================================================
 
 DELIMITER ;

@@ -60,8 +60,9 @@ namespace braviRel
             Log.error("PosRelatedEvents() - Started - pPropertyID=" + pPropertyID, objSqlConnection);
 
             // The property is reloaded on every call, and later steps read its posting settings
-            // and PBX address.
+            // and PBX address, so its preferences are loaded here as the PBX adapter does.
             objProp = new property(objSqlConnection, Convert.ToInt32(pPropertyID));
+            objProp.fillPropertyPreferences();
 
             try
             {

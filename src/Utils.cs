@@ -7,6 +7,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Text.RegularExpressions;
+using System.Messaging;
+using System.Xml;
+using Microsoft.ApplicationBlocks.Data;
 
 #endregion NameSpaces
 
@@ -84,7 +87,17 @@ namespace braviRel
         }
         public static bool IsValidXML(string xml, SqlConnection conn)
         {
-            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+            try
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml(xml);
+                return true;
+            }
+            catch (XmlException ex)
+            {
+                Log.error("Not valid XML: " + ex.Message, conn);
+                return false;
+            }
         }
         public static string GetMonth(string expDate)
         {
@@ -118,23 +131,72 @@ namespace braviRel
         }
         public static int GetAccountIDBasedonAccountNO(string accountNO, int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+            // The account with this account number at the property, or -1.
+            SqlParameter[] parm = new SqlParameter[2];
+            parm[0] = new SqlParameter("@accountNO", SqlDbType.NVarChar);
+            parm[0].Value = accountNO;
+            parm[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            parm[1].Value = propertyID;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(conn, CommandType.StoredProcedure, "get_accountIDBasedonAccountNO", parm));
         }
         public static int GetInterfaceMappingRoomID(int propertyID, string roomNumber, SqlConnection conn)
         {
-            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+            // The room that the property's interface mapping gives the room number the device sent,
+            // or -1.
+            SqlParameter[] parm = new SqlParameter[2];
+            parm[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            parm[0].Value = propertyID;
+            parm[1] = new SqlParameter("@roomNumber", SqlDbType.NVarChar);
+            parm[1].Value = roomNumber;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(conn, CommandType.StoredProcedure, "get_interfaceMappingRoomID", parm));
         }
         public static string GetInterfaceEventMappingValue(int propertyID, int value, int sysReferenceType, int deviceInterface, SqlConnection conn)
         {
-            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+            // The property's own value for a device's code of this reference type, or "" when
+            // the code is not mapped.
+            SqlParameter[] parm = new SqlParameter[4];
+            parm[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            parm[0].Value = propertyID;
+            parm[1] = new SqlParameter("@value", SqlDbType.Int);
+            parm[1].Value = value;
+            parm[2] = new SqlParameter("@sysReferenceType", SqlDbType.Int);
+            parm[2].Value = sysReferenceType;
+            parm[3] = new SqlParameter("@deviceInterface", SqlDbType.Int);
+            parm[3].Value = deviceInterface;
+            object mappedValue = SqlHelper.ExecuteScalar(conn, CommandType.StoredProcedure, "get_interfaceEventMappingValue", parm);
+            return mappedValue == null || Convert.IsDBNull(mappedValue) ? string.Empty : mappedValue.ToString();
         }
         public static DataRow GetLedgerAccountDetailByID(int ledgerAccountID, int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+            // The ledger account's row (ledgerAccountID, ledgerAccountName, ledgerAccountTypeID), or
+            // null when the property has no such account.
+            SqlParameter[] parm = new SqlParameter[2];
+            parm[0] = new SqlParameter("@ledgerAccountID", SqlDbType.Int);
+            parm[0].Value = ledgerAccountID;
+            parm[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            parm[1].Value = propertyID;
+            DataTable ledgerAccount = SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_ledgerAccountDetailByID", parm).Tables[0];
+            return ledgerAccount.Rows.Count > 0 ? ledgerAccount.Rows[0] : null;
         }
         public static void SendMessageToQueue(string body, string label, SqlConnection conn)
         {
-            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+            // The interface service reads its replies from this private queue when its web service
+            // could not be reached.
+            string queuePath = @".\private$\posresponse";
+            try
+            {
+                MessageQueue queue = MessageQueue.Exists(queuePath) ? new MessageQueue(queuePath) : MessageQueue.Create(queuePath);
+                using (queue)
+                {
+                    queue.Send(body, label);
+                }
+                Log.error("Message " + label + " placed in queue " + queuePath, conn);
+            }
+            catch (Exception ex)
+            {
+                Log.error("Message " + label + " could not be placed in queue " + queuePath + ": " + ex.Message, conn);
+                throw;
+            }
         }
         public static DataTable setDistinctValueToPayments(DataTable paymentMethods)
         {

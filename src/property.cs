@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.SessionState;
+using Microsoft.ApplicationBlocks.Data;
 
 #endregion NameSpaces
 
@@ -14,14 +15,48 @@ namespace braviRel
 {
     public class property : taldeNiaBase
     {
+        /// <summary>
+        /// The property whose interface preferences fillPropertyPreferences loads.
+        /// </summary>
+        private int preferencesPropertyID;
+
         public property(SqlConnection conn, int propertyID)
         {
             this.ConnBraviRel = conn;
+            this.preferencesPropertyID = propertyID;
         }
         public DataSet PropertyDetail { get; set; }
+        /// <summary>
+        /// Loads the property's interface preferences: the ledger account each kind of interface
+        /// charge posts to, the account that takes unassigned postings, and the PBX interface's
+        /// address. A setting not made is -1 (the address "").
+        /// </summary>
         public void fillPropertyPreferences()
         {
-            throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
+            SqlParameter[] parm = new SqlParameter[1];
+            parm[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            parm[0].Value = preferencesPropertyID;
+            DataTable preferences = SqlHelper.ExecuteDataset(this.ConnBraviRel, CommandType.StoredProcedure, "get_propertyInterfacePreferences", parm).Tables[0];
+            CallAccountingPostsTo = innConstants.DefaultIDMinusOne;
+            VideoOnDemandPostsTo = innConstants.DefaultIDMinusOne;
+            MiniBarPostTo = innConstants.DefaultIDMinusOne;
+            InternetChargesPostsTo = innConstants.DefaultIDMinusOne;
+            PointOfSalePostsTo = innConstants.DefaultIDMinusOne;
+            OtherDevicesPostsTo = innConstants.DefaultIDMinusOne;
+            UnassignedPostingsTo = innConstants.DefaultIDMinusOneString;
+            PIpAddress = string.Empty;
+            if (preferences.Rows.Count > 0)
+            {
+                DataRow row = preferences.Rows[0];
+                CallAccountingPostsTo = Convert.ToInt32(row["callAccountingPostsTo"]);
+                VideoOnDemandPostsTo = Convert.ToInt32(row["videoOnDemandPostsTo"]);
+                MiniBarPostTo = Convert.ToInt32(row["miniBarPostTo"]);
+                InternetChargesPostsTo = Convert.ToInt32(row["internetChargesPostsTo"]);
+                PointOfSalePostsTo = Convert.ToInt32(row["pointOfSalePostsTo"]);
+                OtherDevicesPostsTo = Convert.ToInt32(row["otherDevicesPostsTo"]);
+                UnassignedPostingsTo = row["unassignedPostingsTo"].ToString();
+                PIpAddress = row["pbxIpAddress"].ToString();
+            }
         }
         public int CallAccountingPostsTo { get; set; }
         public int VideoOnDemandPostsTo { get; set; }
