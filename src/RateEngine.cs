@@ -520,11 +520,6 @@ namespace braviRel
 					// Override rows are cleared after each source rate so the next rate's lookups
 					// start from a fresh load.
 					DtRateOverrideV1?.Clear();
-					if(days > rateInterval && rateInterval > 1)
-					{
-						this.getRatePartRows(days, ref tbRateMatrixResult, tb.Rows[rowCtr], dtStart, ref tbRatePartsResult);
-					}
-					DtRateOverrideV1?.Clear();
 				}
 			}
 

@@ -18,9 +18,15 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// The rate's details (get_rates_detail): rateDisplayName, ratePlanID, rateInterval,
+        /// packageID and, for a derived rate, its offset and the plan it derives from.
+        /// </summary>
         public DataSet getRateDetails(int rateID)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            SqlParameter[] paramsRateDetails = new SqlParameter[1];
+            paramsRateDetails[0] = new SqlParameter("@rateID", rateID);
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_rates_detail", paramsRateDetails);
         }
     }
 }

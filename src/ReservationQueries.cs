@@ -181,9 +181,34 @@ namespace braviRel
         {
             throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
         }
+        /// <summary>
+        /// The nightly amount of a derived rate for the party over fromDate to toDate (departure),
+        /// from get_derived_rates: its effective amount over its interval. Empty when the derived
+        /// rate is not offered then.
+        /// </summary>
         public string GetRevisedDerivedRate(string clientID, string propertyID, int roomClassID, int sourceID, DateTime fromDate, DateTime toDate, int adults, int children, string promoCode, int derivedRateID, SqlConnection conn)
         {
-            throw new NotImplementedException("Rates: the rate engine, nightly rates for a stay, and extending a stay by a night");
+            SqlParameter[] paramsDerivedRates = new SqlParameter[13];
+            paramsDerivedRates[0] = new SqlParameter("@adults", adults);
+            paramsDerivedRates[1] = new SqlParameter("@persons", adults + children);
+            paramsDerivedRates[2] = new SqlParameter("@dateArrived", fromDate);
+            paramsDerivedRates[3] = new SqlParameter("@dateDeparted", toDate);
+            paramsDerivedRates[4] = new SqlParameter("@sourceID", sourceID);
+            paramsDerivedRates[5] = new SqlParameter("@townID", innConstants.DefaultIDMinusOne);
+            paramsDerivedRates[6] = new SqlParameter("@clientID", Convert.ToInt32(clientID));
+            paramsDerivedRates[7] = new SqlParameter("@propertyID", Convert.ToInt32(propertyID));
+            paramsDerivedRates[8] = new SqlParameter("@roomClassID", roomClassID);
+            paramsDerivedRates[9] = new SqlParameter("@roomID", innConstants.DefaultIDMinusOne);
+            paramsDerivedRates[10] = new SqlParameter("@FolioItemDate", DBNull.Value);
+            paramsDerivedRates[11] = new SqlParameter("@ratePlanID", innConstants.DefaultIDMinusOne);
+            paramsDerivedRates[12] = new SqlParameter("@ratePromoCode", string.IsNullOrEmpty(promoCode) ? (object)DBNull.Value : promoCode);
+            DataSet dsDerivedRates = Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_derived_rates", paramsDerivedRates);
+            DataRow[] rows = dsDerivedRates.Tables[0].Select("derivedrateId = " + derivedRateID);
+            if (rows.Length == 0)
+            {
+                return string.Empty;
+            }
+            return (Convert.ToDecimal(rows[0]["effectiveAmount"]) / Convert.ToInt32(rows[0]["rateInterval"])).ToString();
         }
     }
 }

@@ -22,9 +22,15 @@ namespace braviRel
         {
             throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
         }
+        /// <summary>
+        /// The property's ledger account of that name ("Room Charge"): column ledgeraccountId.
+        /// </summary>
         public DataSet getLedgerAccountByProperty(int propertyID, string ledgerAccountName)
         {
-            throw new NotImplementedException("Rates: the rate engine, nightly rates for a stay, and extending a stay by a night");
+            SqlParameter[] paramsLedgerAccount = new SqlParameter[2];
+            paramsLedgerAccount[0] = new SqlParameter("@propertyID", propertyID);
+            paramsLedgerAccount[1] = new SqlParameter("@ledgerAccountName", ledgerAccountName);
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_ledgeraccount_by_property", paramsLedgerAccount);
         }
     }
 }

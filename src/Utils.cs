@@ -21,9 +21,20 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// Folds two rate plans' nightly rates (ListItems: Value the rate id, Text the amount) into
+        /// one list that takes, night by night, the cheaper of the two; the first plan's on a tie.
+        /// </summary>
         public ArrayList getBestRates(ArrayList rates1, ArrayList rates2, int adults, int children, SqlConnection conn)
         {
-            throw new NotImplementedException("Rates: the rate engine, nightly rates for a stay, and extending a stay by a night");
+            ArrayList bestRates = new ArrayList(rates1.Count);
+            for (int night = 0; night < rates1.Count; night++)
+            {
+                ListItem rate1 = (ListItem)rates1[night];
+                ListItem rate2 = (ListItem)rates2[night];
+                bestRates.Add(Convert.ToDouble(rate2.Text) < Convert.ToDouble(rate1.Text) ? rate2 : rate1);
+            }
+            return bestRates;
         }
         public static double getRoundValue(double value)
         {
