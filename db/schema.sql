@@ -361,7 +361,7 @@ BEGIN
                 + r.componentAmount AS DECIMAL(12,2)) AS effectiveAmount,
            CAST(r.proRateAmount + r.proRatedComponentAmount AS DECIMAL(12,2)) AS effectiveProrateAmount,
            r.proRateAmount, r.componentAmount, r.proRatedComponentAmount, r.maxAdults, r.maxPersons,
-           r.isProrated, r.lowestRate, r.packageID, CAST(0 AS INT) AS derivedrateId
+           r.isProrated, r.lowestRate, r.packageID, 0 AS derivedrateId
     FROM rate r
     WHERE r.derivedFromRateID IS NULL
       AND (ratePlanID IS NULL OR ratePlanID = -1 OR r.ratePlanID = ratePlanID)
@@ -386,7 +386,7 @@ BEGIN
                 + r.componentAmount AS DECIMAL(12,2)) AS effectiveAmount,
            CAST(r.proRateAmount + r.proRatedComponentAmount AS DECIMAL(12,2)) AS effectiveProrateAmount,
            r.proRateAmount, r.componentAmount, r.proRatedComponentAmount, r.maxAdults, r.maxPersons,
-           r.isProrated, r.lowestRate, r.packageID, CAST(0 AS INT) AS derivedrateId,
+           r.isProrated, r.lowestRate, r.packageID, 0 AS derivedrateId,
            s.dateStart AS SeasonStartDate, s.dateEnd AS SeasonEndDate
     FROM rate r
     JOIN rateSeason s ON s.rateID = r.rateID AND s.active = 1
@@ -415,7 +415,7 @@ BEGIN
                    IF(x.derivedIsPercent, x.proRateAmount * x.derivedOffsetAmount / 100, x.proRateAmount + x.derivedOffsetAmount))
                 + x.proRatedComponentAmount AS DECIMAL(12,2)) AS effectiveProrateAmount,
            x.proRateAmount, x.componentAmount, x.proRatedComponentAmount, x.maxAdults, x.maxPersons,
-           x.isProrated, x.lowestRate, x.packageID, CAST(x.derivedRateID AS INT) AS derivedrateId
+           x.isProrated, x.lowestRate, x.packageID, x.derivedRateID AS derivedrateId
     FROM (SELECT p.rateID AS rateId, d.rateDisplayName, d.ratePlanID, d.roomClassID, d.propertyID, p.rateInterval, p.amount,
                  p.amount + GREATEST(adults - p.maxAdults, 0) * p.adultAdditional
                  + GREATEST(persons - p.maxPersons - GREATEST(adults - p.maxAdults, 0), 0) * p.childAdditional AS partyAmount,
@@ -440,7 +440,7 @@ END//
 CREATE PROCEDURE get_rateOverride_rates(IN clientID INT, IN propertyID INT, IN roomClassID INT, IN sourceID INT,
     IN dateStart DATETIME, IN dateEnd DATETIME, IN adults INT, IN persons INT, IN ratePlanID INT, IN ratePromoCode VARCHAR(50))
 BEGIN
-    SELECT CAST(-1 AS INT) AS rateID, o.baseRate AS amount, o.dateEffective AS dateStay, o.rateOverrideID
+    SELECT -1 AS rateID, o.baseRate AS amount, o.dateEffective AS dateStay, o.rateOverrideID
     FROM rateOverride o
     WHERE o.ratePlanID = ratePlanID
       AND (clientID IS NULL OR clientID = -1 OR o.clientID = clientID)

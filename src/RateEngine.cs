@@ -153,10 +153,11 @@ namespace braviRel
 			{
 				rowsSeason = getRateSeasonInfo(rateId, ref columns);
 				HTSeasonObjects.Add(rateId.ToString(), rowsSeason);
+			}
 
-                // Derived seasons are cached only for the first derived rate id seen, because
-                // oldDerivedrateID is set once and never reset; a later derived id is queried but
-                // not stored.
+                // A derived row's own seasons are queried for every derived row, also when its
+                // parent rate's seasons were cached; only the first derived rate id seen is also
+                // stored, because oldDerivedrateID is set once and never reset.
                 if (derivedrateId > 0)
                 {
                     rowsDerivedSeason = getRateSeasonInfo(derivedrateId, ref columns);
@@ -166,7 +167,6 @@ namespace braviRel
                         HTSeasonObjects.Add(derivedrateId.ToString(), rowsDerivedSeason);
                     }
                 }
-			}
 
 			bool isLowest = row["lowestRate"] == DBNull.Value?false:(bool)row["lowestRate"];
 			bool isProrated = row["isProrated"] == DBNull.Value?false:(bool)row["isProrated"];
