@@ -268,4 +268,116 @@ CREATE TABLE ledgerAccount (
 
 -- ==== Card tokens ==============================================================================
 
+-- The merchant accounts a property uses at the card processor, one per gateway transaction type.
+CREATE TABLE merchantAccount (
+    merchantAccountID INT NOT NULL PRIMARY KEY,
+    clientID INT NOT NULL DEFAULT -1,
+    propertyID INT NOT NULL,
+    gatewayTransactionType INT NOT NULL
+)//
+
+-- The token provider of a merchant account and its login there. iszenraLix = 1: cards stay in the
+-- product's own vault. tokenProviderName names the provider's gateway (see PaymentGatewayManager).
+CREATE TABLE tokenProviderCredential (
+    merchantAccountID INT NOT NULL PRIMARY KEY,
+    iszenraLix TINYINT(1) NOT NULL DEFAULT 0,
+    tokenProviderName VARCHAR(50) NOT NULL DEFAULT '',
+    gatewayLoginID VARCHAR(100) NOT NULL DEFAULT '',
+    gatewayPassword VARCHAR(100) NOT NULL DEFAULT '',
+    gatewayTransactionKey VARCHAR(255) NOT NULL DEFAULT '',
+    testMode TINYINT(1) NOT NULL DEFAULT 1
+)//
+
+-- The vault: cards kept by the product itself under a Guid token; ccNumber is encrypted
+-- (Utils.GetEncryptCCNumber), referenceID/referenceTypeID say what the card was given for.
+CREATE TABLE zenraLixCCToken (
+    ccTokenNo CHAR(36) NOT NULL PRIMARY KEY,
+    referenceID INT NOT NULL,
+    referenceTypeID INT NOT NULL,
+    ccNumber VARCHAR(255) NOT NULL,
+    ccName VARCHAR(100) NULL,
+    ExpDate VARCHAR(10) NULL,
+    billAddress1 VARCHAR(100) NULL,
+    billAddress2 VARCHAR(100) NULL,
+    billCity VARCHAR(50) NULL,
+    billState VARCHAR(50) NULL,
+    billCountry VARCHAR(50) NULL,
+    billZip VARCHAR(20) NULL,
+    ccLast4Digits VARCHAR(4) NULL
+)//
+
+-- The card token (vault or processor) each reference holds: a reservation's or account's folio.
+CREATE TABLE ccTokenReference (
+    referenceID INT NOT NULL,
+    referenceTypeID INT NOT NULL,
+    ccTokenNo VARCHAR(100) NOT NULL,
+    PRIMARY KEY (referenceID, referenceTypeID)
+)//
+
+CREATE PROCEDURE get_merchantPropertyList(IN propertyID INT, IN gatewayTransactionType INT)
+BEGIN
+    SELECT m.merchantAccountID AS MerchantAccountId, m.propertyID, m.gatewayTransactionType
+    FROM merchantAccount m
+    WHERE m.propertyID = propertyID AND m.gatewayTransactionType = gatewayTransactionType
+    ORDER BY m.merchantAccountID;
+END//
+
+-- Property, merchant account and client -1 (or NULL) match any.
+CREATE PROCEDURE get_tokenProviderCredential(IN propertyID INT, IN gatewayTransactionType VARCHAR(10), IN merchantAccountID INT, IN clientID INT)
+BEGIN
+    SELECT c.iszenraLix, c.tokenProviderName AS TokenProviderName, CAST(m.merchantAccountID AS CHAR) AS MerchantAccountID,
+           c.gatewayLoginID AS GatewayLoginID, c.gatewayPassword AS GatewayPassword,
+           c.gatewayTransactionKey AS GatewayTransactionKey, c.testMode
+    FROM merchantAccount m JOIN tokenProviderCredential c ON c.merchantAccountID = m.merchantAccountID
+    WHERE (propertyID IS NULL OR propertyID = -1 OR m.propertyID = propertyID)
+      AND m.gatewayTransactionType = CAST(gatewayTransactionType AS INT)
+      AND (merchantAccountID IS NULL OR merchantAccountID = -1 OR m.merchantAccountID = merchantAccountID)
+      AND (clientID IS NULL OR clientID = -1 OR m.clientID = clientID)
+    ORDER BY m.merchantAccountID
+    LIMIT 1;
+END//
+
+-- isNewCard: store the card under the new token ccTokenNo for the reference. updateBillInfo:
+-- rewrite the token's billing details (and its card number when one is given). Then the row.
+CREATE PROCEDURE get_zenraLixCCToken(IN referenceID INT, IN referenceTypeID INT, IN ccTokenNo VARCHAR(100),
+    IN isNewCard TINYINT(1), IN updateBillInfo TINYINT(1), IN ccNumber VARCHAR(255), IN ccName VARCHAR(100),
+    IN ExpDate VARCHAR(10), IN billAddress1 VARCHAR(100), IN billAddress2 VARCHAR(100), IN billCity VARCHAR(50),
+    IN billState VARCHAR(50), IN billZip VARCHAR(20), IN ccLast4Digits VARCHAR(4))
+BEGIN
+    IF isNewCard THEN
+        INSERT INTO zenraLixCCToken (ccTokenNo, referenceID, referenceTypeID, ccNumber, ccName, ExpDate,
+                                     billAddress1, billAddress2, billCity, billState, billZip, ccLast4Digits)
+        VALUES (ccTokenNo, referenceID, referenceTypeID, ccNumber, ccName, ExpDate,
+                billAddress1, billAddress2, billCity, billState, billZip, ccLast4Digits);
+    ELSEIF updateBillInfo THEN
+        UPDATE zenraLixCCToken t
+        SET t.ccNumber = COALESCE(ccNumber, t.ccNumber), t.ccLast4Digits = COALESCE(ccLast4Digits, t.ccLast4Digits),
+            t.ccName = ccName, t.ExpDate = ExpDate, t.billAddress1 = billAddress1, t.billAddress2 = billAddress2,
+            t.billCity = billCity, t.billState = billState, t.billZip = billZip
+        WHERE t.ccTokenNo = ccTokenNo;
+    END IF;
+    SELECT t.ccTokenNo, t.ccNumber, t.ccName, t.ExpDate, t.billAddress1, t.billAddress2, t.billCity,
+           t.billState, t.billCountry, t.billZip, t.ccLast4Digits
+    FROM zenraLixCCToken t
+    WHERE t.ccTokenNo = ccTokenNo;
+END//
+
+CREATE PROCEDURE update_ccToken(IN referenceID INT, IN referenceTypeID INT, IN ccTokenNo VARCHAR(100))
+BEGIN
+    INSERT INTO ccTokenReference (referenceID, referenceTypeID, ccTokenNo)
+    VALUES (referenceID, referenceTypeID, ccTokenNo)
+    ON DUPLICATE KEY UPDATE ccTokenNo = VALUES(ccTokenNo);
+END//
+
+-- The processor token ccTokenNo replaces the vault token zenraLixCCToken wherever it was held and
+-- for the reference; the vault's copy of the card goes.
+CREATE PROCEDURE delete_zenraLixToken(IN zenraLixCCToken CHAR(36), IN ccTokenNo VARCHAR(100), IN referenceID INT, IN referenceTypeID INT)
+BEGIN
+    UPDATE ccTokenReference r SET r.ccTokenNo = ccTokenNo WHERE r.ccTokenNo = zenraLixCCToken;
+    INSERT INTO ccTokenReference (referenceID, referenceTypeID, ccTokenNo)
+    VALUES (referenceID, referenceTypeID, ccTokenNo)
+    ON DUPLICATE KEY UPDATE ccTokenNo = VALUES(ccTokenNo);
+    DELETE t FROM zenraLixCCToken t WHERE t.ccTokenNo = zenraLixCCToken;
+END//
+
 DELIMITER ;

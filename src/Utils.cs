@@ -7,6 +7,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Text.RegularExpressions;
+using System.Configuration;
+using System.Security.Cryptography;
+using System.Text;
 
 #endregion NameSpaces
 
@@ -99,13 +102,61 @@ namespace braviRel
             string year = parts[parts.Length - 1].Trim();
             return year.Length == 2 ? "20" + year : year;
         }
+        /// <summary>
+        /// Turns a card number stored by the vault (GetEncryptCCNumber) back into the number.
+        /// </summary>
         public static string GetDecryptCCNumber(string encrypted)
         {
-            throw new NotImplementedException("Card tokens: tokenize a card, read it back, update its billing details");
+            byte[] data = Convert.FromBase64String(encrypted);
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = GetCardDataKey();
+                byte[] iv = new byte[aes.BlockSize / 8];
+                Array.Copy(data, iv, iv.Length);
+                aes.IV = iv;
+                using (ICryptoTransform decryptor = aes.CreateDecryptor())
+                {
+                    byte[] plain = decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
+                    return Encoding.UTF8.GetString(plain);
+                }
+            }
         }
+        /// <summary>
+        /// Encrypts a card number for the vault: AES-256 (CBC) with the key in the CCEncryptionKey
+        /// setting (base64, 32 bytes) and a new IV each time, returned as base64 of IV + cipher text.
+        /// </summary>
+        public static string GetEncryptCCNumber(string ccNumber)
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = GetCardDataKey();
+                aes.GenerateIV();
+                using (ICryptoTransform encryptor = aes.CreateEncryptor())
+                {
+                    byte[] plain = Encoding.UTF8.GetBytes(ccNumber);
+                    byte[] cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+                    byte[] data = new byte[aes.IV.Length + cipher.Length];
+                    Array.Copy(aes.IV, data, aes.IV.Length);
+                    Array.Copy(cipher, 0, data, aes.IV.Length, cipher.Length);
+                    return Convert.ToBase64String(data);
+                }
+            }
+        }
+        private static byte[] GetCardDataKey()
+        {
+            string key = ConfigurationManager.AppSettings["CCEncryptionKey"];
+            if (IsStringEmptyOrNull(key))
+            {
+                throw new ConfigurationErrorsException("The CCEncryptionKey setting (the card-data key) is missing.");
+            }
+            return Convert.FromBase64String(key);
+        }
+        /// <summary>
+        /// The message shown for an exception: the given text, or an empty string for none.
+        /// </summary>
         public static string getExceptionMessage(string message)
         {
-            throw new NotImplementedException("Card tokens: tokenize a card, read it back, update its billing details");
+            return message ?? string.Empty;
         }
         public static string ReplaceAllSpecialChar(string value)
         {
