@@ -11,7 +11,469 @@ DELIMITER //
 
 -- ==== Properties, ledger accounts and taxes =====================================================
 
+-- A client's properties (hotels). initialLockDate closes the days before it to new room charges
+-- (Utils.getInitialLockDate); NULL leaves every day open.
+CREATE TABLE properties (
+    propertyID INT NOT NULL PRIMARY KEY,
+    clientID INT NOT NULL,
+    townID INT NOT NULL DEFAULT -1,
+    propertyName VARCHAR(100) NOT NULL,
+    initialLockDate DATETIME NULL
+) //
+
+-- Ledger accounts are the folio categories. Type codes: 1 charge, 2 room charge, 3 payment,
+-- 4 tax, 5 transfer, 6/7 unit expense/revenue, 8 travel-agent commission, 12 gift certificate.
+-- A NULL propertyID serves every property of the client. System accounts (Room Charge) are
+-- posted by the code and left out of the entry lists unless a caller names them.
+CREATE TABLE ledger_accounts (
+    ledgerAccountID INT NOT NULL PRIMARY KEY,
+    clientID INT NOT NULL,
+    propertyID INT NULL,
+    ledgerAccountName VARCHAR(100) NOT NULL,
+    ledgerAccountDescription VARCHAR(200) NOT NULL DEFAULT '',
+    ledgerAccountTypeID INT NOT NULL,
+    isSystem TINYINT(1) NOT NULL DEFAULT 0
+) //
+
+-- A property's taxes: each is a tax ledger account (type 4) charged on a charge ledger account,
+-- or on every taxable charge when chargeLedgerAccountID is NULL; a percentage or a flat amount.
+CREATE TABLE taxes (
+    taxID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    propertyID INT NOT NULL,
+    taxLedgerAccountID INT NOT NULL,
+    chargeLedgerAccountID INT NULL,
+    taxValue DECIMAL(19,4) NOT NULL,
+    isPercent TINYINT(1) NOT NULL DEFAULT 1
+) //
+
+-- The plainest rate list the folio look-ups read (the rates area owns rates).
+CREATE TABLE IF NOT EXISTS rates (
+    rateID INT NOT NULL PRIMARY KEY,
+    propertyID INT NOT NULL,
+    roomClassID INT NULL,
+    ratePlanID INT NULL,
+    rateDisplayName VARCHAR(100) NOT NULL
+) //
+
+-- FolioQueries.FillFolioProperties: the properties a user may post to, by client and town.
+CREATE PROCEDURE get_folio_properties(IN clientID INT, IN townID INT, IN userID INT)
+BEGIN
+    SELECT p.propertyID, p.propertyName
+    FROM properties p
+    WHERE (clientID IS NULL OR clientID = -1 OR p.clientID = clientID)
+      AND (townID IS NULL OR townID = -1 OR p.townID = townID)
+    ORDER BY p.propertyName;
+END //
+
+-- FolioQueries.GetFolioCategories: the ledger accounts of a client at a property; -1 (or NULL)
+-- leaves a filter out, and a client of -1 means the property's client. systemLedgerAccount names
+-- the one system account to list as well.
+CREATE PROCEDURE get_folio_categories(IN clientID INT, IN propertyID INT, IN ledgerAccountID INT,
+    IN systemLedgerAccount VARCHAR(100), IN ledgerAccountTypeID INT)
+BEGIN
+    DECLARE v_clientID INT;
+    SET v_clientID = IF(clientID IS NULL OR clientID = -1,
+        (SELECT p.clientID FROM properties p WHERE p.propertyID = propertyID), clientID);
+    SELECT l.ledgerAccountID, l.ledgerAccountTypeID, l.ledgerAccountName, l.ledgerAccountDescription
+    FROM ledger_accounts l
+    WHERE l.clientID = v_clientID
+      AND (l.propertyID IS NULL OR propertyID IS NULL OR propertyID = -1 OR l.propertyID = propertyID)
+      AND (ledgerAccountID IS NULL OR ledgerAccountID = -1 OR l.ledgerAccountID = ledgerAccountID)
+      AND (ledgerAccountTypeID IS NULL OR ledgerAccountTypeID = -1 OR l.ledgerAccountTypeID = ledgerAccountTypeID)
+      AND (l.isSystem = 0 OR l.ledgerAccountName = systemLedgerAccount)
+    ORDER BY l.ledgerAccountName;
+END //
+
+-- TaxCalculation.GetTaxDetails: the property's taxes on a charge ledger account (all of the
+-- property's taxes when ledgerAccountID is -1), with their rates.
+CREATE PROCEDURE get_tax_details(IN clientID INT, IN propertyID INT, IN ledgerAccountID INT,
+    IN systemLedgerAccount VARCHAR(100), IN ledgerAccountTypeID INT)
+BEGIN
+    SELECT t.taxID, l.ledgerAccountID, l.ledgerAccountTypeID, l.ledgerAccountName,
+           l.ledgerAccountDescription, t.taxValue, t.isPercent
+    FROM taxes t
+    JOIN ledger_accounts l ON l.ledgerAccountID = t.taxLedgerAccountID
+    WHERE t.propertyID = propertyID
+      AND (ledgerAccountID IS NULL OR ledgerAccountID = -1 OR t.chargeLedgerAccountID IS NULL
+           OR t.chargeLedgerAccountID = ledgerAccountID)
+    ORDER BY t.taxID;
+END //
+
+-- FolioQueries.GetFolioRatesTaxes: the captions offered for a room charge (the property's rates)
+-- or a tax (the property's taxes).
+CREATE PROCEDURE get_folio_rates_taxes(IN propertyID INT, IN ledgerType INT)
+BEGIN
+    IF ledgerType = 4 THEN
+        SELECT t.taxID AS RateTaxID, l.ledgerAccountName AS RateTaxName
+        FROM taxes t
+        JOIN ledger_accounts l ON l.ledgerAccountID = t.taxLedgerAccountID
+        WHERE t.propertyID = propertyID
+        ORDER BY t.taxID;
+    ELSE
+        SELECT r.rateID AS RateTaxID, r.rateDisplayName AS RateTaxName
+        FROM rates r
+        WHERE r.propertyID = propertyID
+        ORDER BY r.rateDisplayName;
+    END IF;
+END //
+
+-- FolioQueries.getRates: the rates a folio item can be posted at, by property, room class and
+-- rate plan (-1 or NULL leaves a filter out).
+CREATE PROCEDURE get_folio_rates(IN adults INT, IN persons INT, IN dateArrived DATETIME,
+    IN dateDeparted DATETIME, IN sourceID INT, IN townID INT, IN clientID INT, IN propertyID INT,
+    IN roomClassID INT, IN roomID INT, IN FolioItemDate DATETIME, IN ratePlanID INT,
+    IN ratePromoCode VARCHAR(50))
+BEGIN
+    SELECT r.rateID, r.rateDisplayName
+    FROM rates r
+    WHERE r.propertyID = propertyID
+      AND (roomClassID IS NULL OR roomClassID = -1 OR r.roomClassID IS NULL OR r.roomClassID = roomClassID)
+      AND (ratePlanID IS NULL OR ratePlanID = -1 OR r.ratePlanID IS NULL OR r.ratePlanID = ratePlanID)
+    ORDER BY r.rateDisplayName;
+END //
+
+-- Utils.getInitialLockDate: the property and its lock date (second column).
+CREATE PROCEDURE get_initial_lock_date(IN propertyID INT)
+BEGIN
+    SELECT p.propertyID, COALESCE(p.initialLockDate, CAST('1900-01-01' AS DATETIME)) AS initialLockDate
+    FROM properties p
+    WHERE p.propertyID = propertyID;
+END //
+
+-- FolioQueries.GetReservationCategory: the client's "Reservation" ledger account, or -1.
+CREATE PROCEDURE get_reservation_category(IN clientID INT)
+BEGIN
+    SELECT COALESCE((SELECT MIN(l.ledgerAccountID) FROM ledger_accounts l
+                     WHERE l.clientID = clientID AND l.ledgerAccountName = 'Reservation'), -1) AS ledgerAccountID;
+END //
+
 -- ==== Folios and folio items ===================================================================
+
+-- Item (transaction) statuses shown beside folio items: 1 pending, 2 posted, 3 void.
+CREATE TABLE folio_item_statuses (
+    itemStatusID INT NOT NULL PRIMARY KEY,
+    itemStatusName VARCHAR(50) NOT NULL
+) //
+
+INSERT INTO folio_item_statuses (itemStatusID, itemStatusName) VALUES
+    (1, 'Pending'), (2, 'Posted'), (3, 'Void'), (4, 'Sub-transaction') //
+
+-- A reservation's or an account's folios; isDefault = 1 marks the master folio. Payment type
+-- columns are the billing information read back with the folio.
+CREATE TABLE folios (
+    folioID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    reservationID INT NULL,
+    accountID INT NULL,
+    folioName VARCHAR(100) NOT NULL,
+    folioDescription VARCHAR(200) NULL,
+    folioTypeID INT NOT NULL DEFAULT 1,
+    folioStatusID INT NOT NULL DEFAULT 1,
+    isDefault INT NOT NULL DEFAULT 0,
+    propertyID INT NULL,
+    roomID INT NULL,
+    transAccountRefID INT NULL,
+    creditLimit DECIMAL(19,4) NOT NULL DEFAULT 0,
+    accessLevel INT NULL,
+    movieRestrictions INT NULL,
+    posPosting TINYINT(1) NULL,
+    chargeRoutingOption VARCHAR(20) NULL,
+    paymentTypeID INT NULL,
+    paymentTypeName VARCHAR(100) NULL,
+    paymentReferenceID VARCHAR(50) NULL,
+    userUpdate INT NULL,
+    dateUpdate DATETIME NULL,
+    KEY (reservationID),
+    KEY (accountID)
+) //
+
+-- Folio items. A master item (isMaster = 1) gets its itemID from the database; its
+-- sub-transactions (taxes and the like) carry the master's itemID.
+CREATE TABLE folio_items (
+    transactionID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    itemID CHAR(36) NOT NULL,
+    folioID INT NOT NULL,
+    isMaster TINYINT(1) NOT NULL,
+    parentItemID CHAR(36) NULL,
+    ParentPaymentItemID CHAR(36) NULL,
+    templateItemID CHAR(36) NULL,
+    dateEffective DATETIME NOT NULL,
+    ledgerAccountID INT NOT NULL,
+    ledgerAccountName VARCHAR(100) NOT NULL DEFAULT '',
+    ledgerAccountTypeID INT NOT NULL,
+    displayCaption VARCHAR(200) NULL,
+    roomID INT NULL,
+    roomNumber VARCHAR(20) NULL,
+    propertyID INT NULL,
+    reservationID INT NULL,
+    itemDetail VARCHAR(200) NULL,
+    note VARCHAR(500) NULL,
+    referenceId INT NULL,
+    referenceTypeId INT NULL,
+    amount DECIMAL(19,4) NOT NULL,
+    transactionStatusID INT NOT NULL,
+    isTaxable TINYINT(1) NOT NULL DEFAULT 0,
+    isIgnore TINYINT(1) NOT NULL DEFAULT 0,
+    isPercent TINYINT(1) NOT NULL DEFAULT 0,
+    taxItemValue DECIMAL(19,4) NULL,
+    giftCertificateNo INT NULL,
+    issuedBy INT NULL,
+    issuedTo VARCHAR(100) NULL,
+    packageQuantity INT NULL,
+    isVAT TINYINT(1) NOT NULL DEFAULT 0,
+    derivedRateID INT NULL,
+    DoNotRoute TINYINT(1) NOT NULL DEFAULT 0,
+    dueDate DATETIME NULL,
+    dateAudited DATETIME NULL,
+    userAudited INT NULL,
+    dateStatement DATETIME NULL,
+    dateCommission DATETIME NULL,
+    userInsert INT NULL,
+    dateInsert DATETIME NOT NULL,
+    KEY (folioID),
+    KEY (itemID)
+) //
+
+-- FolioQueries.getFolios: a reservation's or an account's folios, then their payment types.
+CREATE PROCEDURE get_folios(IN reservationID INT, IN accountID INT)
+BEGIN
+    SELECT f.folioID, f.reservationID, f.accountID, f.folioName, f.folioDescription, f.folioTypeID,
+           f.folioStatusID, f.isDefault, f.propertyID, f.roomID, f.transAccountRefID, f.creditLimit,
+           f.accessLevel, f.movieRestrictions, f.posPosting, f.chargeRoutingOption
+    FROM folios f
+    WHERE (reservationID <> -1 AND f.reservationID = reservationID)
+       OR (accountID <> -1 AND f.accountID = accountID)
+    ORDER BY f.isDefault DESC, f.folioID;
+    SELECT f.folioID AS folioid, f.paymentTypeID, f.paymentTypeName, f.paymentReferenceID
+    FROM folios f
+    WHERE ((reservationID <> -1 AND f.reservationID = reservationID)
+        OR (accountID <> -1 AND f.accountID = accountID))
+      AND f.paymentTypeID IS NOT NULL
+    ORDER BY f.folioID;
+END //
+
+-- FolioQueries.getLineItems: a folio's master items, their sub-transactions (by the master's
+-- itemID) and the card data of card payments (the payments area keeps none here yet). With no
+-- folio (-1) the items referring to referenceID are read.
+CREATE PROCEDURE get_folio_line_items(IN folioID INT, IN referenceID INT, IN isDueOrGuestLedger TINYINT(1))
+BEGIN
+    SELECT i.itemID, i.transactionID, i.dateEffective, i.ledgerAccountName AS ledgeraccountname,
+           i.ledgerAccountID AS ledgeraccountid, i.ledgerAccountTypeID AS ledgeraccounttypeid,
+           i.displayCaption, i.roomID, i.roomNumber, i.propertyID, p.propertyName, i.reservationID,
+           i.itemDetail, i.note, i.referenceId, i.referenceTypeId, i.amount, i.transactionStatusID,
+           i.parentItemID, i.isTaxable, i.isIgnore, i.isPercent, i.taxItemValue, i.giftCertificateNo,
+           i.issuedBy, i.issuedTo, i.dateInsert, i.dateAudited, i.userAudited, i.dateStatement,
+           i.dateCommission, i.DoNotRoute, i.ParentPaymentItemID, CAST(i.userInsert AS CHAR) AS loginid,
+           i.packageQuantity, i.templateItemID, i.isVAT, i.derivedRateID, i.dueDate
+    FROM folio_items i
+    LEFT JOIN properties p ON p.propertyID = i.propertyID
+    WHERE i.isMaster = 1
+      AND (i.folioID = folioID OR (folioID = -1 AND i.referenceId = referenceID))
+    ORDER BY i.dateEffective, i.transactionID;
+    SELECT s.itemID, s.transactionID, s.dateEffective, s.ledgerAccountName, s.ledgerAccountID AS ledgeraccountID,
+           s.ledgerAccountTypeID AS ledgeraccounttypeid, s.displayCaption, s.roomID, s.roomNumber,
+           s.propertyID, p.propertyName, s.reservationID, s.itemDetail, s.note, s.referenceId,
+           s.referenceTypeId, s.amount, s.transactionStatusID, s.parentItemID, s.isTaxable, s.isIgnore,
+           s.isPercent, s.taxItemValue, s.giftCertificateNo AS GiftCertificateNo, s.issuedBy AS IssuedBy,
+           s.issuedTo AS IssuedTo, s.dateInsert AS DateInsert, s.dateAudited, s.userAudited AS UserAudited,
+           CAST(s.userInsert AS CHAR) AS loginID, s.packageQuantity, s.templateItemID, s.isVAT
+    FROM folio_items s
+    LEFT JOIN properties p ON p.propertyID = s.propertyID
+    WHERE s.isMaster = 0
+      AND s.itemID IN (SELECT m.itemID FROM folio_items m
+                       WHERE m.isMaster = 1
+                         AND (m.folioID = folioID OR (folioID = -1 AND m.referenceId = referenceID)))
+    ORDER BY s.transactionID;
+    SELECT CAST(NULL AS CHAR(36)) AS itemID, CAST(NULL AS SIGNED) AS paymentID,
+           CAST(NULL AS CHAR(50)) AS creditCardNumber, CAST(NULL AS CHAR(100)) AS nameOnCard,
+           CAST(NULL AS CHAR(10)) AS expdate, CAST(NULL AS CHAR(100)) AS address1,
+           CAST(NULL AS CHAR(100)) AS address2, CAST(NULL AS CHAR(50)) AS city,
+           CAST(NULL AS CHAR(50)) AS stateName, CAST(NULL AS CHAR(20)) AS postalCode,
+           CAST(NULL AS CHAR(5)) AS isKeyedIn, CAST(NULL AS SIGNED) AS transactionType,
+           CAST(NULL AS CHAR(4)) AS ccLast4digits
+    FROM DUAL
+    WHERE 1 = 0;
+END //
+
+-- FolioQueries.SaveFolioDetails: mode 1 inserts the folio and returns its id, or -1 when the
+-- reservation or account already has a folio of this name (for this room); mode 2 updates it.
+CREATE PROCEDURE save_folio_details(IN folioID INT, IN reservationID INT, IN accountID INT,
+    IN folioStatusID INT, IN mode INT, IN roomID VARCHAR(20), IN folioName VARCHAR(100),
+    IN folioDescription VARCHAR(200), IN folioTypeID INT, IN isDefault INT, IN propertyID INT,
+    IN transAccountRefID INT, IN creditLimit DECIMAL(19,4), IN accessLevel INT,
+    IN movieRestrictions INT, IN posPosting TINYINT(1), IN chargeRoutingOption VARCHAR(20),
+    IN paymentTypeID INT, IN paymentTypeName VARCHAR(100), IN paymentReferenceID VARCHAR(50),
+    IN userUpdate INT)
+BEGIN
+    DECLARE v_folioID INT DEFAULT -1;
+    DECLARE v_reservationID INT;
+    DECLARE v_accountID INT;
+    DECLARE v_roomID INT;
+    SET v_reservationID = NULLIF(reservationID, -1);
+    SET v_accountID = NULLIF(accountID, -1);
+    SET v_roomID = NULLIF(NULLIF(roomID, ''), '-1');
+    IF mode = 1 THEN
+        IF NOT EXISTS (SELECT 1 FROM folios f
+                       WHERE f.folioName = folioName
+                         AND f.reservationID <=> v_reservationID
+                         AND f.accountID <=> v_accountID
+                         AND f.roomID <=> v_roomID) THEN
+            INSERT INTO folios (reservationID, accountID, folioName, folioDescription, folioTypeID,
+                folioStatusID, isDefault, propertyID, roomID, transAccountRefID, creditLimit, accessLevel,
+                movieRestrictions, posPosting, chargeRoutingOption, paymentTypeID, paymentTypeName,
+                paymentReferenceID, userUpdate, dateUpdate)
+            VALUES (v_reservationID, v_accountID, folioName, folioDescription, COALESCE(folioTypeID, 1),
+                COALESCE(folioStatusID, 1), COALESCE(isDefault, 0), NULLIF(propertyID, -1), v_roomID,
+                NULLIF(transAccountRefID, -1), COALESCE(creditLimit, 0), accessLevel, movieRestrictions,
+                posPosting, chargeRoutingOption, paymentTypeID, paymentTypeName, paymentReferenceID,
+                userUpdate, NOW());
+            SET v_folioID = LAST_INSERT_ID();
+        END IF;
+    ELSE
+        UPDATE folios f
+        SET f.folioName = folioName, f.folioDescription = folioDescription,
+            f.folioTypeID = COALESCE(folioTypeID, f.folioTypeID), f.folioStatusID = COALESCE(folioStatusID, f.folioStatusID),
+            f.propertyID = NULLIF(propertyID, -1), f.roomID = v_roomID, f.transAccountRefID = NULLIF(transAccountRefID, -1),
+            f.creditLimit = COALESCE(creditLimit, 0), f.accessLevel = accessLevel,
+            f.movieRestrictions = movieRestrictions, f.posPosting = posPosting,
+            f.chargeRoutingOption = chargeRoutingOption, f.paymentTypeID = paymentTypeID,
+            f.paymentTypeName = paymentTypeName, f.paymentReferenceID = paymentReferenceID,
+            f.userUpdate = userUpdate, f.dateUpdate = NOW()
+        WHERE f.folioID = folioID;
+        SET v_folioID = folioID;
+    END IF;
+    SELECT v_folioID AS folioID;
+END //
+
+-- FolioClass.SaveFolioItem: a transactionID of -1 inserts the item (a master gets a new itemID,
+-- a sub-transaction keeps its master's), any other updates it; returns the transactionID.
+CREATE PROCEDURE save_folio_item(IN transactionID INT, IN itemID CHAR(36), IN folioID INT,
+    IN isMaster TINYINT(1), IN parentItemID CHAR(36), IN ParentPaymentItemID CHAR(36),
+    IN templateItemID CHAR(36), IN dateEffective DATETIME, IN ledgerAccountID INT,
+    IN ledgerAccountName VARCHAR(100), IN ledgerAccountTypeID INT, IN displayCaption VARCHAR(200),
+    IN roomID INT, IN roomNumber VARCHAR(20), IN propertyID INT, IN reservationID INT,
+    IN itemDetail VARCHAR(200), IN note VARCHAR(500), IN referenceId INT, IN referenceTypeId INT,
+    IN amount DECIMAL(19,4), IN transactionStatusID INT, IN isTaxable TINYINT(1), IN isIgnore TINYINT(1),
+    IN isPercent TINYINT(1), IN taxItemValue DECIMAL(19,4), IN giftCertificateNo INT, IN issuedBy INT,
+    IN issuedTo VARCHAR(100), IN packageQuantity INT, IN isVAT TINYINT(1), IN derivedRateID INT,
+    IN DoNotRoute TINYINT(1), IN dueDate DATETIME, IN dateAudited DATETIME, IN userAudited INT,
+    IN dateStatement DATETIME, IN dateCommission DATETIME, IN userID INT)
+BEGIN
+    DECLARE v_transactionID INT;
+    IF transactionID IS NULL OR transactionID = -1 THEN
+        INSERT INTO folio_items (itemID, folioID, isMaster, parentItemID, ParentPaymentItemID,
+            templateItemID, dateEffective, ledgerAccountID, ledgerAccountName, ledgerAccountTypeID,
+            displayCaption, roomID, roomNumber, propertyID, reservationID, itemDetail, note,
+            referenceId, referenceTypeId, amount, transactionStatusID, isTaxable, isIgnore, isPercent,
+            taxItemValue, giftCertificateNo, issuedBy, issuedTo, packageQuantity, isVAT, derivedRateID,
+            DoNotRoute, dueDate, dateAudited, userAudited, dateStatement, dateCommission, userInsert,
+            dateInsert)
+        VALUES (IF(isMaster = 1, UUID(), itemID), folioID, isMaster, parentItemID, ParentPaymentItemID,
+            templateItemID, dateEffective, ledgerAccountID, COALESCE(ledgerAccountName, ''), ledgerAccountTypeID,
+            displayCaption, roomID, roomNumber, propertyID, reservationID, itemDetail, note,
+            referenceId, referenceTypeId, amount, transactionStatusID, COALESCE(isTaxable, 0),
+            COALESCE(isIgnore, 0), COALESCE(isPercent, 0), taxItemValue, giftCertificateNo, issuedBy,
+            issuedTo, packageQuantity, COALESCE(isVAT, 0), derivedRateID, COALESCE(DoNotRoute, 0), dueDate,
+            dateAudited, userAudited, dateStatement, dateCommission, userID, NOW());
+        SET v_transactionID = LAST_INSERT_ID();
+    ELSE
+        UPDATE folio_items i
+        SET i.itemID = itemID, i.folioID = folioID, i.parentItemID = parentItemID,
+            i.ParentPaymentItemID = ParentPaymentItemID, i.dateEffective = dateEffective,
+            i.ledgerAccountID = ledgerAccountID, i.ledgerAccountName = COALESCE(ledgerAccountName, ''),
+            i.ledgerAccountTypeID = ledgerAccountTypeID, i.displayCaption = displayCaption,
+            i.roomID = roomID, i.roomNumber = roomNumber, i.propertyID = propertyID,
+            i.itemDetail = itemDetail, i.note = note, i.referenceId = referenceId,
+            i.referenceTypeId = referenceTypeId, i.amount = amount,
+            i.transactionStatusID = transactionStatusID, i.isIgnore = COALESCE(isIgnore, 0),
+            i.packageQuantity = packageQuantity, i.DoNotRoute = COALESCE(DoNotRoute, 0),
+            i.dueDate = dueDate, i.dateAudited = dateAudited, i.userAudited = userAudited,
+            i.dateStatement = dateStatement, i.dateCommission = dateCommission
+        WHERE i.transactionID = transactionID;
+        SET v_transactionID = transactionID;
+    END IF;
+    SELECT v_transactionID AS transactionID;
+END //
+
+-- FolioClass.getParentID: the itemID the database gave a transaction.
+CREATE PROCEDURE get_folio_item_id(IN transactionID INT)
+BEGIN
+    SELECT i.itemID FROM folio_items i WHERE i.transactionID = transactionID;
+END //
+
+-- FolioQueries.getFolioDetails: the account a folio belongs to.
+CREATE PROCEDURE get_folio_account(IN folioID INT)
+BEGIN
+    SELECT COALESCE(f.accountID, -1) AS accountID FROM folios f WHERE f.folioID = folioID;
+END //
+
+-- FolioQueries.getFolioIDForAccount: the master folio of a reservation or an account, or -1.
+CREATE PROCEDURE get_master_folio_id(IN reservationID INT, IN accountID INT)
+BEGIN
+    SELECT COALESCE((SELECT MIN(f.folioID) FROM folios f
+                     WHERE f.isDefault = 1
+                       AND ((reservationID <> -1 AND f.reservationID = reservationID)
+                         OR (accountID <> -1 AND f.accountID = accountID))), -1) AS folioID;
+END //
+
+-- FolioQueries.getItemStatusTypesDS.
+CREATE PROCEDURE get_item_status_types()
+BEGIN
+    SELECT s.itemStatusID, s.itemStatusName FROM folio_item_statuses s ORDER BY s.itemStatusID;
+END //
+
+-- GiftCertificate.getNewGiftCertificateNumber: one above the client's highest number.
+CREATE PROCEDURE get_new_gift_certificate_number(IN clientID INT)
+BEGIN
+    SELECT COALESCE(MAX(i.giftCertificateNo), 0) + 1 AS giftCertificateNo
+    FROM folio_items i
+    JOIN properties p ON p.propertyID = i.propertyID
+    WHERE p.clientID = clientID;
+END //
+
+-- FolioQueries.SynchronizeTemplateItemsForAdvancedGroups: copies the block's template items for
+-- the reservation's room (the unassigned room's when the assigned room has none) dated within
+-- the stay into the reservation's master folio, once each, with their sub-transactions.
+CREATE PROCEDURE synchronize_template_items_for_advanced_groups(IN clientID INT, IN propertyID INT,
+    IN blockID INT, IN assignedRoomID INT, IN unAssignedRoomID INT, IN reservationID INT,
+    IN startDate DATETIME, IN endDate DATETIME, IN userID INT, IN isTaxExempt TINYINT(1))
+BEGIN
+    DECLARE v_source INT;
+    DECLARE v_target INT;
+    SET v_source = COALESCE(
+        (SELECT MIN(f.folioID) FROM folios f WHERE f.accountID = blockID AND f.roomID = assignedRoomID),
+        (SELECT MIN(f.folioID) FROM folios f WHERE f.accountID = blockID AND f.roomID = unAssignedRoomID));
+    SET v_target = (SELECT MIN(f.folioID) FROM folios f WHERE f.reservationID = reservationID AND f.isDefault = 1);
+    IF v_source IS NOT NULL AND v_target IS NOT NULL THEN
+        INSERT INTO folio_items (itemID, folioID, isMaster, templateItemID, dateEffective, ledgerAccountID,
+            ledgerAccountName, ledgerAccountTypeID, displayCaption, roomID, roomNumber, propertyID,
+            reservationID, itemDetail, note, referenceId, referenceTypeId, amount, transactionStatusID,
+            isTaxable, isIgnore, isPercent, taxItemValue, packageQuantity, isVAT, derivedRateID,
+            userInsert, dateInsert)
+        SELECT UUID(), v_target, 1, t.itemID, t.dateEffective, t.ledgerAccountID, t.ledgerAccountName,
+            t.ledgerAccountTypeID, t.displayCaption, assignedRoomID, t.roomNumber, t.propertyID,
+            reservationID, t.itemDetail, t.note, t.referenceId, t.referenceTypeId, t.amount,
+            t.transactionStatusID, IF(isTaxExempt = 1, 0, t.isTaxable), t.isIgnore, t.isPercent,
+            t.taxItemValue, t.packageQuantity, t.isVAT, t.derivedRateID, userID, NOW()
+        FROM folio_items t
+        WHERE t.folioID = v_source AND t.isMaster = 1 AND t.transactionStatusID <> 3
+          AND t.dateEffective >= startDate AND t.dateEffective < endDate
+          AND NOT EXISTS (SELECT 1 FROM folio_items c WHERE c.folioID = v_target AND c.templateItemID = t.itemID);
+        INSERT INTO folio_items (itemID, folioID, isMaster, dateEffective, ledgerAccountID, ledgerAccountName,
+            ledgerAccountTypeID, displayCaption, roomID, roomNumber, propertyID, reservationID, itemDetail,
+            note, referenceId, referenceTypeId, amount, transactionStatusID, isTaxable, isIgnore, isPercent,
+            taxItemValue, isVAT, userInsert, dateInsert)
+        SELECT m.itemID, v_target, 0, s.dateEffective, s.ledgerAccountID, s.ledgerAccountName,
+            s.ledgerAccountTypeID, s.displayCaption, assignedRoomID, s.roomNumber, s.propertyID, reservationID,
+            s.itemDetail, s.note, s.referenceId, s.referenceTypeId, s.amount, s.transactionStatusID,
+            s.isTaxable, s.isIgnore, s.isPercent, s.taxItemValue, s.isVAT, userID, NOW()
+        FROM folio_items s
+        JOIN folio_items m ON m.folioID = v_target AND m.isMaster = 1 AND m.templateItemID = s.itemID
+        WHERE s.folioID = v_source AND s.isMaster = 0
+          AND (COALESCE(isTaxExempt, 0) <> 1 OR s.ledgerAccountTypeID <> 4)
+          AND NOT EXISTS (SELECT 1 FROM folio_items c WHERE c.folioID = v_target AND c.isMaster = 0
+                                                        AND c.itemID = m.itemID);
+    END IF;
+END //
 
 -- ==== Payments, transfers, voids and authorisations =============================================
 

@@ -12,6 +12,9 @@ using System.Web.SessionState;
 
 namespace braviRel
 {
+    /// <summary>
+    /// The balance of an account folio.
+    /// </summary>
     public class AccountBalance : SummaryBase
     {
     }

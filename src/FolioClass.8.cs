@@ -14,41 +14,218 @@ namespace braviRel
 {
     public partial class FolioClass : taldeNiaBase
     {
+        /// <summary>
+        /// Runs when Parent is set.
+        /// </summary>
         private void setParentProperty(taldeNiaBase parent)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            // The folio takes the client and property of its reservation or account where it has
+            // none of its own; its sub-folios belong to the same parent.
+            Reservation reservation = parent as Reservation;
+            Account account = parent as Account;
+            if (reservation != null)
+            {
+                if (this.clientID == innConstants.DefaultIDMinusOne && reservation.InnClientID > 0)
+                {
+                    this.clientID = reservation.InnClientID;
+                }
+                if (this.propertyID == innConstants.DefaultIDMinusOne)
+                {
+                    this.propertyID = reservation.PropertyID;
+                }
+            }
+            else if (account != null)
+            {
+                if (this.clientID == innConstants.DefaultIDMinusOne && account.AccClientID > 0)
+                {
+                    this.clientID = account.AccClientID;
+                }
+            }
+            if (this.subFolios != null && this.subFolios.HtFolioObjects != null)
+            {
+                foreach (DictionaryEntry de in this.subFolios.HtFolioObjects)
+                {
+                    ((FolioClass)de.Value).Parent = parent;
+                }
+            }
         }
+        /// <summary>
+        /// The last item id handed out in this session (Session["itemEntityCount"]), or a new one.
+        /// </summary>
         private Guid getCurrentItemEntityCount()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            object current = Session["itemEntityCount"];
+            if (current is Guid)
+            {
+                return (Guid)current;
+            }
+            return Guid.NewGuid();
         }
+        /// <summary>
+        /// A new temporary id for a new item, kept in the session. The item gets its lasting id
+        /// from the database when it is saved.
+        /// </summary>
         private Guid getNextItemEntityCount()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            this.itemIDNext = Guid.NewGuid();
+            Session["itemEntityCount"] = this.itemIDNext;
+            return this.itemIDNext;
         }
+        /// <summary>
+        /// Reads the stored folios of this master's reservation or account: the master row sets
+        /// FolioID, the others are loaded as sub-folios.
+        /// </summary>
         private void createSubFolios()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            this.subFolios = new FolioClasses();
+            this.subFolios.HtFolioObjects = new Hashtable();
+            // A new reservation or account has no folios stored yet.
+            if (this.FolioIdentity == innConstants.DefaultIDMinusOne)
+            {
+                return;
+            }
+            DataSet folios;
+            if (this.folioEntityType == (int)Enums.Entity.Account)
+            {
+                folios = this.folioQueries.getFolios(innConstants.DefaultIDMinusOne, this.FolioIdentity);
+            }
+            else
+            {
+                folios = this.folioQueries.getFolios(this.FolioIdentity, innConstants.DefaultIDMinusOne);
+            }
+            foreach (DataRow row in folios.Tables[0].Rows)
+            {
+                int rowFolioID = Convert.ToInt32(row["folioID"]);
+                int rowPropertyID = Convert.IsDBNull(row["propertyID"]) ? innConstants.DefaultIDMinusOne : Convert.ToInt32(row["propertyID"]);
+                // The stored master folio gives this folio its id; the other folios become its
+                // sub-folios, keyed by folio id, with their items loaded.
+                if (Convert.ToInt32(row["isDefault"]) == innConstants.MasterFolio && this.folioID == innConstants.DefaultIDMinusOne)
+                {
+                    this.folioID = rowFolioID;
+                    this.folioStatusID = Convert.ToInt32(row["folioStatusID"]);
+                    if (this.propertyID == innConstants.DefaultIDMinusOne)
+                    {
+                        this.propertyID = rowPropertyID;
+                    }
+                    continue;
+                }
+                FolioClass subFolio = new FolioClass(this.accountType, rowFolioID, Convert.ToInt32(row["folioStatusID"]), this.FolioIdentity,
+                    Convert.ToInt32(row["folioTypeID"]), innConstants.DEFAULTIDZERO, this.ConnBraviRel, row["folioName"].ToString(),
+                    row["folioDescription"].ToString(), this.folioEntityType);
+                subFolio.PropertyID = rowPropertyID;
+                subFolio.ClientID = this.clientID;
+                subFolio.TransAccountRefID = Convert.IsDBNull(row["transAccountRefID"]) ? innConstants.DefaultIDMinusOne : Convert.ToInt32(row["transAccountRefID"]);
+                subFolio.TransAccountRoomID = Convert.IsDBNull(row["roomID"]) ? null : row["roomID"].ToString();
+                subFolio.CreditLimit = Convert.ToDouble(row["creditLimit"]);
+                subFolio.AccessTelephoneLevel = Convert.IsDBNull(row["accessLevel"]) ? innConstants.DefaultIDMinusOne : Convert.ToInt32(row["accessLevel"]);
+                subFolio.MovieRestrictions = Convert.IsDBNull(row["movieRestrictions"]) ? innConstants.DEFAULTIDZERO : Convert.ToInt32(row["movieRestrictions"]);
+                subFolio.POSPosting = Convert.IsDBNull(row["posPosting"]) ? true : Convert.ToBoolean(row["posPosting"]);
+                subFolio.ChargeRoutingOption = Convert.ToString(Utils.getValueForDataColumn(row["chargeRoutingOption"]));
+                this.subFolios.setFolioObject(rowFolioID, subFolio);
+            }
         }
+        /// <summary>
+        /// 3 for a new folio; for a changed folio (changed items, or a status already marked
+        /// changed) BalanceZero or OutOfBalance by its balance; otherwise the status as it is (0:
+        /// nothing to save).
+        /// </summary>
         public int getFolioStatus()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            // A new folio stays new, so its row is inserted.
+            if (this.FolioStatus == 3)
+            {
+                return this.FolioStatus;
+            }
+            bool isChanged = this.FolioStatus == (int)Enums.FolioStatus.OutOfBalance || this.FolioStatus == (int)Enums.FolioStatus.BalanceZero;
+            foreach (FolioItem fItem in this.folioItems)
+            {
+                if (fItem.DirtyFlag != innConstants.DIRTY_FLAG_NO_CHANGE)
+                {
+                    isChanged = true;
+                }
+                foreach (FolioItem fSubItem in fItem.subTransactions)
+                {
+                    if (fSubItem.DirtyFlag != innConstants.DIRTY_FLAG_NO_CHANGE)
+                    {
+                        isChanged = true;
+                    }
+                }
+            }
+            if (!isChanged)
+            {
+                return this.FolioStatus;
+            }
+            if (this.CalculateFolioTotalBalance(this.PropertyID) == 0)
+            {
+                return (int)Enums.FolioStatus.BalanceZero;
+            }
+            return (int)Enums.FolioStatus.OutOfBalance;
         }
+        /// <summary>
+        /// Sets the status back to that of a freshly loaded folio: 0 (unchanged) for a stored one,
+        /// 3 (new) for one not stored yet; sub-folios too.
+        /// </summary>
         public void resetFolioStatus()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            this.FolioStatus = this.FolioID == innConstants.DefaultIDMinusOne ? 3 : innConstants.DEFAULTIDZERO;
+            if (this.SubFolios != null && this.SubFolios.HtFolioObjects != null)
+            {
+                foreach (DictionaryEntry de in this.SubFolios.HtFolioObjects)
+                {
+                    ((FolioClass)de.Value).resetFolioStatus();
+                }
+            }
         }
+        /// <summary>
+        /// The folio's items (FolioItems).
+        /// </summary>
         public ArrayList getFiloItemsList()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return this.folioItems;
         }
+        /// <summary>
+        /// Takes the folio's payment and billing type from the payment table of getFolios (by
+        /// folioid), and each sub-folio's likewise.
+        /// </summary>
         public void getPaymentAndBillingInfo(int folioID, DataTable paymentTable)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            DataRow[] paymentRows = paymentTable.Select("folioid = " + folioID.ToString());
+            if (paymentRows.Length > 0)
+            {
+                DataRow paymentRow = paymentRows[0];
+                this.PayDetail.PaymentTypeID = Convert.ToInt32(paymentRow["paymentTypeID"]);
+                this.PayDetail.PaymentTypeName = paymentRow["paymentTypeName"].ToString();
+                this.PayDetail.PaymentReferenceID = paymentRow["paymentReferenceID"].ToString();
+                this.BillInformation.BillingTypeID = paymentRow["paymentTypeID"].ToString();
+                this.BillInformation.BillingTypeName = paymentRow["paymentTypeName"].ToString();
+                this.PaymentTypeId = paymentRow["paymentTypeID"].ToString();
+                this.PaymentReferenceID = paymentRow["paymentReferenceID"].ToString();
+                this.BillingTypeID = paymentRow["paymentTypeID"].ToString();
+                this.BillingTypeName = paymentRow["paymentTypeName"].ToString();
+            }
+            if (this.SubFolios != null && this.SubFolios.HtFolioObjects != null)
+            {
+                foreach (DictionaryEntry de in this.SubFolios.HtFolioObjects)
+                {
+                    FolioClass subFolio = (FolioClass)de.Value;
+                    subFolio.getPaymentAndBillingInfo(subFolio.FolioID, paymentTable);
+                }
+            }
         }
+        /// <summary>
+        /// The number of rooms the stay's assignments use.
+        /// </summary>
         public int getRoomCount(ArrayList roomsAssignmentList)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            ArrayList rooms = new ArrayList();
+            foreach (RoomAssignment roomAssignment in roomsAssignmentList)
+            {
+                if (!rooms.Contains(roomAssignment.roomID))
+                {
+                    rooms.Add(roomAssignment.roomID);
+                }
+            }
+            return rooms.Count;
         }
         public void getComponentsForPackage(int packageID, int maxAdults, int maxChildren, int roomCount, int roomID, string roomNumber, bool isTaxable, int count)
         {
@@ -66,13 +243,27 @@ namespace braviRel
         {
             throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
         }
+        /// <summary>
+        /// Writes a new or changed item inside the caller's transaction; the item takes the
+        /// transactionID the database gives it (a new master's itemID is read with getParentID).
+        /// </summary>
         public void SaveFolioItem(FolioItem item, SqlCommand cmd, int userID, int folioID)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            // An unchanged item that is already stored is left alone.
+            if (item.DirtyFlag == innConstants.DIRTY_FLAG_NO_CHANGE && item.transactionID != innConstants.DefaultIDMinusOne)
+            {
+                return;
+            }
+            FolioQueries itemQueries = new FolioQueries(this.ConnBraviRel);
+            item.transactionID = itemQueries.SaveFolioItem(item, folioID, userID, cmd);
         }
+        /// <summary>
+        /// The itemID the database gave the transaction.
+        /// </summary>
         public Guid getParentID(int transactionID, SqlCommand cmd)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            FolioQueries itemQueries = new FolioQueries(this.ConnBraviRel);
+            return itemQueries.getFolioItemID(transactionID, cmd);
         }
         public DataTable FolioPaymentMethods(int clientID, int propertyID, int reservationID, int accountID, int accountID2, int folioID)
         {

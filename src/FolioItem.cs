@@ -12,12 +12,40 @@ using System.Web.SessionState;
 
 namespace braviRel
 {
+    /// <summary>
+    /// One line of a folio: a charge, payment or transfer (a master item) or one of its
+    /// sub-transactions (taxes and the like), with the amounts summed over them.
+    /// </summary>
     public class FolioItem : IEditable
     {
+        /// <summary>
+        /// Ledger account type of a tax; tax sub-transactions are summed apart from the rest.
+        /// </summary>
+        private const int LEDGER_TYPE_TAX = 4;
+
+        /// <summary>
+        /// Ids that are not known yet hold -1, as the folio's loader gives them for NULL columns.
+        /// </summary>
         public FolioItem(bool master, FolioClass parent)
         {
             this.masterItem = master;
             this.Parent = parent;
+            this.subTransactions = new ArrayList();
+            this.bSummary = new ItemBalance();
+            this.transactionID = innConstants.DefaultIDMinusOne;
+            this.transactionStatusID = innConstants.DefaultIDMinusOne;
+            this.ledgeraccountID = innConstants.DefaultIDMinusOne;
+            this.ledgeraccounttypeid = innConstants.DefaultIDMinusOne;
+            this.CategoryID = innConstants.DefaultIDMinusOne;
+            this.roomID = innConstants.DefaultIDMinusOne;
+            this.propertyID = innConstants.DefaultIDMinusOne;
+            this.reservationID = innConstants.DefaultIDMinusOne;
+            this.referenceId = innConstants.DefaultIDMinusOne;
+            this.referenceTypeId = innConstants.DefaultIDMinusOne;
+            this.GiftCertificateNo = innConstants.DefaultIDMinusOne;
+            this.IssuedBy = innConstants.DefaultIDMinusOne;
+            this.UserAudited = innConstants.DefaultIDMinusOne;
+            this.GCID = innConstants.DefaultIDMinusOne;
         }
         public FolioClass Parent { get; set; }
         public Guid itemID;
@@ -81,23 +109,77 @@ namespace braviRel
         public int DerivedRateID { get; set; }
         public ArrayList subTransactions;
         public SummaryBase bSummary;
-        public SummaryBase TheAmountSummary { get; }
+
+        /// <summary>
+        /// The item's own summary: its amount with its sub-transactions.
+        /// </summary>
+        public SummaryBase TheAmountSummary
+        {
+            get
+            {
+                ArrayList thisItem = new ArrayList();
+                thisItem.Add(this);
+                this.bSummary.Summarize(thisItem, true);
+                return this.bSummary;
+            }
+        }
         public PaymentInfo PaymentInformation { get; set; }
+
+        /// <summary>
+        /// Sums the item with its sub-transactions into amount_aggregate, and the taxes among them
+        /// into amount_taxes_aggregate. Void sub-transactions (status 3 or 9) are left out.
+        /// </summary>
         public void Aggregate()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            this.amount_aggregate = this.amount;
+            this.amount_taxes_aggregate = 0;
+            foreach (FolioItem subItem in this.subTransactions)
+            {
+                if (subItem.transactionStatusID == 3 || subItem.transactionStatusID == 9)
+                {
+                    continue;
+                }
+                this.amount_aggregate = Utils.getRoundValue(this.amount_aggregate + subItem.amount);
+                if (subItem.ledgeraccounttypeid == LEDGER_TYPE_TAX)
+                {
+                    this.amount_taxes_aggregate = Utils.getRoundValue(this.amount_taxes_aggregate + subItem.amount);
+                }
+            }
         }
+
+        /// <summary>
+        /// The amount to show or count: aggregated over the sub-transactions, with or without
+        /// their taxes, or the item's own amount.
+        /// </summary>
         public double GetAmount(bool includeTaxes, bool aggregate, int folioEntityType, bool isQuote)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            if (aggregate)
+            {
+                this.Aggregate();
+                if (includeTaxes)
+                {
+                    return this.amount_aggregate;
+                }
+                return Utils.getRoundValue(this.amount_aggregate - this.amount_taxes_aggregate);
+            }
+            return this.amount;
         }
+
+        /// <summary>
+        /// A card payment: the item refers to a card payment (reference type 5), whose card data
+        /// the folio attaches.
+        /// </summary>
         public bool IsCardType()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return this.referenceTypeId == 5;
         }
+
+        /// <summary>
+        /// Posted: audited (closed by the night audit) or marked posted.
+        /// </summary>
         public bool IsItemPosted()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return this.IsFolioItemPosted || !string.IsNullOrEmpty(this.dateAudited);
         }
         public object Clone()
         {
@@ -127,9 +209,51 @@ namespace braviRel
         {
             throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
         }
+
+        /// <summary>
+        /// Adds one tax sub-transaction for each tax the property charges on the item's ledger
+        /// account: a percentage of the amount, or a flat amount. A tax-exempt item gets none.
+        /// </summary>
         public void AddTaxSubTransaction(double amount, DateTime dateEffective, bool flag, string s1, string s2, int folioEntityType, bool isTaxable, bool isQuote, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            this.isTaxable = isTaxable;
+            if (!isTaxable)
+            {
+                return;
+            }
+            int taxPropertyID = this.propertyID != innConstants.DefaultIDMinusOne ? this.propertyID : this.Parent.PropertyID;
+            TaxCalculation taxCalculation = new TaxCalculation(conn);
+            DataTable taxes = taxCalculation.GetTaxDetails(this.Parent.ClientID, taxPropertyID, this.ledgeraccountID, string.Empty, -1).Tables[0];
+            foreach (DataRow tax in taxes.Rows)
+            {
+                bool isPercentTax = Convert.ToBoolean(tax["isPercent"]);
+                double taxValue = Convert.ToDouble(tax["taxValue"]);
+
+                FolioItem taxItem = new FolioItem(false, this.Parent);
+                taxItem.itemID = this.itemID;
+                taxItem.transactionStatusID = this.transactionStatusID;
+                taxItem.dateEffective = dateEffective;
+                taxItem.ledgerAccountName = tax["ledgerAccountName"].ToString();
+                taxItem.ledgeraccountID = Convert.ToInt32(tax["ledgerAccountID"]);
+                taxItem.ledgeraccounttypeid = Convert.ToInt32(tax["ledgerAccountTypeID"]);
+                taxItem.Category = taxItem.ledgerAccountName;
+                taxItem.CategoryID = taxItem.ledgeraccountID;
+                taxItem.displayCaption = tax["ledgerAccountDescription"].ToString() != string.Empty ? tax["ledgerAccountDescription"].ToString() : taxItem.ledgerAccountName;
+                taxItem.roomID = this.roomID;
+                taxItem.roomNumber = this.roomNumber;
+                taxItem.propertyID = this.propertyID;
+                taxItem.propertyName = this.propertyName;
+                taxItem.reservationID = this.reservationID;
+                taxItem.isPercent = isPercentTax;
+                taxItem.taxItemValue = taxValue;
+                taxItem.isTaxable = true;
+                taxItem.amount = isPercentTax ? Utils.getRoundValue(amount * taxValue / 100) : Utils.getRoundValue(taxValue);
+                taxItem.isIgnore = isQuote;
+                taxItem.isIncludedInGrid = this.isIncludedInGrid;
+                taxItem.DateInsert = this.DateInsert;
+                taxItem.DirtyFlag = innConstants.DIRTY_FLAG_INSERT;
+                this.subTransactions.Add(taxItem);
+            }
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.SessionState;
+using Microsoft.ApplicationBlocks.Data;
 
 #endregion NameSpaces
 
@@ -18,53 +19,209 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// Table 0: the folio's master items in date order; table 1: their sub-transactions (by
+        /// the master's itemID); table 2: the card data of card payments.
+        /// </summary>
         public DataSet getLineItems(int folioID, int referenceID, bool isDueOrGuestLedger)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[3];
+            paramArray[0] = new SqlParameter("@folioID", SqlDbType.Int);
+            paramArray[0].Value = folioID;
+            paramArray[1] = new SqlParameter("@referenceID", SqlDbType.Int);
+            paramArray[1].Value = referenceID;
+            paramArray[2] = new SqlParameter("@isDueOrGuestLedger", SqlDbType.Bit);
+            paramArray[2].Value = isDueOrGuestLedger;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folio_line_items", paramArray);
         }
+        /// <summary>
+        /// Table 0: the folios of a reservation or an account (-1 for the other), the master
+        /// (isDefault = 1) first; table 1: their payment types by folioid.
+        /// </summary>
         public DataSet getFolios(int reservationID, int accountID)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[2];
+            paramArray[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            paramArray[0].Value = reservationID;
+            paramArray[1] = new SqlParameter("@accountID", SqlDbType.Int);
+            paramArray[1].Value = accountID;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folios", paramArray);
         }
+        /// <summary>
+        /// The account the folio belongs to, read inside the caller's transaction.
+        /// </summary>
         public string getFolioDetails(int folioID, SqlCommand cmd)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@folioID", SqlDbType.Int);
+            paramArray[0].Value = folioID;
+            return Convert.ToString(executeOnCommand("get_folio_account", paramArray, cmd));
         }
+        /// <summary>
+        /// The master folio of the reservation or account (-1 for the other), or -1.
+        /// </summary>
         public int getFolioIDForAccount(int reservationID, int accountID, SqlCommand cmd)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[2];
+            paramArray[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            paramArray[0].Value = reservationID;
+            paramArray[1] = new SqlParameter("@accountID", SqlDbType.Int);
+            paramArray[1].Value = accountID;
+            return Convert.ToInt32(executeOnCommand("get_master_folio_id", paramArray, cmd));
         }
+        /// <summary>
+        /// Mode 1 inserts the folio row and returns its id, or -1 when the reservation or account
+        /// already has a folio of this name; mode 2 updates the row and returns its id.
+        /// </summary>
         public int SaveFolioDetails(int folioID, int reservationID, int accountID, int folioStatusID, int mode, SqlCommand cmd, string roomID, FolioClass folio)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[21];
+            paramArray[0] = new SqlParameter("@folioID", SqlDbType.Int);
+            paramArray[0].Value = folioID;
+            paramArray[1] = new SqlParameter("@reservationID", SqlDbType.Int);
+            paramArray[1].Value = reservationID;
+            paramArray[2] = new SqlParameter("@accountID", SqlDbType.Int);
+            paramArray[2].Value = accountID;
+            paramArray[3] = new SqlParameter("@folioStatusID", SqlDbType.Int);
+            paramArray[3].Value = folioStatusID;
+            paramArray[4] = new SqlParameter("@mode", SqlDbType.Int);
+            paramArray[4].Value = mode;
+            paramArray[5] = new SqlParameter("@roomID", SqlDbType.VarChar, 20);
+            paramArray[5].Value = (object)roomID ?? DBNull.Value;
+            paramArray[6] = new SqlParameter("@folioName", SqlDbType.NVarChar, 100);
+            paramArray[6].Value = (object)folio.FolioName ?? DBNull.Value;
+            paramArray[7] = new SqlParameter("@folioDescription", SqlDbType.NVarChar, 200);
+            paramArray[7].Value = (object)folio.FolioDescription ?? DBNull.Value;
+            paramArray[8] = new SqlParameter("@folioTypeID", SqlDbType.Int);
+            paramArray[8].Value = folio.FolioType;
+            paramArray[9] = new SqlParameter("@isDefault", SqlDbType.Int);
+            paramArray[9].Value = folio.IsMasterFolio ? innConstants.MasterFolio : 0;
+            paramArray[10] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[10].Value = folio.PropertyID;
+            paramArray[11] = new SqlParameter("@transAccountRefID", SqlDbType.Int);
+            paramArray[11].Value = folio.TransAccountRefID;
+            paramArray[12] = new SqlParameter("@creditLimit", SqlDbType.Money);
+            paramArray[12].Value = folio.CreditLimit;
+            paramArray[13] = new SqlParameter("@accessLevel", SqlDbType.Int);
+            paramArray[13].Value = folio.AccessTelephoneLevel;
+            paramArray[14] = new SqlParameter("@movieRestrictions", SqlDbType.Int);
+            paramArray[14].Value = folio.MovieRestrictions;
+            paramArray[15] = new SqlParameter("@posPosting", SqlDbType.Bit);
+            paramArray[15].Value = folio.POSPosting;
+            paramArray[16] = new SqlParameter("@chargeRoutingOption", SqlDbType.VarChar, 20);
+            paramArray[16].Value = (object)folio.ChargeRoutingOption ?? DBNull.Value;
+            paramArray[17] = new SqlParameter("@paymentTypeID", SqlDbType.Int);
+            // The billing type is held as text; an empty one is stored as none.
+            paramArray[17].Value = Utils.IsStringEmptyOrNull(folio.BillingTypeID) ? (object)DBNull.Value : Convert.ToInt32(folio.BillingTypeID);
+            paramArray[18] = new SqlParameter("@paymentTypeName", SqlDbType.NVarChar, 100);
+            paramArray[18].Value = Utils.IsStringEmptyOrNull(folio.BillingTypeName) ? (object)DBNull.Value : folio.BillingTypeName;
+            paramArray[19] = new SqlParameter("@paymentReferenceID", SqlDbType.VarChar, 50);
+            paramArray[19].Value = Utils.IsStringEmptyOrNull(folio.PaymentReferenceID) ? (object)DBNull.Value : folio.PaymentReferenceID;
+            paramArray[20] = new SqlParameter("@userUpdate", SqlDbType.Int);
+            paramArray[20].Value = SessionData.UserID;
+            return Convert.ToInt32(executeOnCommand("save_folio_details", paramArray, cmd));
         }
+        /// <summary>
+        /// The ledger accounts (folio categories) of the client at the property; -1 leaves a filter
+        /// out. System accounts are listed only when named in systemLedgerAccount.
+        /// </summary>
         public DataSet GetFolioCategories(int clientID, int propertyID, int ledgerAccountID, string systemLedgerAccount, int ledgerAccountTypeID)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[5];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            paramArray[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[1].Value = propertyID;
+            paramArray[2] = new SqlParameter("@ledgerAccountID", SqlDbType.Int);
+            paramArray[2].Value = ledgerAccountID;
+            paramArray[3] = new SqlParameter("@systemLedgerAccount", SqlDbType.NVarChar, 100);
+            paramArray[3].Value = (object)systemLedgerAccount ?? DBNull.Value;
+            paramArray[4] = new SqlParameter("@ledgerAccountTypeID", SqlDbType.Int);
+            paramArray[4].Value = ledgerAccountTypeID;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folio_categories", paramArray);
         }
+        /// <summary>
+        /// The property's rates (room charge) or taxes (ledger type 4), as RateTaxID and
+        /// RateTaxName.
+        /// </summary>
         public DataTable GetFolioRatesTaxes(int propertyID, int ledgerType)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[2];
+            paramArray[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[0].Value = propertyID;
+            paramArray[1] = new SqlParameter("@ledgerType", SqlDbType.Int);
+            paramArray[1].Value = ledgerType;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folio_rates_taxes", paramArray).Tables[0];
         }
+        /// <summary>
+        /// The client's "Reservation" ledger account, or -1.
+        /// </summary>
         public int GetReservationCategory(int clientID)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_reservation_category", paramArray));
         }
         public DataSet getItemStatusTypesDS()
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_item_status_types");
         }
+        /// <summary>
+        /// Fills the list with the properties the user may post to (text propertyName, value
+        /// propertyID).
+        /// </summary>
         public void FillFolioProperties(DropDownList list, int clientID, int townID, int userID)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[3];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            paramArray[1] = new SqlParameter("@townID", SqlDbType.Int);
+            paramArray[1].Value = townID;
+            paramArray[2] = new SqlParameter("@userID", SqlDbType.Int);
+            paramArray[2].Value = userID;
+            list.DataSource = SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folio_properties", paramArray).Tables[0];
+            list.DataTextField = "propertyName";
+            list.DataValueField = "propertyID";
+            list.DataBind();
         }
         public DataSet getRateDetails(string rateID)
         {
             throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
         }
+        /// <summary>
+        /// The rates a folio item can be posted at (rateID, rateDisplayName).
+        /// </summary>
         public DataTable getRates(int adults, int persons, DateTime arriveDate, DateTime departDate, int sourceID, int townID, int clientID, int propertyID, int roomClassID, int roomID, string folioItemDate, int ratePlanID, string promoCode)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[13];
+            paramArray[0] = new SqlParameter("@adults", SqlDbType.Int);
+            paramArray[0].Value = adults;
+            paramArray[1] = new SqlParameter("@persons", SqlDbType.Int);
+            paramArray[1].Value = persons;
+            paramArray[2] = new SqlParameter("@dateArrived", SqlDbType.DateTime);
+            paramArray[2].Value = arriveDate;
+            paramArray[3] = new SqlParameter("@dateDeparted", SqlDbType.DateTime);
+            paramArray[3].Value = departDate;
+            paramArray[4] = new SqlParameter("@sourceID", SqlDbType.Int);
+            paramArray[4].Value = sourceID;
+            paramArray[5] = new SqlParameter("@townID", SqlDbType.Int);
+            paramArray[5].Value = townID;
+            paramArray[6] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[6].Value = clientID;
+            paramArray[7] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[7].Value = propertyID;
+            paramArray[8] = new SqlParameter("@roomClassID", SqlDbType.Int);
+            paramArray[8].Value = roomClassID;
+            paramArray[9] = new SqlParameter("@roomID", SqlDbType.Int);
+            paramArray[9].Value = roomID;
+            paramArray[10] = new SqlParameter("@FolioItemDate", SqlDbType.DateTime);
+            paramArray[10].Value = Utils.IsStringEmptyOrNull(folioItemDate) ? (object)DBNull.Value : Convert.ToDateTime(folioItemDate);
+            paramArray[11] = new SqlParameter("@ratePlanID", SqlDbType.Int);
+            paramArray[11].Value = ratePlanID;
+            paramArray[12] = new SqlParameter("@ratePromoCode", SqlDbType.NVarChar, 50);
+            paramArray[12].Value = Utils.IsStringEmptyOrNull(promoCode) ? (object)DBNull.Value : promoCode;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folio_rates", paramArray).Tables[0];
         }
         public DataSet getInventoryRates(int adults, int persons, DateTime startDate, DateTime endDate, int sourceID, int townID, int clientID, int propertyID, int roomClassID, int roomID, string folioItemDate, int ratePlanID, string promoCode)
         {
@@ -86,9 +243,155 @@ namespace braviRel
         {
             throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
         }
+        /// <summary>
+        /// Copies the room block's template items for the reservation's room and stay into the
+        /// reservation's master folio, inside the caller's transaction.
+        /// </summary>
         public void SynchronizeTemplateItemsForAdvancedGroups(int clientID, int propertyID, int blockID, int assignedRoomID, int unAssignedRoomID, int reservationID, DateTime startDate, DateTime endDate, int userID, bool isTaxExempt, SqlCommand cmd)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[10];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            paramArray[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[1].Value = propertyID;
+            paramArray[2] = new SqlParameter("@blockID", SqlDbType.Int);
+            paramArray[2].Value = blockID;
+            paramArray[3] = new SqlParameter("@assignedRoomID", SqlDbType.Int);
+            paramArray[3].Value = assignedRoomID;
+            paramArray[4] = new SqlParameter("@unAssignedRoomID", SqlDbType.Int);
+            paramArray[4].Value = unAssignedRoomID;
+            paramArray[5] = new SqlParameter("@reservationID", SqlDbType.Int);
+            paramArray[5].Value = reservationID;
+            paramArray[6] = new SqlParameter("@startDate", SqlDbType.DateTime);
+            paramArray[6].Value = startDate;
+            paramArray[7] = new SqlParameter("@endDate", SqlDbType.DateTime);
+            paramArray[7].Value = endDate;
+            paramArray[8] = new SqlParameter("@userID", SqlDbType.Int);
+            paramArray[8].Value = userID;
+            paramArray[9] = new SqlParameter("@isTaxExempt", SqlDbType.Bit);
+            paramArray[9].Value = isTaxExempt;
+            executeOnCommand("synchronize_template_items_for_advanced_groups", paramArray, cmd);
+        }
+
+        /// <summary>
+        /// Inserts (transactionID -1) or updates one folio item inside the caller's transaction and
+        /// returns its transactionID. A new master item gets its itemID from the database.
+        /// </summary>
+        public int SaveFolioItem(FolioItem item, int folioID, int userID, SqlCommand cmd)
+        {
+            SqlParameter[] paramArray = new SqlParameter[39];
+            paramArray[0] = new SqlParameter("@transactionID", SqlDbType.Int);
+            paramArray[0].Value = item.transactionID;
+            paramArray[1] = new SqlParameter("@itemID", SqlDbType.UniqueIdentifier);
+            paramArray[1].Value = item.itemID;
+            paramArray[2] = new SqlParameter("@folioID", SqlDbType.Int);
+            paramArray[2].Value = folioID;
+            paramArray[3] = new SqlParameter("@isMaster", SqlDbType.Bit);
+            paramArray[3].Value = item.masterItem;
+            paramArray[4] = new SqlParameter("@parentItemID", SqlDbType.UniqueIdentifier);
+            paramArray[4].Value = guidOrNull(item.parentItemID);
+            paramArray[5] = new SqlParameter("@ParentPaymentItemID", SqlDbType.UniqueIdentifier);
+            paramArray[5].Value = guidOrNull(item.ParentPaymentItemID);
+            paramArray[6] = new SqlParameter("@templateItemID", SqlDbType.UniqueIdentifier);
+            paramArray[6].Value = guidOrNull(item.TemplateItemID);
+            paramArray[7] = new SqlParameter("@dateEffective", SqlDbType.DateTime);
+            paramArray[7].Value = item.dateEffective;
+            paramArray[8] = new SqlParameter("@ledgerAccountID", SqlDbType.Int);
+            paramArray[8].Value = item.ledgeraccountID;
+            paramArray[9] = new SqlParameter("@ledgerAccountName", SqlDbType.NVarChar, 100);
+            paramArray[9].Value = (object)item.ledgerAccountName ?? DBNull.Value;
+            paramArray[10] = new SqlParameter("@ledgerAccountTypeID", SqlDbType.Int);
+            paramArray[10].Value = item.ledgeraccounttypeid;
+            paramArray[11] = new SqlParameter("@displayCaption", SqlDbType.NVarChar, 200);
+            paramArray[11].Value = (object)item.displayCaption ?? DBNull.Value;
+            paramArray[12] = new SqlParameter("@roomID", SqlDbType.Int);
+            paramArray[12].Value = item.roomID == innConstants.DefaultIDMinusOne ? (object)DBNull.Value : item.roomID;
+            paramArray[13] = new SqlParameter("@roomNumber", SqlDbType.NVarChar, 20);
+            paramArray[13].Value = (object)item.roomNumber ?? DBNull.Value;
+            paramArray[14] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[14].Value = item.propertyID == innConstants.DefaultIDMinusOne ? (object)DBNull.Value : item.propertyID;
+            paramArray[15] = new SqlParameter("@reservationID", SqlDbType.Int);
+            paramArray[15].Value = item.reservationID == innConstants.DefaultIDMinusOne ? (object)DBNull.Value : item.reservationID;
+            paramArray[16] = new SqlParameter("@itemDetail", SqlDbType.NVarChar, 200);
+            paramArray[16].Value = (object)item.itemDetail ?? DBNull.Value;
+            paramArray[17] = new SqlParameter("@note", SqlDbType.NVarChar, 500);
+            paramArray[17].Value = (object)item.note ?? DBNull.Value;
+            paramArray[18] = new SqlParameter("@referenceId", SqlDbType.Int);
+            paramArray[18].Value = item.referenceId == innConstants.DefaultIDMinusOne ? (object)DBNull.Value : item.referenceId;
+            paramArray[19] = new SqlParameter("@referenceTypeId", SqlDbType.Int);
+            paramArray[19].Value = item.referenceTypeId == innConstants.DefaultIDMinusOne ? (object)DBNull.Value : item.referenceTypeId;
+            paramArray[20] = new SqlParameter("@amount", SqlDbType.Money);
+            paramArray[20].Value = item.amount;
+            paramArray[21] = new SqlParameter("@transactionStatusID", SqlDbType.Int);
+            paramArray[21].Value = item.transactionStatusID;
+            paramArray[22] = new SqlParameter("@isTaxable", SqlDbType.Bit);
+            paramArray[22].Value = item.isTaxable;
+            paramArray[23] = new SqlParameter("@isIgnore", SqlDbType.Bit);
+            paramArray[23].Value = item.isIgnore;
+            paramArray[24] = new SqlParameter("@isPercent", SqlDbType.Bit);
+            paramArray[24].Value = item.isPercent;
+            paramArray[25] = new SqlParameter("@taxItemValue", SqlDbType.Money);
+            paramArray[25].Value = item.taxItemValue;
+            paramArray[26] = new SqlParameter("@giftCertificateNo", SqlDbType.Int);
+            paramArray[26].Value = item.GiftCertificateNo <= 0 ? (object)DBNull.Value : item.GiftCertificateNo;
+            paramArray[27] = new SqlParameter("@issuedBy", SqlDbType.Int);
+            paramArray[27].Value = item.IssuedBy <= 0 ? (object)DBNull.Value : item.IssuedBy;
+            paramArray[28] = new SqlParameter("@issuedTo", SqlDbType.NVarChar, 100);
+            paramArray[28].Value = Utils.IsStringEmptyOrNull(item.IssuedTo) ? (object)DBNull.Value : item.IssuedTo;
+            paramArray[29] = new SqlParameter("@packageQuantity", SqlDbType.Int);
+            paramArray[29].Value = item.ItemQuantity;
+            paramArray[30] = new SqlParameter("@isVAT", SqlDbType.Bit);
+            paramArray[30].Value = item.isVAT;
+            paramArray[31] = new SqlParameter("@derivedRateID", SqlDbType.Int);
+            paramArray[31].Value = item.DerivedRateID;
+            paramArray[32] = new SqlParameter("@DoNotRoute", SqlDbType.Bit);
+            paramArray[32].Value = item.DoNotRoute;
+            paramArray[33] = new SqlParameter("@dueDate", SqlDbType.DateTime);
+            paramArray[33].Value = item.DueDate == DateTime.MinValue ? (object)DBNull.Value : item.DueDate;
+            paramArray[34] = new SqlParameter("@dateAudited", SqlDbType.DateTime);
+            paramArray[34].Value = dateOrNull(item.dateAudited);
+            paramArray[35] = new SqlParameter("@userAudited", SqlDbType.Int);
+            paramArray[35].Value = item.UserAudited == innConstants.DefaultIDMinusOne ? (object)DBNull.Value : item.UserAudited;
+            paramArray[36] = new SqlParameter("@dateStatement", SqlDbType.DateTime);
+            paramArray[36].Value = dateOrNull(item.dateStatement);
+            paramArray[37] = new SqlParameter("@dateCommission", SqlDbType.DateTime);
+            paramArray[37].Value = dateOrNull(item.dateCommission);
+            paramArray[38] = new SqlParameter("@userID", SqlDbType.Int);
+            paramArray[38].Value = userID;
+            return Convert.ToInt32(executeOnCommand("save_folio_item", paramArray, cmd));
+        }
+
+        /// <summary>
+        /// The itemID the database gave the transaction, read inside the caller's transaction.
+        /// </summary>
+        public Guid getFolioItemID(int transactionID, SqlCommand cmd)
+        {
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@transactionID", SqlDbType.Int);
+            paramArray[0].Value = transactionID;
+            return new Guid(Convert.ToString(executeOnCommand("get_folio_item_id", paramArray, cmd)));
+        }
+
+        /// <summary>
+        /// Runs a procedure on the caller's command (its connection and transaction) and returns
+        /// the first column of its first row.
+        /// </summary>
+        private object executeOnCommand(string procedureName, SqlParameter[] paramArray, SqlCommand cmd)
+        {
+            cmd.CommandText = procedureName;
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(paramArray, cmd);
+            return cmd.ExecuteScalar();
+        }
+
+        private static object guidOrNull(Guid value)
+        {
+            return value == innConstants.DefaultGuid ? (object)DBNull.Value : value;
+        }
+
+        private static object dateOrNull(string value)
+        {
+            return Utils.IsStringEmptyOrNull(value) ? (object)DBNull.Value : Convert.ToDateTime(value);
         }
     }
 }

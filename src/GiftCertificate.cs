@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.SessionState;
+using Microsoft.ApplicationBlocks.Data;
 
 #endregion NameSpaces
 
@@ -18,13 +19,23 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// Whether the gift filter shows the item: its gift certificate number is a key of the
+        /// filter (as a number or as text).
+        /// </summary>
         public bool CheckFolioItemAddedToGridorNot(FolioItem item, Hashtable giftDetails)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            return giftDetails.ContainsKey(item.GiftCertificateNo) || giftDetails.ContainsKey(item.GiftCertificateNo.ToString());
         }
+        /// <summary>
+        /// The next gift certificate number of the client: one above the highest issued.
+        /// </summary>
         public int getNewGiftCertificateNumber(int clientID)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_new_gift_certificate_number", paramArray));
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.SessionState;
+using Microsoft.ApplicationBlocks.Data;
 
 #endregion NameSpaces
 
@@ -18,9 +19,24 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// The property's taxes on a ledger account (all its taxes for -1): the tax's ledger
+        /// account, taxValue and isPercent.
+        /// </summary>
         public DataSet GetTaxDetails(int clientID, int propertyID, int ledgerAccountID, string systemLedgerAccount, int ledgerAccountTypeID)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[5];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            paramArray[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[1].Value = propertyID;
+            paramArray[2] = new SqlParameter("@ledgerAccountID", SqlDbType.Int);
+            paramArray[2].Value = ledgerAccountID;
+            paramArray[3] = new SqlParameter("@systemLedgerAccount", SqlDbType.NVarChar, 100);
+            paramArray[3].Value = (object)systemLedgerAccount ?? DBNull.Value;
+            paramArray[4] = new SqlParameter("@ledgerAccountTypeID", SqlDbType.Int);
+            paramArray[4].Value = ledgerAccountTypeID;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_tax_details", paramArray);
         }
         public DataSet getLedgerAccountByProperty(int propertyID, string ledgerAccountName)
         {

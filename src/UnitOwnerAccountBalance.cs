@@ -12,6 +12,9 @@ using System.Web.SessionState;
 
 namespace braviRel
 {
+    /// <summary>
+    /// The balance of a company or individual (unit owner) account folio.
+    /// </summary>
     public class UnitOwnerAccountBalance : SummaryBase
     {
     }

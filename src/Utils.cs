@@ -33,9 +33,15 @@ namespace braviRel
         {
             return Convert.IsDBNull(value) || value == null ? (object)0 : value;
         }
+        /// <summary>
+        /// The property (column 0) and its commission lock date (column 1).
+        /// </summary>
         public static DataSet getInitialLockDate(int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[0].Value = propertyID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_initial_lock_date", paramArray);
         }
         public static DataSet GetPropertyDetails(int propertyID, SqlConnection conn)
         {

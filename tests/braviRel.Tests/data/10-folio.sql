@@ -1,0 +1,48 @@
+-- Folio tests (FolioTests.cs): client 90, properties 901/902, ledger accounts 90xx, taxes, rates
+-- 95xx, folios of reservation 9101, account 9201 and room block 9202. Reservations 9301-9399 start
+-- with no folio.
+
+INSERT INTO properties (propertyID, clientID, townID, propertyName, initialLockDate) VALUES
+    (901, 90, 5, 'Harbour House', NULL),
+    (902, 90, 5, 'Hill Lodge', '2026-03-10');
+
+INSERT INTO ledger_accounts (ledgerAccountID, clientID, propertyID, ledgerAccountName, ledgerAccountDescription, ledgerAccountTypeID, isSystem) VALUES
+    (9001, 90, NULL, 'Room Charge', '', 2, 1),
+    (9002, 90, NULL, 'Minibar', 'Minibar', 1, 0),
+    (9003, 90, NULL, 'Cash', '', 3, 0),
+    (9004, 90, NULL, 'Room Tax', 'Room Tax', 4, 0),
+    (9005, 90, NULL, 'Sales Tax', 'Sales Tax', 4, 0),
+    (9006, 90, NULL, 'Gift Certificate', 'Gift Certificate', 12, 0),
+    (9007, 90, NULL, 'Unit Expense', 'Unit Expense', 6, 0),
+    (9008, 90, NULL, 'TA Commission', 'TA Commission', 8, 0),
+    (9009, 90, 902, 'Spa', '', 1, 0);
+
+INSERT INTO taxes (propertyID, taxLedgerAccountID, chargeLedgerAccountID, taxValue, isPercent) VALUES
+    (901, 9004, 9001, 10, 1),
+    (901, 9005, 9002, 5, 1);
+
+INSERT INTO rates (rateID, propertyID, roomClassID, ratePlanID, rateDisplayName) VALUES
+    (9501, 901, 11, 1, 'Rack Rate'),
+    (9502, 901, 12, 1, 'Suite Rate');
+
+INSERT INTO folios (folioID, reservationID, accountID, folioName, folioDescription, folioTypeID, folioStatusID, isDefault,
+                    propertyID, roomID, transAccountRefID, paymentTypeID, paymentTypeName) VALUES
+    (91001, 9101, NULL, 'Master', 'Master Folio', 1, 1, 1, 901, NULL, NULL, 2, 'Credit Card'),
+    (91002, 9101, NULL, 'Extras', 'Extras', 1, 1, 0, 901, NULL, 9201, NULL, NULL),
+    (92001, NULL, 9201, 'Account-Master', 'Account-Master', 2, 1, 1, 901, NULL, NULL, NULL, NULL),
+    (92101, NULL, 9202, 'Room Block', 'Room 102', 2, 1, 0, 901, 102, NULL, NULL, NULL);
+
+INSERT INTO folio_items (transactionID, itemID, folioID, isMaster, parentItemID, dateEffective, ledgerAccountID, ledgerAccountName,
+                         ledgerAccountTypeID, displayCaption, roomID, roomNumber, propertyID, reservationID, referenceId,
+                         referenceTypeId, amount, transactionStatusID, isTaxable, giftCertificateNo, dateInsert) VALUES
+    (910001, 'a0000000-0000-0000-0000-000000000001', 91001, 1, NULL, '2026-03-01', 9001, 'Room Charge', 2, 'Rack Rate', 101, '101', 901, 9101, 9501, 2, 100, 2, 1, NULL, '2026-03-01'),
+    (910002, 'a0000000-0000-0000-0000-000000000001', 91001, 0, NULL, '2026-03-01', 9004, 'Room Tax', 4, 'Room Tax', 101, '101', 901, 9101, NULL, NULL, 10, 2, 1, NULL, '2026-03-01'),
+    (910003, 'a0000000-0000-0000-0000-000000000002', 91001, 1, NULL, '2026-03-02', 9002, 'Minibar', 1, 'Minibar', 101, '101', 901, 9101, NULL, NULL, 20, 1, 0, NULL, '2026-03-02'),
+    (910004, 'a0000000-0000-0000-0000-000000000003', 91001, 1, NULL, '2026-03-02', 9002, 'Minibar', 1, 'Minibar', 101, '101', 901, 9101, NULL, NULL, 15, 3, 0, NULL, '2026-03-02'),
+    (910005, 'a0000000-0000-0000-0000-000000000004', 91001, 1, NULL, '2026-03-03', 9003, 'Cash', 3, 'Cash', 101, '101', 901, 9101, NULL, NULL, -50, 2, 0, NULL, '2026-03-03'),
+    (910006, 'a0000000-0000-0000-0000-000000000005', 91001, 1, 'a0000000-0000-0000-0000-000000000002', '2026-03-04', 9002, 'Minibar', 1, 'Minibar', 101, '101', 901, 9101, NULL, NULL, 5, 2, 0, NULL, '2026-03-04'),
+    (910007, 'a0000000-0000-0000-0000-000000000006', 91002, 1, NULL, '2026-03-02', 9002, 'Minibar', 1, 'Minibar', 101, '101', 901, 9101, NULL, NULL, 30, 2, 0, NULL, '2026-03-02'),
+    (920001, 'b0000000-0000-0000-0000-000000000001', 92001, 1, NULL, '2026-02-10', 9006, 'Gift Certificate', 12, 'Gift Certificate#41', NULL, NULL, 901, NULL, NULL, NULL, 40, 2, 0, 41, '2026-02-10'),
+    (920002, 'b0000000-0000-0000-0000-000000000002', 92001, 1, NULL, '2026-02-20', 9003, 'Cash', 3, 'Cash', NULL, NULL, 901, NULL, NULL, NULL, -25, 2, 0, NULL, '2026-02-20'),
+    (920003, 'b0000000-0000-0000-0000-000000000003', 92001, 1, NULL, '2026-03-05', 9002, 'Minibar', 1, 'Minibar', NULL, NULL, 901, NULL, NULL, NULL, 12, 2, 0, NULL, '2026-03-05'),
+    (921001, 'c0000000-0000-0000-0000-000000000001', 92101, 1, NULL, '2026-03-07', 9002, 'Minibar', 1, 'Welcome basket', 102, '102', 901, NULL, NULL, NULL, 9, 2, 0, NULL, '2026-03-01');
