@@ -9,11 +9,241 @@ DELIMITER //
 
 -- ==== Travel-agent and unit-owner items =========================================================
 
+-- The users whose ids the items record as userUpdate.
+CREATE TABLE users (
+    userID INT NOT NULL PRIMARY KEY,
+    loginID VARCHAR(50) NOT NULL
+)//
+
+CREATE TABLE travelAgentItemType (
+    travelAgentItemTypeID INT NOT NULL PRIMARY KEY,
+    travelAgentItemTypeName VARCHAR(50) NOT NULL
+)//
+INSERT INTO travelAgentItemType VALUES (1, 'Extra'), (2, 'Tax')//
+
+CREATE TABLE travelAgentItem (
+    travelAgentItemID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    propertyID INT NOT NULL,
+    travelAgentItemName VARCHAR(100) NOT NULL,
+    travelAgentItemDescription VARCHAR(500) NULL,
+    travelAgentItemDisplayName VARCHAR(100) NULL,
+    travelAgentItemValue DECIMAL(19,4) NOT NULL DEFAULT 0,
+    category INT NOT NULL DEFAULT 0,
+    travelAgentItemType INT NOT NULL DEFAULT 0,
+    groupIndividualItems TINYINT(1) NULL,
+    active INT NOT NULL DEFAULT 1,
+    isPercent INT NOT NULL DEFAULT 0,
+    userUpdate INT NOT NULL DEFAULT 0,
+    dateUpdate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+CREATE TABLE travelAgentItemLedgerAccount (
+    travelAgentItemID INT NOT NULL,
+    propertyID INT NOT NULL,
+    ledgerAccountID INT NOT NULL
+)//
+
+
+CREATE PROCEDURE get_TravelAgentItemTypes()
+BEGIN
+    SELECT travelAgentItemTypeID, travelAgentItemTypeName FROM travelAgentItemType ORDER BY travelAgentItemTypeID;
+END//
+
+-- status and type -1 list every item of the property.
+CREATE PROCEDURE get_travelAgentItem_list(IN propertyID INT, IN status INT, IN type INT)
+BEGIN
+    SELECT i.travelAgentItemID, i.propertyID, i.travelAgentItemName, i.travelAgentItemDescription, i.travelAgentItemDisplayName,
+           i.travelAgentItemValue, i.category, i.travelAgentItemType, t.travelAgentItemTypeName, i.active, i.isPercent
+    FROM travelAgentItem i LEFT JOIN travelAgentItemType t ON t.travelAgentItemTypeID = i.travelAgentItemType
+    WHERE i.propertyID = propertyID
+      AND (status IS NULL OR status = -1 OR i.active = status)
+      AND (type IS NULL OR type = -1 OR i.travelAgentItemType = type)
+    ORDER BY i.travelAgentItemName;
+END//
+
+-- Two result sets: the item, then its ledger accounts.
+CREATE PROCEDURE get_travelAgentItem_detail(IN travelAgentItemID INT)
+BEGIN
+    SELECT i.propertyID, i.travelAgentItemName, i.travelAgentItemDescription, i.travelAgentItemDisplayName, i.travelAgentItemValue,
+           i.category, i.travelAgentItemType, i.groupIndividualItems, i.active, i.isPercent,
+           i.userUpdate, u.loginID, i.dateUpdate
+    FROM travelAgentItem i LEFT JOIN users u ON u.userID = i.userUpdate
+    WHERE i.travelAgentItemID = travelAgentItemID;
+    SELECT l.ledgerAccountID, a.ledgerAccountName
+    FROM travelAgentItemLedgerAccount l JOIN ledgerAccount a ON a.ledgerAccountID = l.ledgerAccountID
+    WHERE l.travelAgentItemID = travelAgentItemID
+    ORDER BY a.ledgerAccountName;
+END//
+
+-- Inserts the item when its ID is -1, else updates it and drops its ledger links (the caller sends
+-- the whole list again). Returns the item's ID.
+CREATE PROCEDURE save_travelAgentItem(IN travelAgentItemID INT, IN propertyID INT, IN travelAgentItemName VARCHAR(100),
+    IN travelAgentItemDescription VARCHAR(500), IN travelAgentItemDisplayName VARCHAR(100), IN travelAgentItemValue DECIMAL(19,4),
+    IN category INT, IN travelAgentItemType INT, IN groupIndividualItems TINYINT(1), IN active INT, IN userUpdate INT,
+    IN isPercent INT)
+BEGIN
+    DECLARE itemID INT DEFAULT travelAgentItemID;
+    IF itemID IS NULL OR itemID = -1 THEN
+        INSERT INTO travelAgentItem (propertyID, travelAgentItemName, travelAgentItemDescription, travelAgentItemDisplayName, travelAgentItemValue,
+            category, travelAgentItemType, groupIndividualItems, active, isPercent, userUpdate, dateUpdate)
+        VALUES (propertyID, travelAgentItemName, travelAgentItemDescription, travelAgentItemDisplayName, travelAgentItemValue,
+            category, travelAgentItemType, groupIndividualItems, active, isPercent, userUpdate, NOW());
+        SET itemID = LAST_INSERT_ID();
+    ELSE
+        UPDATE travelAgentItem i SET i.propertyID = propertyID, i.travelAgentItemName = travelAgentItemName,
+            i.travelAgentItemDescription = travelAgentItemDescription, i.travelAgentItemDisplayName = travelAgentItemDisplayName,
+            i.travelAgentItemValue = travelAgentItemValue, i.category = category, i.travelAgentItemType = travelAgentItemType,
+            i.groupIndividualItems = groupIndividualItems, i.active = active, i.isPercent = isPercent,
+            i.userUpdate = userUpdate, i.dateUpdate = NOW()
+        WHERE i.travelAgentItemID = itemID;
+        DELETE FROM travelAgentItemLedgerAccount WHERE travelAgentItemLedgerAccount.travelAgentItemID = itemID;
+    END IF;
+    SELECT itemID AS travelAgentItemID;
+END//
+
+CREATE PROCEDURE save_travelAgent_ledgerAccounts(IN propertyID INT, IN travelAgentItemID INT, IN ledgeraccountID INT)
+BEGIN
+    INSERT INTO travelAgentItemLedgerAccount (travelAgentItemID, propertyID, ledgerAccountID)
+    VALUES (travelAgentItemID, propertyID, ledgeraccountID);
+    SELECT travelAgentItemID;
+END//
+
+-- The ledger accounts an item of the given type can post to: those of the property (or of every
+-- property of the client when propertyID is -1) whose ledger account type is the item type.
+CREATE PROCEDURE get_travelAgentType_ledgerAccounts(IN clientID INT, IN propertyID INT, IN type INT)
+BEGIN
+    SELECT a.ledgerAccountID, a.ledgerAccountName
+    FROM ledgerAccount a
+    WHERE (a.propertyID = propertyID OR (propertyID = -1 AND a.clientID = clientID))
+      AND a.ledgerAccountTypeID = type
+    ORDER BY a.ledgerAccountName;
+END//
+
+CREATE PROCEDURE delete_travelAgentItem(IN travelAgentItemID INT)
+BEGIN
+    DELETE FROM travelAgentItemLedgerAccount WHERE travelAgentItemLedgerAccount.travelAgentItemID = travelAgentItemID;
+    DELETE FROM travelAgentItem WHERE travelAgentItem.travelAgentItemID = travelAgentItemID;
+END//
+
+CREATE TABLE unitOwnerItemType (
+    unitOwnerItemTypeID INT NOT NULL PRIMARY KEY,
+    unitOwnerItemTypeName VARCHAR(50) NOT NULL
+)//
+INSERT INTO unitOwnerItemType VALUES (1, 'Expense'), (2, 'Revenue')//
+
+CREATE TABLE unitOwnerItem (
+    unitOwnerItemID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    propertyID INT NOT NULL,
+    unitOwnerItemName VARCHAR(100) NOT NULL,
+    unitOwnerItemDescription VARCHAR(500) NULL,
+    unitOwnerItemDisplayName VARCHAR(100) NULL,
+    unitOwnerItemValue DECIMAL(19,4) NOT NULL DEFAULT 0,
+    category INT NOT NULL DEFAULT 0,
+    unitOwnerItemType INT NOT NULL DEFAULT 0,
+    groupIndividualItems TINYINT(1) NULL,
+    active INT NOT NULL DEFAULT 1,
+    netOfExpenses TINYINT(1) NULL,
+    netExpRank INT NULL,
+    includeOtherNetExpenses TINYINT(1) NULL,
+    isPercent INT NOT NULL DEFAULT 0,
+    userUpdate INT NOT NULL DEFAULT 0,
+    dateUpdate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+)//
+
+CREATE TABLE unitOwnerItemLedgerAccount (
+    unitOwnerItemID INT NOT NULL,
+    propertyID INT NOT NULL,
+    ledgerAccountID INT NOT NULL
+)//
+
+
+CREATE PROCEDURE get_unitOwnerItemTypes()
+BEGIN
+    SELECT unitOwnerItemTypeID, unitOwnerItemTypeName FROM unitOwnerItemType ORDER BY unitOwnerItemTypeID;
+END//
+
+-- status and type -1 list every item of the property.
+CREATE PROCEDURE get_unitOwnerItem_list(IN propertyID INT, IN status INT, IN type INT)
+BEGIN
+    SELECT i.unitOwnerItemID, i.propertyID, i.unitOwnerItemName, i.unitOwnerItemDescription, i.unitOwnerItemDisplayName,
+           i.unitOwnerItemValue, i.category, i.unitOwnerItemType, t.unitOwnerItemTypeName, i.active, i.isPercent
+    FROM unitOwnerItem i LEFT JOIN unitOwnerItemType t ON t.unitOwnerItemTypeID = i.unitOwnerItemType
+    WHERE i.propertyID = propertyID
+      AND (status IS NULL OR status = -1 OR i.active = status)
+      AND (type IS NULL OR type = -1 OR i.unitOwnerItemType = type)
+    ORDER BY i.unitOwnerItemName;
+END//
+
+-- Two result sets: the item, then its ledger accounts.
+CREATE PROCEDURE get_unitOwnerItem_detail(IN unitOwnerItemID INT)
+BEGIN
+    SELECT i.propertyID, i.unitOwnerItemName, i.unitOwnerItemDescription, i.unitOwnerItemDisplayName, i.unitOwnerItemValue,
+           i.category, i.unitOwnerItemType, i.groupIndividualItems, i.active, i.netOfExpenses, i.netExpRank, i.includeOtherNetExpenses, i.isPercent,
+           i.userUpdate, u.loginID, i.dateUpdate
+    FROM unitOwnerItem i LEFT JOIN users u ON u.userID = i.userUpdate
+    WHERE i.unitOwnerItemID = unitOwnerItemID;
+    SELECT l.ledgerAccountID, a.ledgerAccountName
+    FROM unitOwnerItemLedgerAccount l JOIN ledgerAccount a ON a.ledgerAccountID = l.ledgerAccountID
+    WHERE l.unitOwnerItemID = unitOwnerItemID
+    ORDER BY a.ledgerAccountName;
+END//
+
+-- Inserts the item when its ID is -1, else updates it and drops its ledger links (the caller sends
+-- the whole list again). Returns the item's ID.
+CREATE PROCEDURE save_unitOwnerItem(IN unitOwnerItemID INT, IN propertyID INT, IN unitOwnerItemName VARCHAR(100),
+    IN unitOwnerItemDescription VARCHAR(500), IN unitOwnerItemDisplayName VARCHAR(100), IN unitOwnerItemValue DECIMAL(19,4),
+    IN category INT, IN unitOwnerItemType INT, IN groupIndividualItems TINYINT(1), IN active INT, IN userUpdate INT,
+    IN netOfExpenses TINYINT(1), IN `rank` INT, IN includeOtherNetExpenses TINYINT(1),
+    IN isPercent INT)
+BEGIN
+    DECLARE itemID INT DEFAULT unitOwnerItemID;
+    IF itemID IS NULL OR itemID = -1 THEN
+        INSERT INTO unitOwnerItem (propertyID, unitOwnerItemName, unitOwnerItemDescription, unitOwnerItemDisplayName, unitOwnerItemValue,
+            category, unitOwnerItemType, groupIndividualItems, active, netOfExpenses, netExpRank, includeOtherNetExpenses, isPercent, userUpdate, dateUpdate)
+        VALUES (propertyID, unitOwnerItemName, unitOwnerItemDescription, unitOwnerItemDisplayName, unitOwnerItemValue,
+            category, unitOwnerItemType, groupIndividualItems, active, netOfExpenses, `rank`, includeOtherNetExpenses, isPercent, userUpdate, NOW());
+        SET itemID = LAST_INSERT_ID();
+    ELSE
+        UPDATE unitOwnerItem i SET i.propertyID = propertyID, i.unitOwnerItemName = unitOwnerItemName,
+            i.unitOwnerItemDescription = unitOwnerItemDescription, i.unitOwnerItemDisplayName = unitOwnerItemDisplayName,
+            i.unitOwnerItemValue = unitOwnerItemValue, i.category = category, i.unitOwnerItemType = unitOwnerItemType,
+            i.groupIndividualItems = groupIndividualItems, i.active = active, i.netOfExpenses = netOfExpenses, i.netExpRank = `rank`, i.includeOtherNetExpenses = includeOtherNetExpenses, i.isPercent = isPercent,
+            i.userUpdate = userUpdate, i.dateUpdate = NOW()
+        WHERE i.unitOwnerItemID = itemID;
+        DELETE FROM unitOwnerItemLedgerAccount WHERE unitOwnerItemLedgerAccount.unitOwnerItemID = itemID;
+    END IF;
+    SELECT itemID AS unitOwnerItemID;
+END//
+
+CREATE PROCEDURE save_unitOwner_ledgerAccounts(IN propertyID INT, IN unitOwnerItemID INT, IN ledgeraccountID INT)
+BEGIN
+    INSERT INTO unitOwnerItemLedgerAccount (unitOwnerItemID, propertyID, ledgerAccountID)
+    VALUES (unitOwnerItemID, propertyID, ledgeraccountID);
+    SELECT unitOwnerItemID;
+END//
+
+-- The ledger accounts an item of the given type can post to: those of the property (or of every
+-- property of the client when propertyID is -1) whose ledger account type is the item type.
+CREATE PROCEDURE get_unitOwnerType_ledgerAccounts(IN clientID INT, IN propertyID INT, IN type INT)
+BEGIN
+    SELECT a.ledgerAccountID, a.ledgerAccountName
+    FROM ledgerAccount a
+    WHERE (a.propertyID = propertyID OR (propertyID = -1 AND a.clientID = clientID))
+      AND a.ledgerAccountTypeID = type
+    ORDER BY a.ledgerAccountName;
+END//
+
+CREATE PROCEDURE delete_unitOwnerItem(IN unitOwnerItemID INT)
+BEGIN
+    DELETE FROM unitOwnerItemLedgerAccount WHERE unitOwnerItemLedgerAccount.unitOwnerItemID = unitOwnerItemID;
+    DELETE FROM unitOwnerItem WHERE unitOwnerItem.unitOwnerItemID = unitOwnerItemID;
+END//
+
 -- ==== Properties, ledger accounts and taxes =====================================================
 
 -- A client's properties (hotels). initialLockDate closes the days before it to new room charges
 -- (Utils.getInitialLockDate); NULL leaves every day open.
-CREATE TABLE properties (
+CREATE TABLE property (
     propertyID INT NOT NULL PRIMARY KEY,
     clientID INT NOT NULL,
     townID INT NOT NULL DEFAULT -1,
@@ -21,23 +251,23 @@ CREATE TABLE properties (
     initialLockDate DATETIME NULL
 ) //
 
--- Ledger accounts are the folio categories. Type codes: 1 charge, 2 room charge, 3 payment,
--- 4 tax, 5 transfer, 6/7 unit expense/revenue, 8 travel-agent commission, 12 gift certificate.
--- A NULL propertyID serves every property of the client. System accounts (Room Charge) are
--- posted by the code and left out of the entry lists unless a caller names them.
-CREATE TABLE ledger_accounts (
-    ledgerAccountID INT NOT NULL PRIMARY KEY,
-    clientID INT NOT NULL,
-    propertyID INT NULL,
+-- The accounts that folio items post to (the folio categories), by property; ledgerAccountTypeID
+-- says what kind of account it is (1 charge, 2 room charge, 3 payment, 4 tax, 5 transfer, 6/7
+-- unit-owner expense/revenue, 8 travel-agent commission, 12 gift certificate). System accounts
+-- (Room Charge) are posted by the code and left out of the entry lists unless a caller names them.
+CREATE TABLE ledgerAccount (
+    ledgerAccountID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    clientID INT NOT NULL DEFAULT -1,
+    propertyID INT NOT NULL,
     ledgerAccountName VARCHAR(100) NOT NULL,
     ledgerAccountDescription VARCHAR(200) NOT NULL DEFAULT '',
     ledgerAccountTypeID INT NOT NULL,
     isSystem TINYINT(1) NOT NULL DEFAULT 0
-) //
+)//
 
 -- A property's taxes: each is a tax ledger account (type 4) charged on a charge ledger account,
 -- or on every taxable charge when chargeLedgerAccountID is NULL; a percentage or a flat amount.
-CREATE TABLE taxes (
+CREATE TABLE tax (
     taxID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     propertyID INT NOT NULL,
     taxLedgerAccountID INT NOT NULL,
@@ -47,7 +277,7 @@ CREATE TABLE taxes (
 ) //
 
 -- The plainest rate list the folio look-ups read (the rates area owns rates).
-CREATE TABLE IF NOT EXISTS rates (
+CREATE TABLE IF NOT EXISTS rate (
     rateID INT NOT NULL PRIMARY KEY,
     propertyID INT NOT NULL,
     roomClassID INT NULL,
@@ -59,7 +289,7 @@ CREATE TABLE IF NOT EXISTS rates (
 CREATE PROCEDURE get_folio_properties(IN clientID INT, IN townID INT, IN userID INT)
 BEGIN
     SELECT p.propertyID, p.propertyName
-    FROM properties p
+    FROM property p
     WHERE (clientID IS NULL OR clientID = -1 OR p.clientID = clientID)
       AND (townID IS NULL OR townID = -1 OR p.townID = townID)
     ORDER BY p.propertyName;
@@ -73,11 +303,11 @@ CREATE PROCEDURE get_folio_categories(IN clientID INT, IN propertyID INT, IN led
 BEGIN
     DECLARE v_clientID INT;
     SET v_clientID = IF(clientID IS NULL OR clientID = -1,
-        (SELECT p.clientID FROM properties p WHERE p.propertyID = propertyID), clientID);
+        (SELECT p.clientID FROM property p WHERE p.propertyID = propertyID), clientID);
     SELECT l.ledgerAccountID, l.ledgerAccountTypeID, l.ledgerAccountName, l.ledgerAccountDescription
-    FROM ledger_accounts l
+    FROM ledgerAccount l
     WHERE l.clientID = v_clientID
-      AND (l.propertyID IS NULL OR propertyID IS NULL OR propertyID = -1 OR l.propertyID = propertyID)
+      AND (propertyID IS NULL OR propertyID = -1 OR l.propertyID = propertyID)
       AND (ledgerAccountID IS NULL OR ledgerAccountID = -1 OR l.ledgerAccountID = ledgerAccountID)
       AND (ledgerAccountTypeID IS NULL OR ledgerAccountTypeID = -1 OR l.ledgerAccountTypeID = ledgerAccountTypeID)
       AND (l.isSystem = 0 OR l.ledgerAccountName = systemLedgerAccount)
@@ -91,8 +321,8 @@ CREATE PROCEDURE get_tax_details(IN clientID INT, IN propertyID INT, IN ledgerAc
 BEGIN
     SELECT t.taxID, l.ledgerAccountID, l.ledgerAccountTypeID, l.ledgerAccountName,
            l.ledgerAccountDescription, t.taxValue, t.isPercent
-    FROM taxes t
-    JOIN ledger_accounts l ON l.ledgerAccountID = t.taxLedgerAccountID
+    FROM tax t
+    JOIN ledgerAccount l ON l.ledgerAccountID = t.taxLedgerAccountID
     WHERE t.propertyID = propertyID
       AND (ledgerAccountID IS NULL OR ledgerAccountID = -1 OR t.chargeLedgerAccountID IS NULL
            OR t.chargeLedgerAccountID = ledgerAccountID)
@@ -105,13 +335,13 @@ CREATE PROCEDURE get_folio_rates_taxes(IN propertyID INT, IN ledgerType INT)
 BEGIN
     IF ledgerType = 4 THEN
         SELECT t.taxID AS RateTaxID, l.ledgerAccountName AS RateTaxName
-        FROM taxes t
-        JOIN ledger_accounts l ON l.ledgerAccountID = t.taxLedgerAccountID
+        FROM tax t
+        JOIN ledgerAccount l ON l.ledgerAccountID = t.taxLedgerAccountID
         WHERE t.propertyID = propertyID
         ORDER BY t.taxID;
     ELSE
         SELECT r.rateID AS RateTaxID, r.rateDisplayName AS RateTaxName
-        FROM rates r
+        FROM rate r
         WHERE r.propertyID = propertyID
         ORDER BY r.rateDisplayName;
     END IF;
@@ -125,7 +355,7 @@ CREATE PROCEDURE get_folio_rates(IN adults INT, IN persons INT, IN dateArrived D
     IN ratePromoCode VARCHAR(50))
 BEGIN
     SELECT r.rateID, r.rateDisplayName
-    FROM rates r
+    FROM rate r
     WHERE r.propertyID = propertyID
       AND (roomClassID IS NULL OR roomClassID = -1 OR r.roomClassID IS NULL OR r.roomClassID = roomClassID)
       AND (ratePlanID IS NULL OR ratePlanID = -1 OR r.ratePlanID IS NULL OR r.ratePlanID = ratePlanID)
@@ -136,31 +366,31 @@ END //
 CREATE PROCEDURE get_initial_lock_date(IN propertyID INT)
 BEGIN
     SELECT p.propertyID, COALESCE(p.initialLockDate, CAST('1900-01-01' AS DATETIME)) AS initialLockDate
-    FROM properties p
+    FROM property p
     WHERE p.propertyID = propertyID;
 END //
 
 -- FolioQueries.GetReservationCategory: the client's "Reservation" ledger account, or -1.
 CREATE PROCEDURE get_reservation_category(IN clientID INT)
 BEGIN
-    SELECT COALESCE((SELECT MIN(l.ledgerAccountID) FROM ledger_accounts l
+    SELECT COALESCE((SELECT MIN(l.ledgerAccountID) FROM ledgerAccount l
                      WHERE l.clientID = clientID AND l.ledgerAccountName = 'Reservation'), -1) AS ledgerAccountID;
 END //
 
 -- ==== Folios and folio items ===================================================================
 
 -- Item (transaction) statuses shown beside folio items: 1 pending, 2 posted, 3 void.
-CREATE TABLE folio_item_statuses (
+CREATE TABLE folioItemStatus (
     itemStatusID INT NOT NULL PRIMARY KEY,
     itemStatusName VARCHAR(50) NOT NULL
 ) //
 
-INSERT INTO folio_item_statuses (itemStatusID, itemStatusName) VALUES
+INSERT INTO folioItemStatus (itemStatusID, itemStatusName) VALUES
     (1, 'Pending'), (2, 'Posted'), (3, 'Void'), (4, 'Sub-transaction') //
 
 -- A reservation's or an account's folios; isDefault = 1 marks the master folio. Payment type
 -- columns are the billing information read back with the folio.
-CREATE TABLE folios (
+CREATE TABLE folio (
     folioID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     reservationID INT NULL,
     accountID INT NULL,
@@ -188,7 +418,7 @@ CREATE TABLE folios (
 
 -- Folio items. A master item (isMaster = 1) gets its itemID from the database; its
 -- sub-transactions (taxes and the like) carry the master's itemID.
-CREATE TABLE folio_items (
+CREATE TABLE folioItem (
     transactionID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     itemID CHAR(36) NOT NULL,
     folioID INT NOT NULL,
@@ -239,12 +469,12 @@ BEGIN
     SELECT f.folioID, f.reservationID, f.accountID, f.folioName, f.folioDescription, f.folioTypeID,
            f.folioStatusID, f.isDefault, f.propertyID, f.roomID, f.transAccountRefID, f.creditLimit,
            f.accessLevel, f.movieRestrictions, f.posPosting, f.chargeRoutingOption
-    FROM folios f
+    FROM folio f
     WHERE (reservationID <> -1 AND f.reservationID = reservationID)
        OR (accountID <> -1 AND f.accountID = accountID)
     ORDER BY f.isDefault DESC, f.folioID;
     SELECT f.folioID AS folioid, f.paymentTypeID, f.paymentTypeName, f.paymentReferenceID
-    FROM folios f
+    FROM folio f
     WHERE ((reservationID <> -1 AND f.reservationID = reservationID)
         OR (accountID <> -1 AND f.accountID = accountID))
       AND f.paymentTypeID IS NOT NULL
@@ -262,10 +492,11 @@ BEGIN
            i.itemDetail, i.note, i.referenceId, i.referenceTypeId, i.amount, i.transactionStatusID,
            i.parentItemID, i.isTaxable, i.isIgnore, i.isPercent, i.taxItemValue, i.giftCertificateNo,
            i.issuedBy, i.issuedTo, i.dateInsert, i.dateAudited, i.userAudited, i.dateStatement,
-           i.dateCommission, i.DoNotRoute, i.ParentPaymentItemID, CAST(i.userInsert AS CHAR) AS loginid,
+           i.dateCommission, i.DoNotRoute, i.ParentPaymentItemID, u.loginID AS loginid,
            i.packageQuantity, i.templateItemID, i.isVAT, i.derivedRateID, i.dueDate
-    FROM folio_items i
-    LEFT JOIN properties p ON p.propertyID = i.propertyID
+    FROM folioItem i
+    LEFT JOIN property p ON p.propertyID = i.propertyID
+    LEFT JOIN users u ON u.userID = i.userInsert
     WHERE i.isMaster = 1
       AND (i.folioID = folioID OR (folioID = -1 AND i.referenceId = referenceID))
     ORDER BY i.dateEffective, i.transactionID;
@@ -275,11 +506,12 @@ BEGIN
            s.referenceTypeId, s.amount, s.transactionStatusID, s.parentItemID, s.isTaxable, s.isIgnore,
            s.isPercent, s.taxItemValue, s.giftCertificateNo AS GiftCertificateNo, s.issuedBy AS IssuedBy,
            s.issuedTo AS IssuedTo, s.dateInsert AS DateInsert, s.dateAudited, s.userAudited AS UserAudited,
-           CAST(s.userInsert AS CHAR) AS loginID, s.packageQuantity, s.templateItemID, s.isVAT
-    FROM folio_items s
-    LEFT JOIN properties p ON p.propertyID = s.propertyID
+           u.loginID, s.packageQuantity, s.templateItemID, s.isVAT
+    FROM folioItem s
+    LEFT JOIN property p ON p.propertyID = s.propertyID
+    LEFT JOIN users u ON u.userID = s.userInsert
     WHERE s.isMaster = 0
-      AND s.itemID IN (SELECT m.itemID FROM folio_items m
+      AND s.itemID IN (SELECT m.itemID FROM folioItem m
                        WHERE m.isMaster = 1
                          AND (m.folioID = folioID OR (folioID = -1 AND m.referenceId = referenceID)))
     ORDER BY s.transactionID;
@@ -312,12 +544,12 @@ BEGIN
     SET v_accountID = NULLIF(accountID, -1);
     SET v_roomID = NULLIF(NULLIF(roomID, ''), '-1');
     IF mode = 1 THEN
-        IF NOT EXISTS (SELECT 1 FROM folios f
+        IF NOT EXISTS (SELECT 1 FROM folio f
                        WHERE f.folioName = folioName
                          AND f.reservationID <=> v_reservationID
                          AND f.accountID <=> v_accountID
                          AND f.roomID <=> v_roomID) THEN
-            INSERT INTO folios (reservationID, accountID, folioName, folioDescription, folioTypeID,
+            INSERT INTO folio (reservationID, accountID, folioName, folioDescription, folioTypeID,
                 folioStatusID, isDefault, propertyID, roomID, transAccountRefID, creditLimit, accessLevel,
                 movieRestrictions, posPosting, chargeRoutingOption, paymentTypeID, paymentTypeName,
                 paymentReferenceID, userUpdate, dateUpdate)
@@ -329,7 +561,7 @@ BEGIN
             SET v_folioID = LAST_INSERT_ID();
         END IF;
     ELSE
-        UPDATE folios f
+        UPDATE folio f
         SET f.folioName = folioName, f.folioDescription = folioDescription,
             f.folioTypeID = COALESCE(folioTypeID, f.folioTypeID), f.folioStatusID = COALESCE(folioStatusID, f.folioStatusID),
             f.propertyID = NULLIF(propertyID, -1), f.roomID = v_roomID, f.transAccountRefID = NULLIF(transAccountRefID, -1),
@@ -360,7 +592,7 @@ CREATE PROCEDURE save_folio_item(IN transactionID INT, IN itemID CHAR(36), IN fo
 BEGIN
     DECLARE v_transactionID INT;
     IF transactionID IS NULL OR transactionID = -1 THEN
-        INSERT INTO folio_items (itemID, folioID, isMaster, parentItemID, ParentPaymentItemID,
+        INSERT INTO folioItem (itemID, folioID, isMaster, parentItemID, ParentPaymentItemID,
             templateItemID, dateEffective, ledgerAccountID, ledgerAccountName, ledgerAccountTypeID,
             displayCaption, roomID, roomNumber, propertyID, reservationID, itemDetail, note,
             referenceId, referenceTypeId, amount, transactionStatusID, isTaxable, isIgnore, isPercent,
@@ -376,7 +608,7 @@ BEGIN
             dateAudited, userAudited, dateStatement, dateCommission, userID, NOW());
         SET v_transactionID = LAST_INSERT_ID();
     ELSE
-        UPDATE folio_items i
+        UPDATE folioItem i
         SET i.itemID = itemID, i.folioID = folioID, i.parentItemID = parentItemID,
             i.ParentPaymentItemID = ParentPaymentItemID, i.dateEffective = dateEffective,
             i.ledgerAccountID = ledgerAccountID, i.ledgerAccountName = COALESCE(ledgerAccountName, ''),
@@ -397,19 +629,19 @@ END //
 -- FolioClass.getParentID: the itemID the database gave a transaction.
 CREATE PROCEDURE get_folio_item_id(IN transactionID INT)
 BEGIN
-    SELECT i.itemID FROM folio_items i WHERE i.transactionID = transactionID;
+    SELECT i.itemID FROM folioItem i WHERE i.transactionID = transactionID;
 END //
 
 -- FolioQueries.getFolioDetails: the account a folio belongs to.
 CREATE PROCEDURE get_folio_account(IN folioID INT)
 BEGIN
-    SELECT COALESCE(f.accountID, -1) AS accountID FROM folios f WHERE f.folioID = folioID;
+    SELECT COALESCE(f.accountID, -1) AS accountID FROM folio f WHERE f.folioID = folioID;
 END //
 
 -- FolioQueries.getFolioIDForAccount: the master folio of a reservation or an account, or -1.
 CREATE PROCEDURE get_master_folio_id(IN reservationID INT, IN accountID INT)
 BEGIN
-    SELECT COALESCE((SELECT MIN(f.folioID) FROM folios f
+    SELECT COALESCE((SELECT MIN(f.folioID) FROM folio f
                      WHERE f.isDefault = 1
                        AND ((reservationID <> -1 AND f.reservationID = reservationID)
                          OR (accountID <> -1 AND f.accountID = accountID))), -1) AS folioID;
@@ -418,15 +650,15 @@ END //
 -- FolioQueries.getItemStatusTypesDS.
 CREATE PROCEDURE get_item_status_types()
 BEGIN
-    SELECT s.itemStatusID, s.itemStatusName FROM folio_item_statuses s ORDER BY s.itemStatusID;
+    SELECT s.itemStatusID, s.itemStatusName FROM folioItemStatus s ORDER BY s.itemStatusID;
 END //
 
 -- GiftCertificate.getNewGiftCertificateNumber: one above the client's highest number.
 CREATE PROCEDURE get_new_gift_certificate_number(IN clientID INT)
 BEGIN
     SELECT COALESCE(MAX(i.giftCertificateNo), 0) + 1 AS giftCertificateNo
-    FROM folio_items i
-    JOIN properties p ON p.propertyID = i.propertyID
+    FROM folioItem i
+    JOIN property p ON p.propertyID = i.propertyID
     WHERE p.clientID = clientID;
 END //
 
@@ -440,11 +672,11 @@ BEGIN
     DECLARE v_source INT;
     DECLARE v_target INT;
     SET v_source = COALESCE(
-        (SELECT MIN(f.folioID) FROM folios f WHERE f.accountID = blockID AND f.roomID = assignedRoomID),
-        (SELECT MIN(f.folioID) FROM folios f WHERE f.accountID = blockID AND f.roomID = unAssignedRoomID));
-    SET v_target = (SELECT MIN(f.folioID) FROM folios f WHERE f.reservationID = reservationID AND f.isDefault = 1);
+        (SELECT MIN(f.folioID) FROM folio f WHERE f.accountID = blockID AND f.roomID = assignedRoomID),
+        (SELECT MIN(f.folioID) FROM folio f WHERE f.accountID = blockID AND f.roomID = unAssignedRoomID));
+    SET v_target = (SELECT MIN(f.folioID) FROM folio f WHERE f.reservationID = reservationID AND f.isDefault = 1);
     IF v_source IS NOT NULL AND v_target IS NOT NULL THEN
-        INSERT INTO folio_items (itemID, folioID, isMaster, templateItemID, dateEffective, ledgerAccountID,
+        INSERT INTO folioItem (itemID, folioID, isMaster, templateItemID, dateEffective, ledgerAccountID,
             ledgerAccountName, ledgerAccountTypeID, displayCaption, roomID, roomNumber, propertyID,
             reservationID, itemDetail, note, referenceId, referenceTypeId, amount, transactionStatusID,
             isTaxable, isIgnore, isPercent, taxItemValue, packageQuantity, isVAT, derivedRateID,
@@ -454,11 +686,11 @@ BEGIN
             reservationID, t.itemDetail, t.note, t.referenceId, t.referenceTypeId, t.amount,
             t.transactionStatusID, IF(isTaxExempt = 1, 0, t.isTaxable), t.isIgnore, t.isPercent,
             t.taxItemValue, t.packageQuantity, t.isVAT, t.derivedRateID, userID, NOW()
-        FROM folio_items t
+        FROM folioItem t
         WHERE t.folioID = v_source AND t.isMaster = 1 AND t.transactionStatusID <> 3
           AND t.dateEffective >= startDate AND t.dateEffective < endDate
-          AND NOT EXISTS (SELECT 1 FROM folio_items c WHERE c.folioID = v_target AND c.templateItemID = t.itemID);
-        INSERT INTO folio_items (itemID, folioID, isMaster, dateEffective, ledgerAccountID, ledgerAccountName,
+          AND NOT EXISTS (SELECT 1 FROM folioItem c WHERE c.folioID = v_target AND c.templateItemID = t.itemID);
+        INSERT INTO folioItem (itemID, folioID, isMaster, dateEffective, ledgerAccountID, ledgerAccountName,
             ledgerAccountTypeID, displayCaption, roomID, roomNumber, propertyID, reservationID, itemDetail,
             note, referenceId, referenceTypeId, amount, transactionStatusID, isTaxable, isIgnore, isPercent,
             taxItemValue, isVAT, userInsert, dateInsert)
@@ -466,11 +698,11 @@ BEGIN
             s.ledgerAccountTypeID, s.displayCaption, assignedRoomID, s.roomNumber, s.propertyID, reservationID,
             s.itemDetail, s.note, s.referenceId, s.referenceTypeId, s.amount, s.transactionStatusID,
             s.isTaxable, s.isIgnore, s.isPercent, s.taxItemValue, s.isVAT, userID, NOW()
-        FROM folio_items s
-        JOIN folio_items m ON m.folioID = v_target AND m.isMaster = 1 AND m.templateItemID = s.itemID
+        FROM folioItem s
+        JOIN folioItem m ON m.folioID = v_target AND m.isMaster = 1 AND m.templateItemID = s.itemID
         WHERE s.folioID = v_source AND s.isMaster = 0
           AND (COALESCE(isTaxExempt, 0) <> 1 OR s.ledgerAccountTypeID <> 4)
-          AND NOT EXISTS (SELECT 1 FROM folio_items c WHERE c.folioID = v_target AND c.isMaster = 0
+          AND NOT EXISTS (SELECT 1 FROM folioItem c WHERE c.folioID = v_target AND c.isMaster = 0
                                                         AND c.itemID = m.itemID);
     END IF;
 END //
@@ -488,5 +720,117 @@ END //
 -- ==== PBX and POS interfaces ===================================================================
 
 -- ==== Card tokens ==============================================================================
+
+-- The merchant accounts a property uses at the card processor, one per gateway transaction type.
+CREATE TABLE merchantAccount (
+    merchantAccountID INT NOT NULL PRIMARY KEY,
+    clientID INT NOT NULL DEFAULT -1,
+    propertyID INT NOT NULL,
+    gatewayTransactionType INT NOT NULL
+)//
+
+-- The token provider of a merchant account and its login there. iszenraLix = 1: cards stay in the
+-- product's own vault. tokenProviderName names the provider's gateway (see PaymentGatewayManager).
+CREATE TABLE tokenProviderCredential (
+    merchantAccountID INT NOT NULL PRIMARY KEY,
+    iszenraLix TINYINT(1) NOT NULL DEFAULT 0,
+    tokenProviderName VARCHAR(50) NOT NULL DEFAULT '',
+    gatewayLoginID VARCHAR(100) NOT NULL DEFAULT '',
+    gatewayPassword VARCHAR(100) NOT NULL DEFAULT '',
+    gatewayTransactionKey VARCHAR(255) NOT NULL DEFAULT '',
+    testMode TINYINT(1) NOT NULL DEFAULT 1
+)//
+
+-- The vault: cards kept by the product itself under a Guid token; ccNumber is encrypted
+-- (Utils.GetEncryptCCNumber), referenceID/referenceTypeID say what the card was given for.
+CREATE TABLE zenraLixCCToken (
+    ccTokenNo CHAR(36) NOT NULL PRIMARY KEY,
+    referenceID INT NOT NULL,
+    referenceTypeID INT NOT NULL,
+    ccNumber VARCHAR(255) NOT NULL,
+    ccName VARCHAR(100) NULL,
+    ExpDate VARCHAR(10) NULL,
+    billAddress1 VARCHAR(100) NULL,
+    billAddress2 VARCHAR(100) NULL,
+    billCity VARCHAR(50) NULL,
+    billState VARCHAR(50) NULL,
+    billCountry VARCHAR(50) NULL,
+    billZip VARCHAR(20) NULL,
+    ccLast4Digits VARCHAR(4) NULL
+)//
+
+-- The card token (vault or processor) each reference holds: a reservation's or account's folio.
+CREATE TABLE ccTokenReference (
+    referenceID INT NOT NULL,
+    referenceTypeID INT NOT NULL,
+    ccTokenNo VARCHAR(100) NOT NULL,
+    PRIMARY KEY (referenceID, referenceTypeID)
+)//
+
+CREATE PROCEDURE get_merchantPropertyList(IN propertyID INT, IN gatewayTransactionType INT)
+BEGIN
+    SELECT m.merchantAccountID AS MerchantAccountId, m.propertyID, m.gatewayTransactionType
+    FROM merchantAccount m
+    WHERE m.propertyID = propertyID AND m.gatewayTransactionType = gatewayTransactionType
+    ORDER BY m.merchantAccountID;
+END//
+
+-- Property, merchant account and client -1 (or NULL) match any.
+CREATE PROCEDURE get_tokenProviderCredential(IN propertyID INT, IN gatewayTransactionType VARCHAR(10), IN merchantAccountID INT, IN clientID INT)
+BEGIN
+    SELECT c.iszenraLix, c.tokenProviderName AS TokenProviderName, CAST(m.merchantAccountID AS CHAR) AS MerchantAccountID,
+           c.gatewayLoginID AS GatewayLoginID, c.gatewayPassword AS GatewayPassword,
+           c.gatewayTransactionKey AS GatewayTransactionKey, c.testMode
+    FROM merchantAccount m JOIN tokenProviderCredential c ON c.merchantAccountID = m.merchantAccountID
+    WHERE (propertyID IS NULL OR propertyID = -1 OR m.propertyID = propertyID)
+      AND m.gatewayTransactionType = CAST(gatewayTransactionType AS INT)
+      AND (merchantAccountID IS NULL OR merchantAccountID = -1 OR m.merchantAccountID = merchantAccountID)
+      AND (clientID IS NULL OR clientID = -1 OR m.clientID = clientID)
+    ORDER BY m.merchantAccountID
+    LIMIT 1;
+END//
+
+-- isNewCard: store the card under the new token ccTokenNo for the reference. updateBillInfo:
+-- rewrite the token's billing details (and its card number when one is given). Then the row.
+CREATE PROCEDURE get_zenraLixCCToken(IN referenceID INT, IN referenceTypeID INT, IN ccTokenNo VARCHAR(100),
+    IN isNewCard TINYINT(1), IN updateBillInfo TINYINT(1), IN ccNumber VARCHAR(255), IN ccName VARCHAR(100),
+    IN ExpDate VARCHAR(10), IN billAddress1 VARCHAR(100), IN billAddress2 VARCHAR(100), IN billCity VARCHAR(50),
+    IN billState VARCHAR(50), IN billZip VARCHAR(20), IN ccLast4Digits VARCHAR(4))
+BEGIN
+    IF isNewCard THEN
+        INSERT INTO zenraLixCCToken (ccTokenNo, referenceID, referenceTypeID, ccNumber, ccName, ExpDate,
+                                     billAddress1, billAddress2, billCity, billState, billZip, ccLast4Digits)
+        VALUES (ccTokenNo, referenceID, referenceTypeID, ccNumber, ccName, ExpDate,
+                billAddress1, billAddress2, billCity, billState, billZip, ccLast4Digits);
+    ELSEIF updateBillInfo THEN
+        UPDATE zenraLixCCToken t
+        SET t.ccNumber = COALESCE(ccNumber, t.ccNumber), t.ccLast4Digits = COALESCE(ccLast4Digits, t.ccLast4Digits),
+            t.ccName = ccName, t.ExpDate = ExpDate, t.billAddress1 = billAddress1, t.billAddress2 = billAddress2,
+            t.billCity = billCity, t.billState = billState, t.billZip = billZip
+        WHERE t.ccTokenNo = ccTokenNo;
+    END IF;
+    SELECT t.ccTokenNo, t.ccNumber, t.ccName, t.ExpDate, t.billAddress1, t.billAddress2, t.billCity,
+           t.billState, t.billCountry, t.billZip, t.ccLast4Digits
+    FROM zenraLixCCToken t
+    WHERE t.ccTokenNo = ccTokenNo;
+END//
+
+CREATE PROCEDURE update_ccToken(IN referenceID INT, IN referenceTypeID INT, IN ccTokenNo VARCHAR(100))
+BEGIN
+    INSERT INTO ccTokenReference (referenceID, referenceTypeID, ccTokenNo)
+    VALUES (referenceID, referenceTypeID, ccTokenNo)
+    ON DUPLICATE KEY UPDATE ccTokenNo = VALUES(ccTokenNo);
+END//
+
+-- The processor token ccTokenNo replaces the vault token zenraLixCCToken wherever it was held and
+-- for the reference; the vault's copy of the card goes.
+CREATE PROCEDURE delete_zenraLixToken(IN zenraLixCCToken CHAR(36), IN ccTokenNo VARCHAR(100), IN referenceID INT, IN referenceTypeID INT)
+BEGIN
+    UPDATE ccTokenReference r SET r.ccTokenNo = ccTokenNo WHERE r.ccTokenNo = zenraLixCCToken;
+    INSERT INTO ccTokenReference (referenceID, referenceTypeID, ccTokenNo)
+    VALUES (referenceID, referenceTypeID, ccTokenNo)
+    ON DUPLICATE KEY UPDATE ccTokenNo = VALUES(ccTokenNo);
+    DELETE t FROM zenraLixCCToken t WHERE t.ccTokenNo = zenraLixCCToken;
+END//
 
 DELIMITER ;

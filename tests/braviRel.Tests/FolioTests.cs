@@ -155,7 +155,7 @@ namespace braviRel.Tests
                 Assert.Equal(new[] { "Cash", "Gift Certificate", "Minibar", "Room Tax", "Sales Tax" }, categories.Rows.Cast<DataRow>().Select(row => row["ledgerAccountName"]));
                 Assert.Equal(7, folio.GetFolioCategories(-1, 901, string.Empty).Rows.Count);
                 Assert.Equal(2, folio.GetFolioCategoriesTax(-1, string.Empty).Rows.Count);
-                Assert.Equal(4, (int)folio.GetLedgerType(9004)["ledgerAccountTypeID"]);
+                Assert.Equal(4, (int)folio.GetLedgerType(9904)["ledgerAccountTypeID"]);
 
                 DropDownList rates = new DropDownList();
                 rates.DataTextField = "RateTaxName";
@@ -166,11 +166,11 @@ namespace braviRel.Tests
                 TextBox caption = new TextBox();
                 DropDownList display = new DropDownList();
                 display.DataTextField = "RateTaxName";
-                folio.FillDisplayDropDown(9002, caption, display);
+                folio.FillDisplayDropDown(9902, caption, display);
                 Assert.Equal("Minibar", caption.Text);
-                folio.FillDisplayDropDown(9006, caption, display);
+                folio.FillDisplayDropDown(9906, caption, display);
                 Assert.Equal("Gift Certificate#42", caption.Text);
-                folio.FillDisplayDropDown(9004, caption, display);
+                folio.FillDisplayDropDown(9904, caption, display);
                 Assert.Equal(new[] { "--Select--", "Room Tax", "Sales Tax" }, display.Items.Cast<ListItem>().Select(item => item.Text));
             }
         }
@@ -184,7 +184,7 @@ namespace braviRel.Tests
             TableCell cell = new TableCell();
             row.Cells.Add(cell);
             DropDownList ledger = new DropDownList { ID = "drpLedgeraccountname" };
-            ledger.Items.Add(new ListItem("Minibar", "9002"));
+            ledger.Items.Add(new ListItem("Minibar", "9902"));
             DropDownList room = new DropDownList { ID = "drpRoomNumber" };
             room.Items.Add(new ListItem("101", "101"));
             cell.Controls.Add(new TextBox { ID = "txtdateeffective", Text = date });
@@ -215,19 +215,19 @@ namespace braviRel.Tests
                 FolioItem fromRow = folio.getFolioItem(3);
                 Assert.Equal(new object[] { 15.0, 2, 2, "101", 901, 1 }, new object[] { fromRow.amount, fromRow.transactionStatusID, fromRow.DirtyFlag, fromRow.roomNumber, fromRow.propertyID, fromRow.subTransactions.Count });
 
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 1, 9, 30, 0), "Room Charge", 9001, "Rack Rate", 101, "101", 9501, 2, 120, "1.gif", 1, true);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 1, 9, 30, 0), "Room Charge", 9901, "Rack Rate", 101, "101", 9501, 2, 120, "1.gif", 1, true);
                 FolioItem fromCode = folio.getFolioItem(1);
                 Assert.Equal(new object[] { 120.0, 1, 2, 9501, new DateTime(2026, 3, 1) }, new object[] { fromCode.amount, fromCode.transactionStatusID, fromCode.ledgeraccounttypeid, fromCode.referenceId, fromCode.dateEffective });
 
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 5, 8, 0, 0), "Room Charge", 9001, "Rack Rate", 101, "101", 9501, 2, 120, "1.gif", 1, true, 2, 1, 77);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 5, 8, 0, 0), "Room Charge", 9901, "Rack Rate", 101, "101", 9501, 2, 120, "1.gif", 1, true, 2, 1, 77);
                 Assert.Equal(new object[] { 77, new DateTime(2026, 3, 5, 8, 0, 0) }, new object[] { folio.getFolioItem(7).DerivedRateID, folio.getFolioItem(7).dateEffective });
                 folio.AccountID = 9201;
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 6), "Gift Certificate", 9006, "Gift Certificate#42", 101, "101", -1, -1, 25, "2.gif", 1, false, 12, 1, 42, 7, "Guest");
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 6), "Gift Certificate", 9906, "Gift Certificate#42", 101, "101", -1, -1, 25, "2.gif", 1, false, 12, 1, 42, 7, "Guest");
                 Assert.Equal(new object[] { 42, 7, "Guest", 9201 }, new object[] { folio.getFolioItem(8).GiftCertificateNo, folio.getFolioItem(8).IssuedBy, folio.getFolioItem(8).IssuedTo, folio.getFolioItem(8).AccountID });
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 6), "Room Charge", 9001, "Rack Rate", 101, "101", 9501, 2, 120, "1.gif", 1, true, 2, 1, 0, -1, string.Empty, 78);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 6), "Room Charge", 9901, "Rack Rate", 101, "101", 9501, 2, 120, "1.gif", 1, true, 2, 1, 0, -1, string.Empty, 78);
                 Assert.Equal(new object[] { 78, 1 }, new object[] { folio.getFolioItem(9).DerivedRateID, folio.getFolioItem(9).subTransactions.Count });
-                FolioItem plain = folio.CreateFolioItem(-1, new DateTime(2026, 3, 7), "Minibar", 9002, "Minibar", 101, "101", -1, -1, 3, "2.gif", 1, true, 1, 1, 0, -1, string.Empty);
-                FolioItem derived = folio.CreateFolioItem(-1, new DateTime(2026, 3, 7), "Minibar", 9002, "Minibar", 101, "101", -1, -1, 4, "2.gif", 1, true, 1, 1, 0, -1, string.Empty, 79);
+                FolioItem plain = folio.CreateFolioItem(-1, new DateTime(2026, 3, 7), "Minibar", 9902, "Minibar", 101, "101", -1, -1, 3, "2.gif", 1, true, 1, 1, 0, -1, string.Empty);
+                FolioItem derived = folio.CreateFolioItem(-1, new DateTime(2026, 3, 7), "Minibar", 9902, "Minibar", 101, "101", -1, -1, 4, "2.gif", 1, true, 1, 1, 0, -1, string.Empty, 79);
                 Assert.Equal(new object[] { 0, 0, 79, 12 }, new object[] { plain.subTransactions.Count, derived.subTransactions.Count, derived.DerivedRateID, folio.FolioItems.Count });
             }
         }
@@ -266,11 +266,11 @@ namespace braviRel.Tests
                 // A new reservation's master folio (status 3), with a taxable charge that an
                 // account folio's item was transferred from.
                 FolioClass folio = new FolioClass(9301, 1, 3, conn, "Master", "Master Folio", 1, 901, -1);
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 6), "Minibar", 9002, "Minibar", 101, "101", -1, -1, 20, "2.gif", 1, true);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 6), "Minibar", 9902, "Minibar", 101, "101", -1, -1, 20, "2.gif", 1, true);
                 FolioItem charge = folio.getFolioItem(0);
                 Guid temporaryID = charge.itemID;
                 FolioClass account = AccountFolio(conn, (int)Enums.AccountType.TravelAgent);
-                FolioItem transferred = account.CreateFolioItem(-1, new DateTime(2026, 3, 6), "Minibar", 9002, "Minibar", 101, "101", -1, -1, 20, "2.gif", 2, false, 1, 1, 0, -1, string.Empty);
+                FolioItem transferred = account.CreateFolioItem(-1, new DateTime(2026, 3, 6), "Minibar", 9902, "Minibar", 101, "101", -1, -1, 20, "2.gif", 2, false, 1, 1, 0, -1, string.Empty);
                 transferred.parentItemID = temporaryID;
                 charge.referenceTypeId = innConstants.FOLIO_REF_TYPE_RESERVATION;
                 charge.referenceId = account.FolioID;
@@ -315,8 +315,8 @@ namespace braviRel.Tests
                 folios.removeFolioObjectkeyType(91001);
                 Assert.False(folios.checkKeyTypeExists(91001));
 
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 2), "Package", 9002, "Breakfast", 101, "101", -1, -1, 12, "2.gif", 1, false);
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 3), "Retail", 9002, "Shop", 101, "101", -1, -1, 8, "2.gif", 1, false);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 2), "Package", 9902, "Breakfast", 101, "101", -1, -1, 12, "2.gif", 1, false);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 3), "Retail", 9902, "Shop", 101, "101", -1, -1, 8, "2.gif", 1, false);
                 folio.RemoveExistingpackages();
                 Assert.Equal(new[] { 100.0, 20, 15, -50, 5 }, folio.FolioItems.Cast<FolioItem>().Select(item => item.amount));
             }
@@ -328,11 +328,11 @@ namespace braviRel.Tests
             using (SqlConnection conn = Db.Open())
             {
                 FolioClass folio = ReservationFolio(conn);
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 9), "Room Charge", 9001, "Rack Rate", 101, "101", 9501, 2, 64.90, "2.gif", 1, true);
-                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 9), "Room Charge", 9001, "Rack Rate", 101, "101", 9501, 2, 64.90, "2.gif", 1, false);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 9), "Room Charge", 9901, "Rack Rate", 101, "101", 9501, 2, 64.90, "2.gif", 1, true);
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 9), "Room Charge", 9901, "Rack Rate", 101, "101", 9501, 2, 64.90, "2.gif", 1, false);
 
                 FolioItem tax = (FolioItem)folio.getFolioItem(5).subTransactions.Cast<FolioItem>().Single();
-                Assert.Equal(new object[] { 6.49, 9004, true }, new object[] { tax.amount, tax.ledgeraccountID, tax.isPercent });
+                Assert.Equal(new object[] { 6.49, 9904, true }, new object[] { tax.amount, tax.ledgeraccountID, tax.isPercent });
                 Assert.Empty(folio.getFolioItem(6).subTransactions);
             }
         }
@@ -397,7 +397,7 @@ namespace braviRel.Tests
                     nights.Add(night);
                 }
 
-                folio.CreateAutoGenerationItems(nights, 9001, 1, rates, true, 0, reservation);
+                folio.CreateAutoGenerationItems(nights, 9901, 1, rates, true, 0, reservation);
 
                 Assert.Equal(new[] { new DateTime(2026, 3, 12) }, folio.FolioItems.Cast<FolioItem>().Select(item => item.dateEffective));
                 Assert.Equal(new DateTime(2026, 3, 9).ToString(Global.strDateFormat) + ConfigurationManager.AppSettings["FolioItemsAddMsg"], reservation.ErrorMsg);
