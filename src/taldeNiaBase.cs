@@ -2,9 +2,7 @@
 
 using System;
 using System.Data.SqlClient;
-using System.IO;
 using System.Web;
-using System.Web.SessionState;
 
 #endregion NameSpaces
 
@@ -23,26 +21,23 @@ namespace braviRel
         public int EntityID { get; set; }
         public string ErrorMsg { get; set; }
 
-        private HttpSessionState ownSession;
+        private HttpSessionStateBase ownSession;
 
         /// <summary>
         /// The web session of the current request. Callers with no web request (the interface
         /// services, the tests) get a session of their own, kept for the object's lifetime.
         /// </summary>
-        protected HttpSessionState Session
+        protected HttpSessionStateBase Session
         {
             get
             {
                 if (HttpContext.Current != null && HttpContext.Current.Session != null)
                 {
-                    return HttpContext.Current.Session;
+                    return new HttpSessionStateWrapper(HttpContext.Current.Session);
                 }
                 if (ownSession == null)
                 {
-                    HttpContext context = new HttpContext(new HttpRequest(string.Empty, "http://localhost/", string.Empty), new HttpResponse(TextWriter.Null));
-                    SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(Guid.NewGuid().ToString("N"),
-                        new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-                    ownSession = context.Session;
+                    ownSession = new OwnSession();
                 }
                 return ownSession;
             }
