@@ -1,0 +1,175 @@
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Messaging;
+using System.Net.Sockets;
+using System.Security;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace braviRel.Tests
+{
+    /// <summary>
+    /// The PBX and POS interfaces, called as the interface service calls them: an event string
+    /// for a property, with the PBX interface's web service (stubs/PbxWebService) on 127.0.0.1.
+    /// </summary>
+    public class AdapterTests
+    {
+        private static string ConnString
+        {
+            get { return ConfigurationManager.AppSettings["dbString"]; }
+        }
+
+        /// <summary>
+        /// A value read back from the database stand-in.
+        /// </summary>
+        private static object Scalar(string sql)
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                return new SqlCommand(sql, conn).ExecuteScalar();
+            }
+        }
+
+        /// <summary>
+        /// An event string as the interface service hands it on: one element per key.
+        /// </summary>
+        private static string Event(params string[] keysAndValues)
+        {
+            StringBuilder xml = new StringBuilder("<Event>");
+            for (int i = 0; i < keysAndValues.Length; i += 2)
+            {
+                xml.Append("<" + keysAndValues[i] + ">" + SecurityElement.Escape(keysAndValues[i + 1]) + "</" + keysAndValues[i] + ">");
+            }
+            return xml.Append("</Event>").ToString();
+        }
+
+        private static string ItemEvent(int transID, int sequenceNumber, string chargeAmount)
+        {
+            return Event("nChargeAmount", chargeAmount, "nTipAmount", "0", "nServiceCharge", "0", "nTaxAmount", "0", "nDiscount", "0",
+                "pszCategory", "1", "pszSelectedItemDescription", "Steak", "pszSelectedItemNumber", "12", "pszTenderKeyNumber", "1",
+                "pszTerminalNumber", "1", "nTransID", transID.ToString(), "nSequenceNumber", sequenceNumber.ToString());
+        }
+
+        /// <summary>
+        /// The PBX interface's web service stand-in on PbxPort, recording what it is sent.
+        /// </summary>
+        private sealed class PbxWebService : IDisposable
+        {
+            private readonly Process process;
+            public readonly string RecordFile = Path.Combine(Path.GetTempPath(), "pbx-" + Guid.NewGuid().ToString("N") + ".txt");
+
+            public PbxWebService()
+            {
+                string port = ConfigurationManager.AppSettings["PbxPort"];
+                string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PbxWebService.exe");
+                process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " \"" + RecordFile + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                for (int i = 0; i < 100; i++)
+                {
+                    try
+                    {
+                        using (new TcpClient("127.0.0.1", int.Parse(port)))
+                        {
+                            return;
+                        }
+                    }
+                    catch (SocketException)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+            }
+
+            public string Recorded
+            {
+                get { return File.Exists(RecordFile) ? File.ReadAllText(RecordFile) : string.Empty; }
+            }
+
+            public void Dispose()
+            {
+                process.Kill();
+                process.WaitForExit();
+                File.Delete(RecordFile);
+            }
+        }
+
+        /// <summary>
+        /// The first message on the interface service's reply queue whose body holds the text.
+        /// </summary>
+        private static string ReceiveQueued(string text)
+        {
+            using (MessageQueue queue = new MessageQueue(@".\private$\posresponse"))
+            {
+                queue.Formatter = new XmlMessageFormatter(new[] { typeof(string) });
+                for (int i = 0; i < 50; i++)
+                {
+                    string body = (string)queue.Receive(TimeSpan.FromSeconds(5)).Body;
+                    if (body.Contains(text))
+                    {
+                        return body;
+                    }
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void UpdateMaidCodeStatus_RecordsTheMappedRoomCondition()
+        {
+            PBXAdapter adapter = new PBXAdapter(ConnString);
+
+            Assert.Equal("Success", adapter.UpdateMaidCodeStatus("2101", "2", "601", new DateTime(2026, 3, 2)));
+
+            Assert.Equal(4, Scalar("SELECT roomConditionID FROM housekeepingRoomCondition WHERE roomID = 6011"));
+        }
+
+        [Fact]
+        public void HouseAccountAndCallType_AreLookedUp()
+        {
+            PBXAdapter adapter = new PBXAdapter(ConnString);
+            using (SqlConnection conn = Db.Open())
+            {
+                Assert.Equal(6050, adapter.getDefaultHouseAccountIDBasedonPropertyID(-1, 601, conn));
+                Assert.Equal(-1, adapter.getDefaultHouseAccountIDBasedonPropertyID(-1, 602, conn));
+                Assert.Equal("Local", adapter.CallTypeDescbyCallTypeID("L", conn));
+            }
+        }
+
+        [Fact]
+        public void PosItemEvent_WithNoAmounts_IsNoData()
+        {
+            POSAdapter adapter = new POSAdapter(ConnString);
+
+            Assert.Equal("NoData", adapter.PosRelatedEvents(ItemEvent(6201, 0, "0"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "8", DateTime.Today));
+        }
+
+        [Fact]
+        public void PosReply_IsSentToThePbxWebService()
+        {
+            using (PbxWebService service = new PbxWebService())
+            {
+                POSAdapter adapter = new POSAdapter(ConnString);
+                // An ending event for a check never stored: nothing is posted and the reply is Denied.
+                Assert.Equal("NoData", adapter.PosRelatedEvents(ItemEvent(6202, 1, "0"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "8", DateTime.Today));
+
+                Assert.Contains("POSPOSTRESPONSE <ReservationDetails><GuestName></GuestName><ReservationID></ReservationID><GenericStatus>0</GenericStatus>"
+                    + "<FolioPostingTransCode>0</FolioPostingTransCode><GeneralResponseCode></GeneralResponseCode><GeneralRemark>Denied</GeneralRemark>"
+                    + "<PmsIdentifier></PmsIdentifier><TransID>6202</TransID><SeqID>1</SeqID><AttemptCount>0</AttemptCount></ReservationDetails>", service.Recorded);
+            }
+        }
+
+        [Fact]
+        public void PosReply_ThatCannotReachTheWebService_IsQueued()
+        {
+            string body = POSAdapter.PosPostResponseMessageBody("Ann Lee", "6203", "1", "0", "", "Accepted", "PMS", "6203", "1");
+            POSAdapter adapter = new POSAdapter(ConnString);
+
+            adapter.ProcessResponse(body, "127.0.0.1");
+
+            Assert.Equal(body, ReceiveQueued("<TransID>6203</TransID>"));
+        }
+    }
+}
