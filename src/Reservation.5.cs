@@ -22,13 +22,55 @@ namespace braviRel
         {
             throw new NotImplementedException("Rates: the rate engine, nightly rates for a stay, and extending a stay by a night");
         }
+        /// <summary>
+        /// Marks the room dirty for housekeeping, on the caller's command and transaction.
+        /// </summary>
         private void setRoomStatusDirty(int roomID, int userUpdate, SqlCommand cmd)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[2];
+            arParms[0] = new SqlParameter("@roomID", SqlDbType.Int);
+            arParms[0].Value = roomID;
+            arParms[1] = new SqlParameter("@userUpdate", SqlDbType.Int);
+            arParms[1].Value = userUpdate;
+            cmd.CommandText = "set_room_status_dirty";
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(arParms, cmd);
+            cmd.ExecuteNonQuery();
         }
+        /// <summary>
+        /// Gives a group reservation its rooms: one assignment a night, in the room given, or else in
+        /// the first room of the reservation's room class that is free for the stay, each carrying
+        /// the block. A taxable group is not tax exempt. Throws NO_ROOMS_AVAILABLE when no room is
+        /// free.
+        /// </summary>
         public void SetRoomNoDataTotheReservation(string autoAssignRoom, bool isTaxable, string roomID, bool flag, string blockID)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            DataTable dtRooms;
+            if (!string.IsNullOrEmpty(roomID) && roomID != innConstants.DefaultIDMinusOneString)
+            {
+                dtRooms = resQuries.getRoomDetails(Convert.ToInt32(roomID)).Tables[0];
+            }
+            else
+            {
+                dtRooms = resQuries.getRoomsAvailable(adults.ToString(), childern.ToString(), startDate.ToString(), endDate.ToString(),
+                    propertyID.ToString(), roomClassID.ToString(), sourceID.ToString(), innClientID.ToString(),
+                    Convert.ToInt32(autoAssignRoom), promoCode);
+            }
+            if (dtRooms.Rows.Count == 0)
+            {
+                throw new Exception("NO_ROOMS_AVAILABLE");
+            }
+            propertyName = dtRooms.Rows[0]["propertyName"].ToString();
+            RoomID = Convert.ToInt32(dtRooms.Rows[0]["roomID"].ToString());
+            setReservDetailslist();
+            generateRoomAssignments(dtRooms);
+            foreach (RoomAssignment rmAssignment in roomsAssignmentList)
+            {
+                rmAssignment.BlockID = blockID;
+            }
+            OldRoomsAssignmentList = roomsAssignmentList;
+            isRoomsSplit = false;
+            isTaxExempt = !isTaxable;
         }
         public double CalculateReservationTotalBalance(int propertyID)
         {

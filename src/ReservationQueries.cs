@@ -7,6 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Web.SessionState;
+using Microsoft.ApplicationBlocks.Data;
 
 #endregion NameSpaces
 
@@ -35,19 +36,246 @@ namespace braviRel
         }
         public static DataSet LoadResDetail(int reservationID, SqlConnection conn)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            return LoadAnyResDetail(reservationID, innConstants.DefaultIDMinusOne, conn);
         }
         public static DataSet LoadAnyResDetail(int reservationID, int status, SqlConnection conn)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[2];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@statusID", SqlDbType.Int);
+            arParms[1].Value = status;
+            return SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "load_res_detail", arParms);
         }
         public int saveReservationDetails(Reservation reservation, SqlCommand cmd)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[48];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservation.ReservationID;
+            arParms[1] = new SqlParameter("@dateLastUpdated", SqlDbType.DateTime);
+            // A new reservation has no stamp yet.
+            arParms[1].Value = reservation.ReservationID == innConstants.defaultReservationID ? (object)DBNull.Value : reservation.DateLastUpdated;
+            arParms[2] = new SqlParameter("@userUpdate", SqlDbType.Int);
+            arParms[2].Value = getIDValue(reservation.userId);
+            arParms[3] = new SqlParameter("@statusID", SqlDbType.Int);
+            arParms[3].Value = Convert.ToInt32(reservation.ReservationStatusValue);
+            arParms[4] = new SqlParameter("@clientID", SqlDbType.Int);
+            arParms[4].Value = reservation.InnClientID;
+            arParms[5] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[5].Value = reservation.PropertyID;
+            arParms[6] = new SqlParameter("@townID", SqlDbType.Int);
+            arParms[6].Value = reservation.TownID;
+            arParms[7] = new SqlParameter("@guestFirstName", SqlDbType.NVarChar, 100);
+            arParms[7].Value = getStringValue(reservation.GuestFirstName);
+            arParms[8] = new SqlParameter("@guestLastName", SqlDbType.NVarChar, 100);
+            arParms[8].Value = getStringValue(reservation.GuestLastName);
+            arParms[9] = new SqlParameter("@salutation", SqlDbType.NVarChar, 20);
+            arParms[9].Value = getStringValue(reservation.GuestSalutation);
+            arParms[10] = new SqlParameter("@frequentGuestID", SqlDbType.Int);
+            arParms[10].Value = getIDValue(reservation.FrequentGuestID);
+            arParms[11] = new SqlParameter("@accountID", SqlDbType.Int);
+            // The company profile's ID, or the account a group reservation was made for.
+            int accountID = reservation.CompanyID;
+            if (accountID == innConstants.DefaultIDMinusOne && !int.TryParse(reservation.AccountID, out accountID))
+            {
+                accountID = innConstants.DefaultIDMinusOne;
+            }
+            arParms[11].Value = getIDValue(accountID);
+            arParms[12] = new SqlParameter("@travelAgentID", SqlDbType.Int);
+            arParms[12].Value = getIDValue(reservation.TravelAgentID);
+            arParms[13] = new SqlParameter("@houseAccountID", SqlDbType.Int);
+            arParms[13].Value = getIDValue(reservation.HouseAccountID);
+            arParms[14] = new SqlParameter("@gcAccountID", SqlDbType.Int);
+            arParms[14].Value = getIDValue(reservation.GCAccountID);
+            arParms[15] = new SqlParameter("@gcID", SqlDbType.Int);
+            arParms[15].Value = getIDValue(reservation.GCID);
+            arParms[16] = new SqlParameter("@specialInstructions", SqlDbType.NVarChar, 1000);
+            arParms[16].Value = getStringValue(reservation.SpecialInstructions);
+            arParms[17] = new SqlParameter("@sourceID", SqlDbType.Int);
+            arParms[17].Value = reservation.SourceID;
+            arParms[18] = new SqlParameter("@subSourceID", SqlDbType.Int);
+            arParms[18].Value = reservation.SubSourceID;
+            arParms[19] = new SqlParameter("@useMailingInfo", SqlDbType.Bit);
+            arParms[19].Value = reservation.IsUseMailInfoChecked;
+            arParms[20] = new SqlParameter("@doNotMove", SqlDbType.NVarChar, 10);
+            arParms[20].Value = getStringValue(reservation.DoNotMove);
+            arParms[21] = new SqlParameter("@isGroup", SqlDbType.Bit);
+            arParms[21].Value = reservation.IsGroup;
+            arParms[22] = new SqlParameter("@billingTypeID", SqlDbType.Int);
+            arParms[22].Value = getIDValue(reservation.BillingTypeID);
+            arParms[23] = new SqlParameter("@billingAccountNumber", SqlDbType.NVarChar, 50);
+            arParms[23].Value = getStringValue(reservation.BillingAccountNumber);
+            arParms[24] = new SqlParameter("@cclast4digits", SqlDbType.NVarChar, 4);
+            arParms[24].Value = getStringValue(reservation.CCLast4digits);
+            arParms[25] = new SqlParameter("@dateExpiration", SqlDbType.NVarChar, 10);
+            arParms[25].Value = getStringValue(reservation.BillingCreditCardExpDate);
+            arParms[26] = new SqlParameter("@cvvCode", SqlDbType.NVarChar, 500);
+            arParms[26].Value = getStringValue(reservation.BillingNotes);
+            arParms[27] = new SqlParameter("@taxExempt", SqlDbType.Bit);
+            arParms[27].Value = reservation.IsTaxExempt;
+            arParms[28] = new SqlParameter("@taxExemptID", SqlDbType.NVarChar, 50);
+            arParms[28].Value = getStringValue(reservation.TaxExemptID);
+            arParms[29] = new SqlParameter("@paymentReferenceID", SqlDbType.NVarChar, 50);
+            arParms[29].Value = getStringValue(reservation.PaymentReferenceID);
+            arParms[30] = new SqlParameter("@numberOfAdults", SqlDbType.Int);
+            arParms[30].Value = reservation.Adults;
+            arParms[31] = new SqlParameter("@numberOfChildren", SqlDbType.Int);
+            arParms[31].Value = reservation.Childern;
+            arParms[32] = new SqlParameter("@dateStart", SqlDbType.DateTime);
+            arParms[32].Value = Convert.ToDateTime(getServerDate(reservation.StartDate.ToString()));
+            arParms[33] = new SqlParameter("@dateEnd", SqlDbType.DateTime);
+            arParms[33].Value = Convert.ToDateTime(getServerDate(reservation.EndDate.ToString()));
+            arParms[34] = new SqlParameter("@earlyCheckOut", SqlDbType.NVarChar, 30);
+            arParms[34].Value = getStringValue(reservation.EarlyCheckout);
+            arParms[35] = new SqlParameter("@marketSegmentValue", SqlDbType.Int);
+            arParms[35].Value = getIDValue(reservation.MarketSegmentValue);
+            arParms[36] = new SqlParameter("@referralsValue", SqlDbType.Int);
+            arParms[36].Value = getIDValue(reservation.ReferralsValue);
+            arParms[37] = new SqlParameter("@ratePlanID", SqlDbType.Int);
+            arParms[37].Value = getIDValue(reservation.RatePlanID);
+            arParms[38] = new SqlParameter("@ratePromoCode", SqlDbType.NVarChar, 50);
+            arParms[38].Value = getStringValue(reservation.PromoCode);
+            arParms[39] = new SqlParameter("@extConfirmationNumber", SqlDbType.NVarChar, 50);
+            arParms[39].Value = getStringValue(reservation.ExtConfirmationNumber);
+            arParms[40] = new SqlParameter("@blockID", SqlDbType.Int);
+            arParms[40].Value = getIDValue(reservation.BlockID);
+            arParms[41] = new SqlParameter("@isBlockedRes", SqlDbType.Int);
+            arParms[41].Value = reservation.IsBlockedRes;
+            arParms[42] = new SqlParameter("@isPickedRes", SqlDbType.Int);
+            arParms[42].Value = reservation.IsPickedRes;
+            arParms[43] = new SqlParameter("@blockRes_status", SqlDbType.Int);
+            arParms[43].Value = getIDValue(reservation.RoomBlockStatus);
+            arParms[44] = new SqlParameter("@cancellationNumber", SqlDbType.NVarChar, 50);
+            arParms[44].Value = getStringValue(reservation.CancellationNumber);
+            arParms[45] = new SqlParameter("@adhocRateAmount", SqlDbType.Decimal);
+            arParms[45].Value = Convert.ToDecimal(reservation.AdhocRateAmount);
+            arParms[46] = new SqlParameter("@transferResID", SqlDbType.Int);
+            arParms[46].Value = reservation.TransferReservationID;
+            arParms[47] = new SqlParameter("@parkingLotID", SqlDbType.Int);
+            arParms[47].Value = reservation.ParkingLotID == innConstants.DEFAULTIDZERO ? (object)DBNull.Value : reservation.ParkingLotID;
+
+            cmd.CommandText = "save_reservation_details";
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(arParms, cmd);
+            DataTable dtSaved = new DataTable();
+            new SqlDataAdapter(cmd).Fill(dtSaved);
+            int savedReservationID = Convert.ToInt32(dtSaved.Rows[0]["reservationID"]);
+            // -1: another user saved the reservation since it was loaded; nothing was written.
+            if (savedReservationID != innConstants.DefaultIDMinusOne)
+            {
+                reservation.DateUpdate = Convert.ToDateTime(getClientDate(dtSaved.Rows[0]["dateUpdate"].ToString()));
+                saveReservationContact(savedReservationID, 1, reservation.MailingSalutation, reservation.ContactFirstName, reservation.ContactLastName,
+                    reservation.Mailing_phoneCountryCode, reservation.Mailing_phoneNumber, reservation.Mailing_phoneExtention,
+                    reservation.Mailing_altPhonecountryCode, reservation.Mailing_altPhoneNumber, reservation.Mailing_altPhoneExtention,
+                    reservation.Mailing_faxCountryCode, reservation.Mailing_faxNumber, reservation.Mailing_faxExtention, reservation.MailingEmail,
+                    reservation.MailingAddress1, reservation.MailingAddress2, reservation.MailingAddress3, reservation.MailingCity,
+                    reservation.MailingCountryID, reservation.MailingTerritoryId, reservation.MailingPostalCode, cmd);
+                saveReservationContact(savedReservationID, 2, reservation.BillingSalutation, reservation.Billing_FirstName, reservation.Billing_LastName,
+                    reservation.Billing_phoneCountryCode, reservation.Billing_phoneNumber, reservation.Billing_phoneExtention,
+                    reservation.Billing_altPhonecountryCode, reservation.Billing_altPhoneNumber, reservation.Billing_altPhoneExtention,
+                    reservation.Billing_faxCountryCode, reservation.Billing_faxNumber, reservation.Billing_faxExtention, reservation.BillingEmail,
+                    reservation.BillingAddress1, reservation.BillingAddress2, reservation.BillingAddress3, reservation.BillingCity,
+                    reservation.BillingCountryID, reservation.BillingTerritoryId, reservation.BillingPostalCode, cmd);
+            }
+            return savedReservationID;
+        }
+
+        /// <summary>
+        /// Saves one of the reservation's contacts: type 1 is the mailing contact, 2 the billing one.
+        /// </summary>
+        private void saveReservationContact(int reservationID, int contactTypeID, string salutation, string firstName, string lastName,
+            string phoneCountryCode, string phoneNumber, string phoneExtension, string altPhoneCountryCode, string altPhoneNumber,
+            string altPhoneExtension, string faxCountryCode, string faxNumber, string faxExtension, string email, string address1,
+            string address2, string address3, string city, string countryID, string territoryID, string postalCode, SqlCommand cmd)
+        {
+            SqlParameter[] arParms = new SqlParameter[22];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@contactTypeID", SqlDbType.Int);
+            arParms[1].Value = contactTypeID;
+            arParms[2] = new SqlParameter("@salutation", SqlDbType.NVarChar, 20);
+            arParms[2].Value = getStringValue(salutation);
+            arParms[3] = new SqlParameter("@contactFirstName", SqlDbType.NVarChar, 100);
+            arParms[3].Value = getStringValue(firstName);
+            arParms[4] = new SqlParameter("@contactLastName", SqlDbType.NVarChar, 100);
+            arParms[4].Value = getStringValue(lastName);
+            arParms[5] = new SqlParameter("@phoneCountryCode", SqlDbType.NVarChar, 10);
+            arParms[5].Value = getStringValue(phoneCountryCode);
+            arParms[6] = new SqlParameter("@phoneNumber", SqlDbType.NVarChar, 30);
+            arParms[6].Value = getStringValue(phoneNumber);
+            arParms[7] = new SqlParameter("@phoneExtension", SqlDbType.NVarChar, 10);
+            arParms[7].Value = getStringValue(phoneExtension);
+            arParms[8] = new SqlParameter("@altPhoneCountryCode", SqlDbType.NVarChar, 10);
+            arParms[8].Value = getStringValue(altPhoneCountryCode);
+            arParms[9] = new SqlParameter("@altPhoneNumber", SqlDbType.NVarChar, 30);
+            arParms[9].Value = getStringValue(altPhoneNumber);
+            arParms[10] = new SqlParameter("@altPhoneExtension", SqlDbType.NVarChar, 10);
+            arParms[10].Value = getStringValue(altPhoneExtension);
+            arParms[11] = new SqlParameter("@faxCountryCode", SqlDbType.NVarChar, 10);
+            arParms[11].Value = getStringValue(faxCountryCode);
+            arParms[12] = new SqlParameter("@faxNumber", SqlDbType.NVarChar, 30);
+            arParms[12].Value = getStringValue(faxNumber);
+            arParms[13] = new SqlParameter("@faxExtension", SqlDbType.NVarChar, 10);
+            arParms[13].Value = getStringValue(faxExtension);
+            arParms[14] = new SqlParameter("@email", SqlDbType.NVarChar, 100);
+            arParms[14].Value = getStringValue(email);
+            arParms[15] = new SqlParameter("@address1", SqlDbType.NVarChar, 100);
+            arParms[15].Value = getStringValue(address1);
+            arParms[16] = new SqlParameter("@address2", SqlDbType.NVarChar, 100);
+            arParms[16].Value = getStringValue(address2);
+            arParms[17] = new SqlParameter("@address3", SqlDbType.NVarChar, 100);
+            arParms[17].Value = getStringValue(address3);
+            arParms[18] = new SqlParameter("@city", SqlDbType.NVarChar, 50);
+            arParms[18].Value = getStringValue(city);
+            arParms[19] = new SqlParameter("@countryID", SqlDbType.Int);
+            arParms[19].Value = getIDValue(countryID);
+            arParms[20] = new SqlParameter("@territoryID", SqlDbType.Int);
+            // The SELECT placeholder of the territory list means no territory.
+            arParms[20].Value = getIDValue(territoryID);
+            arParms[21] = new SqlParameter("@postalCode", SqlDbType.NVarChar, 20);
+            arParms[21].Value = getStringValue(postalCode);
+
+            cmd.CommandText = "save_reservation_contact";
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(arParms, cmd);
+            cmd.ExecuteNonQuery();
+        }
+
+        /// <summary>
+        /// An ID of -1 (or 0, the unset value of the code lists) is stored as NULL.
+        /// </summary>
+        private static object getIDValue(int id)
+        {
+            return id == innConstants.DefaultIDMinusOne || id == innConstants.DEFAULTIDZERO ? (object)DBNull.Value : id;
+        }
+
+        /// <summary>
+        /// An ID held as text: empty, "-1" or anything not numeric is stored as NULL.
+        /// </summary>
+        private static object getIDValue(string id)
+        {
+            int value;
+            return int.TryParse(id, out value) ? getIDValue(value) : DBNull.Value;
+        }
+
+        private static object getStringValue(string value)
+        {
+            return value == null ? (object)DBNull.Value : value;
         }
         public int getConfirmationNo(int reservationID, SqlCommand cmd = null)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            // Within a save the number is read on the caller's command and transaction.
+            if (cmd != null)
+            {
+                cmd.CommandText = "get_confirmation_no";
+                cmd.CommandType = CommandType.StoredProcedure;
+                setParametersToSqlCommand(arParms, cmd);
+                return Convert.ToInt32(cmd.ExecuteScalar());
+            }
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_confirmation_no", arParms));
         }
         public DataSet getReservationInformation(int reservationID)
         {
@@ -55,15 +283,42 @@ namespace braviRel
         }
         public DataSet getPropertyDetails(int propertyID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[0].Value = propertyID;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_property_details", arParms);
         }
         public DataSet getRoomDetails(int roomID)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@roomID", SqlDbType.Int);
+            arParms[0].Value = roomID;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_room_details", arParms);
         }
         public DataTable getRoomsAvailable(string adults, string children, string startDate, string endDate, string propertyID, string roomClassID, string sourceID, string clientID, int assignRoom, string promoCode)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[10];
+            arParms[0] = new SqlParameter("@adults", SqlDbType.Int);
+            arParms[0].Value = Convert.ToInt32(adults);
+            arParms[1] = new SqlParameter("@children", SqlDbType.Int);
+            arParms[1].Value = children == string.Empty ? 0 : Convert.ToInt32(children);
+            arParms[2] = new SqlParameter("@dateStart", SqlDbType.DateTime);
+            arParms[2].Value = Convert.ToDateTime(getServerDate(startDate));
+            arParms[3] = new SqlParameter("@dateEnd", SqlDbType.DateTime);
+            arParms[3].Value = Convert.ToDateTime(getServerDate(endDate));
+            arParms[4] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[4].Value = Convert.ToInt32(propertyID);
+            arParms[5] = new SqlParameter("@roomClassID", SqlDbType.Int);
+            arParms[5].Value = Convert.ToInt32(roomClassID);
+            arParms[6] = new SqlParameter("@sourceID", SqlDbType.Int);
+            arParms[6].Value = Convert.ToInt32(sourceID);
+            arParms[7] = new SqlParameter("@clientID", SqlDbType.Int);
+            arParms[7].Value = Convert.ToInt32(clientID);
+            arParms[8] = new SqlParameter("@assignRoom", SqlDbType.Int);
+            arParms[8].Value = assignRoom;
+            arParms[9] = new SqlParameter("@ratePromoCode", SqlDbType.NVarChar, 50);
+            arParms[9].Value = string.IsNullOrEmpty(promoCode) ? (object)DBNull.Value : promoCode;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_rooms_available", arParms).Tables[0];
         }
         public bool checkSyndicateRooms(DateTime dateStart, DateTime dateEnd, int roomID)
         {
@@ -71,19 +326,53 @@ namespace braviRel
         }
         public void changeReservationStatusValue(int reservationID, int statusValue, int userID)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[3];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@statusID", SqlDbType.Int);
+            arParms[1].Value = statusValue;
+            arParms[2] = new SqlParameter("@userID", SqlDbType.Int);
+            arParms[2].Value = userID;
+            SqlHelper.ExecuteNonQuery(ConnBraviRel, CommandType.StoredProcedure, "change_reservation_status", arParms);
         }
         public void changeReservationStatusAndCreditLimitValue(int reservationID, int statusValue, int userID, double creditLimit)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[4];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@statusID", SqlDbType.Int);
+            arParms[1].Value = statusValue;
+            arParms[2] = new SqlParameter("@userID", SqlDbType.Int);
+            arParms[2].Value = userID;
+            arParms[3] = new SqlParameter("@creditLimit", SqlDbType.Decimal);
+            arParms[3].Value = Convert.ToDecimal(creditLimit);
+            SqlHelper.ExecuteNonQuery(ConnBraviRel, CommandType.StoredProcedure, "change_reservation_status_and_credit_limit", arParms);
         }
         public void excludeRoomsForReservation(int reservationID, string excludeRoomDates, int mode, int userID, SqlCommand cmd)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[4];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@statusID", SqlDbType.Int);
+            arParms[1].Value = mode;
+            arParms[2] = new SqlParameter("@dateEffective", SqlDbType.VarChar);
+            arParms[2].Value = excludeRoomDates;
+            arParms[3] = new SqlParameter("@userID", SqlDbType.Int);
+            arParms[3].Value = userID;
+            cmd.CommandText = "update_reservation_status";
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(arParms, cmd);
+            cmd.ExecuteNonQuery();
         }
         public void deleteRoomsForThisReservation(int reservationID, SqlCommand cmd)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            cmd.CommandText = "delete_rooms_for_reservation";
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(arParms, cmd);
+            cmd.ExecuteNonQuery();
         }
         public DataTable GetCommonlyAvailableRoomsForThatDateRange(SqlParameter[] parameters, int reservationID, SqlCommand cmd)
         {
@@ -103,11 +392,24 @@ namespace braviRel
         }
         public int getDefaultStatusValue(int sourceID, int propertyID, SqlCommand cmd)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            cmd.CommandText = "get_default_status";
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(getDefaultStatusParameters(sourceID, propertyID), cmd);
+            return Convert.ToInt32(cmd.ExecuteScalar());
         }
         public int getDefaultStatusValue(int sourceID, int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("Reservations: load, start, fill from a profile, save, drop nights, group bookings, status");
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(conn, CommandType.StoredProcedure, "get_default_status", getDefaultStatusParameters(sourceID, propertyID)));
+        }
+
+        private static SqlParameter[] getDefaultStatusParameters(int sourceID, int propertyID)
+        {
+            SqlParameter[] arParms = new SqlParameter[2];
+            arParms[0] = new SqlParameter("@sourceID", SqlDbType.Int);
+            arParms[0].Value = sourceID;
+            arParms[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[1].Value = propertyID;
+            return arParms;
         }
         public DataSet getKeyInformation(string toStationNumber, string terminalNumber, int propertyID, SqlConnection conn, int keyLink)
         {

@@ -14,9 +14,14 @@ namespace braviRel
 {
     public class property : taldeNiaBase
     {
+        /// <summary>
+        /// Loads the property's settings row into PropertyDetail (table 0: propertyID, clientID,
+        /// propertyName, assignRoomsAutomatic).
+        /// </summary>
         public property(SqlConnection conn, int propertyID)
         {
             this.ConnBraviRel = conn;
+            this.PropertyDetail = new ReservationQueries(conn).getPropertyDetails(propertyID);
         }
         public DataSet PropertyDetail { get; set; }
         public void fillPropertyPreferences()
