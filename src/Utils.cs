@@ -24,9 +24,20 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// Folds two rate plans' nightly rates (ListItems: Value the rate id, Text the amount) into
+        /// one list that takes, night by night, the cheaper of the two; the first plan's on a tie.
+        /// </summary>
         public ArrayList getBestRates(ArrayList rates1, ArrayList rates2, int adults, int children, SqlConnection conn)
         {
-            throw new NotImplementedException("Rates: the rate engine, nightly rates for a stay, and extending a stay by a night");
+            ArrayList bestRates = new ArrayList(rates1.Count);
+            for (int night = 0; night < rates1.Count; night++)
+            {
+                ListItem rate1 = (ListItem)rates1[night];
+                ListItem rate2 = (ListItem)rates2[night];
+                bestRates.Add(Convert.ToDouble(rate2.Text) < Convert.ToDouble(rate1.Text) ? rate2 : rate1);
+            }
+            return bestRates;
         }
         public static double getRoundValue(double value)
         {
@@ -36,9 +47,15 @@ namespace braviRel
         {
             return Convert.IsDBNull(value) || value == null ? (object)0 : value;
         }
+        /// <summary>
+        /// The property (column 0) and its commission lock date (column 1).
+        /// </summary>
         public static DataSet getInitialLockDate(int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[0].Value = propertyID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_initial_lock_date", paramArray);
         }
         public static DataSet GetPropertyDetails(int propertyID, SqlConnection conn)
         {
