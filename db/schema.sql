@@ -1262,6 +1262,263 @@ END//
 
 -- ==== Reservation look-ups: availability, credit limit, exemption, keys, CRS, addresses ========
 
+-- The property's credit-limit policy for a reservation's master folio (Utils.GetPropertyDetails):
+-- defaultCreditLimitOnReservation 1 a percentage of a basis (defaultCreditLimitType 1 total
+-- charges, 2 room charges, 3 balance), 2 a fixed amount, 3 the charges of the first nights; NULL
+-- or 0 sets no limit.
+ALTER TABLE property ADD COLUMN IF NOT EXISTS defaultCreditLimitOnReservation INT NULL//
+ALTER TABLE property ADD COLUMN IF NOT EXISTS defaultCreditLimitType INT NULL//
+ALTER TABLE property ADD COLUMN IF NOT EXISTS percentCreditLimitOnReservation DECIMAL(19,4) NULL//
+ALTER TABLE property ADD COLUMN IF NOT EXISTS FixedCreditLimitOnReservation DECIMAL(19,4) NULL//
+ALTER TABLE property ADD COLUMN IF NOT EXISTS noOfNightChargesasCreditOnReservation INT NULL//
+
+-- The nights of a reservation that are tax exempt (setExemption), from and to both included, and
+-- when that was set.
+ALTER TABLE reservation ADD COLUMN IF NOT EXISTS taxExemptFrom DATE NULL//
+ALTER TABLE reservation ADD COLUMN IF NOT EXISTS taxExemptTo DATE NULL//
+ALTER TABLE reservation ADD COLUMN IF NOT EXISTS taxExemptDate DATETIME NULL//
+
+-- Keys waiting at a routing station to be cut by a terminal's key encoder.
+CREATE TABLE keyInformation (
+    keyInformationID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    propertyID INT NOT NULL,
+    toStationNumber VARCHAR(20) NOT NULL,
+    terminalNumber VARCHAR(20) NOT NULL,
+    keyLink INT NOT NULL DEFAULT 0,
+    reservationID INT NULL,
+    roomNumber VARCHAR(20) NULL,
+    guestName VARCHAR(200) NULL,
+    dateArrive DATETIME NULL,
+    dateDepart DATETIME NULL,
+    numberOfKeys INT NOT NULL DEFAULT 1,
+    dateInsert DATETIME NOT NULL
+)//
+
+-- Central reservation systems (channels), and what their codes stand for here: codeType 'CCType'
+-- (card type), 'RatePlan' (rate plan list value), 'RoomType' (room class), 'ResStatus'
+-- (reservation status), 'Source', 'Property', 'ChainCode' and 'OriginCode' (list ids). A NULL
+-- clientID or propertyID serves every client or property.
+CREATE TABLE crs (
+    crsID INT NOT NULL PRIMARY KEY,
+    crsName VARCHAR(50) NOT NULL
+)//
+
+CREATE TABLE crsCodeMapping (
+    crsID INT NOT NULL,
+    codeType VARCHAR(20) NOT NULL,
+    clientID INT NULL,
+    propertyID INT NULL,
+    crsCode VARCHAR(50) NOT NULL,
+    innCenterValue VARCHAR(50) NOT NULL,
+    KEY (crsID, codeType, crsCode)
+)//
+
+CREATE TABLE country (
+    countryID INT NOT NULL PRIMARY KEY,
+    countryCode VARCHAR(3) NOT NULL,
+    countryName VARCHAR(100) NOT NULL
+)//
+
+-- States (territories) of a country, found by code or name.
+CREATE TABLE state (
+    stateID INT NOT NULL PRIMARY KEY,
+    countryID INT NOT NULL,
+    stateCode VARCHAR(10) NOT NULL,
+    stateName VARCHAR(100) NOT NULL
+)//
+
+-- The rooms of the property (of every property of the client when propertyID is -1), room class
+-- and room (any when -1) that are free on every night [dateArrived, dateDeparted); the nights
+-- that reservationID itself holds count as free.
+CREATE PROCEDURE get_commonly_available_rooms(IN adults INT, IN persons INT, IN dateArrived DATETIME,
+    IN dateDeparted DATETIME, IN sourceid INT, IN townID INT, IN clientID INT, IN propertyID INT, IN roomClassID INT,
+    IN roomID INT, IN enforce TINYINT(1), IN validRate TINYINT(1), IN assignRoom INT, IN reservationID INT,
+    IN blockID INT, IN ratePlanID INT, IN ratePromoCode VARCHAR(50))
+BEGIN
+    SELECT rm.propertyID, p.propertyName, rm.roomID, rm.roomClassID, rm.roomNumber, rc.roomClassName, rm.roomSetId
+    FROM room rm
+         JOIN roomClass rc ON rc.roomClassID = rm.roomClassID
+         JOIN property p ON p.propertyID = rm.propertyID
+    WHERE (rm.propertyID = propertyID OR (COALESCE(propertyID, -1) = -1 AND p.clientID = clientID))
+      AND (COALESCE(roomClassID, -1) = -1 OR rm.roomClassID = roomClassID)
+      AND (COALESCE(roomID, -1) = -1 OR rm.roomID = roomID)
+      AND room_is_free(rm.roomID, DATE(dateArrived), DATE(dateDeparted), COALESCE(reservationID, -1))
+    ORDER BY rm.roomClassID, rm.roomID;
+END//
+
+-- The same rooms night by night: one row for each night of [dateArrived, dateDeparted) and each
+-- room free on that night.
+CREATE PROCEDURE get_available_rooms_for_each_day(IN adults INT, IN persons INT, IN dateArrived DATETIME,
+    IN dateDeparted DATETIME, IN sourceid INT, IN townID INT, IN clientID INT, IN propertyID INT, IN roomClassID INT,
+    IN roomID INT, IN enforce TINYINT(1), IN validRate TINYINT(1), IN assignRoom INT, IN reservationID INT,
+    IN blockID INT, IN ratePlanID INT, IN ratePromoCode VARCHAR(50))
+BEGIN
+    WITH RECURSIVE night (dateEffective) AS (
+        SELECT DATE(dateArrived) FROM DUAL WHERE DATE(dateArrived) < DATE(dateDeparted)
+        UNION ALL
+        SELECT dateEffective + INTERVAL 1 DAY FROM night WHERE dateEffective + INTERVAL 1 DAY < DATE(dateDeparted)
+    )
+    SELECT n.dateEffective, rm.propertyID, p.propertyName, rm.roomID, rm.roomClassID, rm.roomNumber, rc.roomClassName,
+           rm.roomSetId
+    FROM night n
+         JOIN room rm
+         JOIN roomClass rc ON rc.roomClassID = rm.roomClassID
+         JOIN property p ON p.propertyID = rm.propertyID
+    WHERE (rm.propertyID = propertyID OR (COALESCE(propertyID, -1) = -1 AND p.clientID = clientID))
+      AND (COALESCE(roomClassID, -1) = -1 OR rm.roomClassID = roomClassID)
+      AND (COALESCE(roomID, -1) = -1 OR rm.roomID = roomID)
+      AND room_is_free(rm.roomID, n.dateEffective, n.dateEffective + INTERVAL 1 DAY, COALESCE(reservationID, -1))
+    ORDER BY n.dateEffective, rm.roomClassID, rm.roomID;
+END//
+
+-- 1 when no reservation holds the room on a night of [dateStart, dateEnd), else 0.
+CREATE PROCEDURE check_syndicate_rooms(IN dateStart DATETIME, IN dateEnd DATETIME, IN roomID INT)
+BEGIN
+    SELECT room_is_free(roomID, DATE(dateStart), DATE(dateEnd), -1) AS isFree;
+END//
+
+-- The property's credit-limit policy.
+CREATE PROCEDURE get_property_policy(IN propertyID INT)
+BEGIN
+    SELECT p.propertyID, p.clientID, p.propertyName, p.defaultCreditLimitOnReservation, p.defaultCreditLimitType,
+           p.percentCreditLimitOnReservation, p.FixedCreditLimitOnReservation, p.noOfNightChargesasCreditOnReservation
+    FROM property p
+    WHERE p.propertyID = propertyID;
+END//
+
+-- The taxes (sub-transactions of ledger type 4, not void) of the charges on the reservation's
+-- folios dated from exemptFrom to exemptTo: what a tax exemption over those nights takes off. A
+-- void sub-transaction has status 9 (a loaded sub-transaction keeps 7, 8 or 9, any other status
+-- reads as 4), or 3.
+CREATE PROCEDURE get_folio_items_for_exemption(IN reservationID INT, IN exemptFrom DATETIME, IN exemptTo DATETIME)
+BEGIN
+    SELECT t.transactionID, t.itemID, t.folioID, m.dateEffective, m.displayCaption, t.ledgerAccountID,
+           t.ledgerAccountName, t.amount
+    FROM folioItem t
+         JOIN folioItem m ON m.itemID = t.itemID AND m.isMaster = 1
+         JOIN folio f ON f.folioID = t.folioID
+    WHERE f.reservationID = reservationID AND t.isMaster = 0 AND t.ledgerAccountTypeID = 4
+      AND t.transactionStatusID NOT IN (3, 9)
+      AND DATE(m.dateEffective) BETWEEN DATE(exemptFrom) AND DATE(exemptTo)
+    ORDER BY m.dateEffective, t.transactionID;
+END//
+
+-- Makes the reservation tax exempt from exemptFrom to exemptTo (both included), set at
+-- currentDate (dateUpdate, the reservation's save stamp, is left alone); with isUpdateFolio 1 the
+-- taxes of its folios on those nights are voided (9) too.
+CREATE PROCEDURE set_exemption(IN reservationID INT, IN isUpdateFolio INT, IN exemptFrom DATETIME,
+    IN exemptTo DATETIME, IN currentDate DATETIME)
+BEGIN
+    UPDATE reservation r SET r.taxExemptFrom = DATE(exemptFrom), r.taxExemptTo = DATE(exemptTo),
+        r.taxExemptDate = COALESCE(currentDate, NOW())
+    WHERE r.reservationID = reservationID;
+    IF isUpdateFolio = 1 THEN
+        UPDATE folioItem t
+               JOIN folioItem m ON m.itemID = t.itemID AND m.isMaster = 1
+               JOIN folio f ON f.folioID = t.folioID
+        SET t.transactionStatusID = 9
+        WHERE f.reservationID = reservationID AND t.isMaster = 0 AND t.ledgerAccountTypeID = 4
+          AND DATE(m.dateEffective) BETWEEN DATE(exemptFrom) AND DATE(exemptTo);
+    END IF;
+END//
+
+-- The keys waiting at a routing station for a terminal (keyLink NULL reads as 0).
+CREATE PROCEDURE get_key_information(IN toStationNumber VARCHAR(20), IN terminalNumber VARCHAR(20), IN propertyID INT,
+    IN keyLink INT)
+BEGIN
+    SELECT k.keyInformationID, k.reservationID, k.roomNumber, k.guestName, k.dateArrive, k.dateDepart, k.numberOfKeys,
+           k.keyLink
+    FROM keyInformation k
+    WHERE k.propertyID = propertyID AND k.toStationNumber = toStationNumber AND k.terminalNumber = terminalNumber
+      AND k.keyLink = COALESCE(keyLink, 0)
+    ORDER BY k.keyInformationID;
+END//
+
+-- Takes those keys off the station once they are cut.
+CREATE PROCEDURE remove_key_information(IN toStationNumber VARCHAR(20), IN terminalNumber VARCHAR(20),
+    IN propertyID INT, IN keyLink INT)
+BEGIN
+    DELETE FROM keyInformation
+    WHERE keyInformation.propertyID = propertyID AND keyInformation.toStationNumber = toStationNumber
+      AND keyInformation.terminalNumber = terminalNumber AND keyInformation.keyLink = COALESCE(keyLink, 0);
+END//
+
+-- The reservation (T0) and its nights with their rooms (T1).
+CREATE PROCEDURE get_reservation_information(IN reservationID INT)
+BEGIN
+    SELECT r.reservationID, r.confirmationNumber, r.statusID, r.guestFirstName, r.guestLastName, r.dateStart, r.dateEnd,
+           r.numberOfAdults, r.numberOfChildren, r.propertyID, p.propertyName
+    FROM reservation r LEFT JOIN property p ON p.propertyID = r.propertyID
+    WHERE r.reservationID = reservationID;
+    SELECT a.dateEffective, a.roomID, rm.roomNumber, a.roomClassID, rc.roomClassName
+    FROM roomAssignment a
+         JOIN room rm ON rm.roomID = a.roomID
+         JOIN roomClass rc ON rc.roomClassID = a.roomClassID
+    WHERE a.reservationID = reservationID AND a.isExcluded = 0
+    ORDER BY a.dateEffective;
+END//
+
+-- At check-out, once confirmed (isConfirm 1): the pending items of the reservation's folios, and
+-- the item that carries its balance to an account (autoTransferFItemID), are posted.
+CREATE PROCEDURE post_folios_on_checkout(IN reservationID INT, IN userID INT, IN autoTransferFItemID CHAR(36),
+    IN isConfirm INT)
+BEGIN
+    IF isConfirm = 1 THEN
+        UPDATE folioItem i JOIN folio f ON f.folioID = i.folioID
+        SET i.transactionStatusID = 2
+        WHERE (f.reservationID = reservationID OR i.itemID = autoTransferFItemID) AND i.transactionStatusID = 1;
+        UPDATE folio f SET f.userUpdate = userID, f.dateUpdate = NOW() WHERE f.reservationID = reservationID;
+    END IF;
+END//
+
+CREATE PROCEDURE get_innCenter_crs_id(IN crsName VARCHAR(50))
+BEGIN
+    SELECT COALESCE((SELECT MIN(c.crsID) FROM crs c WHERE c.crsName = crsName), -1) AS crsID;
+END//
+
+-- What a CRS code of a kind stands for here, for the client and property (-1 or NULL: any).
+CREATE PROCEDURE get_crs_mapped_value(IN crsID INT, IN codeType VARCHAR(20), IN crsCode VARCHAR(50), IN clientID INT,
+    IN propertyID INT)
+BEGIN
+    SELECT m.innCenterValue
+    FROM crsCodeMapping m
+    WHERE m.crsID = crsID AND m.codeType = codeType AND m.crsCode = crsCode
+      AND (m.clientID IS NULL OR COALESCE(clientID, -1) = -1 OR m.clientID = clientID)
+      AND (m.propertyID IS NULL OR COALESCE(propertyID, -1) = -1 OR m.propertyID = propertyID)
+    LIMIT 1;
+END//
+
+-- The other way round: the CRS code for a value of ours.
+CREATE PROCEDURE get_crs_code(IN crsID INT, IN codeType VARCHAR(20), IN innCenterValue VARCHAR(50), IN propertyID INT)
+BEGIN
+    SELECT m.crsCode
+    FROM crsCodeMapping m
+    WHERE m.crsID = crsID AND m.codeType = codeType AND m.innCenterValue = innCenterValue
+      AND (m.propertyID IS NULL OR COALESCE(propertyID, -1) = -1 OR m.propertyID = propertyID)
+    LIMIT 1;
+END//
+
+-- A state (by code or name) with its country; no row for an unknown state.
+CREATE PROCEDURE get_state_and_country_id(IN state VARCHAR(100))
+BEGIN
+    SELECT s.stateID, s.countryID
+    FROM state s
+    WHERE s.stateCode = state OR s.stateName = state
+    ORDER BY s.stateID;
+END//
+
+CREATE PROCEDURE get_country_id(IN country VARCHAR(100))
+BEGIN
+    SELECT COALESCE((SELECT MIN(c.countryID) FROM country c WHERE c.countryCode = country OR c.countryName = country), -1)
+        AS countryID;
+END//
+
+CREATE PROCEDURE get_country_name(IN countryID INT)
+BEGIN
+    SELECT COALESCE((SELECT c.countryName FROM country c WHERE c.countryID = countryID), '') AS countryName;
+END//
+
+
 -- ==== Rates ====================================================================================
 
 -- Rate plans: the plans a stay is booked under (574 is the ad hoc plan).

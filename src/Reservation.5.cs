@@ -72,9 +72,20 @@ namespace braviRel
             isRoomsSplit = false;
             isTaxExempt = !isTaxable;
         }
+        /// <summary>
+        /// The balance of the reservation: of its master folio and of the master folio's sub-folios.
+        /// </summary>
         public double CalculateReservationTotalBalance(int propertyID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            double totalBalance = ResMasterFolio.CalculateFolioTotalBalance(propertyID);
+            if (ResMasterFolio.SubFolios != null)
+            {
+                foreach (DictionaryEntry de in ResMasterFolio.SubFolios.HtFolioObjects)
+                {
+                    totalBalance += ResMasterFolio.SubFolios.getFolioObject((int)de.Key).CalculateFolioTotalBalance(propertyID);
+                }
+            }
+            return totalBalance;
         }
     }
 }

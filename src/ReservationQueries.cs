@@ -26,9 +26,51 @@ namespace braviRel
         {
             throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
         }
+        /// <summary>
+        /// The parameters of the availability look-ups, in the order of insert_room_details: the
+        /// party, the stay (endDate is the departure, or the early check-out), where, which room
+        /// (-1 for any), the two booking flags ("True"/"False"), the book-by-room flag, the
+        /// reservation whose own nights count as free, block, rate plan and promo code. An empty
+        /// children count is 0.
+        /// </summary>
         public static SqlParameter[] getConcurrencyParameters(string adults, string children, string startDate, string endDate, string sourceID, string townID, string clientID, string propertyID, string roomClassID, string roomID, string flag1, string flag2, string isBookByRoom, string reservationID, string blockID, string ratePlanID, string promoCode)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[17];
+            arParms[0] = new SqlParameter("@adults", SqlDbType.Int);
+            arParms[0].Value = Convert.ToInt32(adults);
+            arParms[1] = new SqlParameter("@persons", SqlDbType.Int);
+            arParms[1].Value = Convert.ToInt32(adults) + (children == string.Empty ? 0 : Convert.ToInt32(children));
+            arParms[2] = new SqlParameter("@dateArrived", SqlDbType.DateTime);
+            arParms[2].Value = Convert.ToDateTime(startDate);
+            arParms[3] = new SqlParameter("@dateDeparted", SqlDbType.DateTime);
+            arParms[3].Value = Convert.ToDateTime(endDate);
+            arParms[4] = new SqlParameter("@sourceid", SqlDbType.Int);
+            arParms[4].Value = Convert.ToInt32(sourceID);
+            arParms[5] = new SqlParameter("@townID", SqlDbType.Int);
+            arParms[5].Value = Convert.ToInt32(townID);
+            arParms[6] = new SqlParameter("@clientID", SqlDbType.Int);
+            arParms[6].Value = Convert.ToInt32(clientID);
+            arParms[7] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[7].Value = Convert.ToInt32(propertyID);
+            arParms[8] = new SqlParameter("@roomClassID", SqlDbType.Int);
+            arParms[8].Value = Convert.ToInt32(roomClassID);
+            arParms[9] = new SqlParameter("@roomID", SqlDbType.Int);
+            arParms[9].Value = Convert.ToInt32(roomID);
+            arParms[10] = new SqlParameter("@enforce", SqlDbType.Bit);
+            arParms[10].Value = Convert.ToBoolean(flag1);
+            arParms[11] = new SqlParameter("@validRate", SqlDbType.Bit);
+            arParms[11].Value = Convert.ToBoolean(flag2);
+            arParms[12] = new SqlParameter("@assignRoom", SqlDbType.Int);
+            arParms[12].Value = Convert.ToInt32(isBookByRoom);
+            arParms[13] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[13].Value = Convert.ToInt32(reservationID);
+            arParms[14] = new SqlParameter("@blockID", SqlDbType.Int);
+            arParms[14].Value = Convert.ToInt32(blockID);
+            arParms[15] = new SqlParameter("@ratePlanID", SqlDbType.Int);
+            arParms[15].Value = Convert.ToInt32(ratePlanID);
+            arParms[16] = new SqlParameter("@ratePromoCode", SqlDbType.NVarChar, 50);
+            arParms[16].Value = string.IsNullOrEmpty(promoCode) ? (object)DBNull.Value : promoCode;
+            return arParms;
         }
         public static DataTable CreateTable(DataView view)
         {
@@ -277,9 +319,16 @@ namespace braviRel
             }
             return Convert.ToInt32(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_confirmation_no", arParms));
         }
+        /// <summary>
+        /// The reservation (table 0: guest, dates, status, property) and its nights with their
+        /// rooms (table 1).
+        /// </summary>
         public DataSet getReservationInformation(int reservationID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_reservation_information", arParms);
         }
         public DataSet getPropertyDetails(int propertyID)
         {
@@ -320,9 +369,19 @@ namespace braviRel
             arParms[9].Value = string.IsNullOrEmpty(promoCode) ? (object)DBNull.Value : promoCode;
             return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_rooms_available", arParms).Tables[0];
         }
+        /// <summary>
+        /// True when no reservation holds the room on a night from dateStart up to dateEnd.
+        /// </summary>
         public bool checkSyndicateRooms(DateTime dateStart, DateTime dateEnd, int roomID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[3];
+            arParms[0] = new SqlParameter("@dateStart", SqlDbType.DateTime);
+            arParms[0].Value = dateStart;
+            arParms[1] = new SqlParameter("@dateEnd", SqlDbType.DateTime);
+            arParms[1].Value = dateEnd;
+            arParms[2] = new SqlParameter("@roomID", SqlDbType.Int);
+            arParms[2].Value = roomID;
+            return Convert.ToBoolean(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "check_syndicate_rooms", arParms));
         }
         public void changeReservationStatusValue(int reservationID, int statusValue, int userID)
         {
@@ -374,21 +433,74 @@ namespace braviRel
             setParametersToSqlCommand(arParms, cmd);
             cmd.ExecuteNonQuery();
         }
+        /// <summary>
+        /// The rooms free on every night of the stay that getConcurrencyParameters describes; the
+        /// nights the reservation (reservationID, also in the parameters) holds count as free.
+        /// </summary>
         public DataTable GetCommonlyAvailableRoomsForThatDateRange(SqlParameter[] parameters, int reservationID, SqlCommand cmd)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getAvailableRooms("get_commonly_available_rooms", parameters, cmd);
         }
+        /// <summary>
+        /// The same, night by night: a row (dateEffective, room) for each night and each room free
+        /// on it.
+        /// </summary>
         public DataTable GetAvaliableRoomsForEachDay(SqlParameter[] parameters, int reservationID, SqlCommand cmd = null)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getAvailableRooms("get_available_rooms_for_each_day", parameters, cmd);
         }
+
+        /// <summary>
+        /// Runs an availability look-up on the caller's command (and so in its transaction) when
+        /// one is given, else on the connection.
+        /// </summary>
+        private DataTable getAvailableRooms(string procedureName, SqlParameter[] parameters, SqlCommand cmd)
+        {
+            if (cmd == null)
+            {
+                return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, procedureName, parameters).Tables[0];
+            }
+            cmd.CommandText = procedureName;
+            cmd.CommandType = CommandType.StoredProcedure;
+            setParametersToSqlCommand(parameters, cmd);
+            DataTable dtRooms = new DataTable();
+            new SqlDataAdapter(cmd).Fill(dtRooms);
+            return dtRooms;
+        }
+        /// <summary>
+        /// Makes the reservation tax exempt from exemptFrom to exemptTo (both included), set at
+        /// currentDate; with isUpdateFolio 1 the taxes on its folios for those nights are voided
+        /// too.
+        /// </summary>
         public void setExemption(int reservationID, int isUpdateFolio, DateTime exemptFrom, DateTime exemptTo, DateTime currentDate, SqlConnection conn)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[5];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@isUpdateFolio", SqlDbType.Int);
+            arParms[1].Value = isUpdateFolio;
+            arParms[2] = new SqlParameter("@exemptFrom", SqlDbType.DateTime);
+            arParms[2].Value = exemptFrom;
+            arParms[3] = new SqlParameter("@exemptTo", SqlDbType.DateTime);
+            arParms[3].Value = exemptTo;
+            arParms[4] = new SqlParameter("@currentDate", SqlDbType.DateTime);
+            arParms[4].Value = currentDate;
+            SqlHelper.ExecuteNonQuery(conn, CommandType.StoredProcedure, "set_exemption", arParms);
         }
+        /// <summary>
+        /// The taxes on the reservation's folios for the nights from exemptFrom to exemptTo: what
+        /// an exemption over them takes off.
+        /// </summary>
         public DataSet getFolioItemsForExemption(int reservationID, DateTime exemptFrom, DateTime exemptTo, SqlConnection conn)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[3];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@exemptFrom", SqlDbType.DateTime);
+            arParms[1].Value = exemptFrom;
+            arParms[2] = new SqlParameter("@exemptTo", SqlDbType.DateTime);
+            arParms[2].Value = exemptTo;
+            return SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_folio_items_for_exemption", arParms);
         }
         public int getDefaultStatusValue(int sourceID, int propertyID, SqlCommand cmd)
         {
@@ -411,77 +523,184 @@ namespace braviRel
             arParms[1].Value = propertyID;
             return arParms;
         }
+        /// <summary>
+        /// The keys waiting at the routing station for the terminal's key encoder.
+        /// </summary>
         public DataSet getKeyInformation(string toStationNumber, string terminalNumber, int propertyID, SqlConnection conn, int keyLink)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_key_information", getKeyParameters(toStationNumber, terminalNumber, propertyID, keyLink));
         }
+        /// <summary>
+        /// Takes those keys off the station.
+        /// </summary>
         public void removeKeyInformation(string toStationNumber, string terminalNumber, int propertyID, SqlConnection conn, int keyLink)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlHelper.ExecuteNonQuery(conn, CommandType.StoredProcedure, "remove_key_information", getKeyParameters(toStationNumber, terminalNumber, propertyID, keyLink));
         }
+
+        private static SqlParameter[] getKeyParameters(string toStationNumber, string terminalNumber, int propertyID, int keyLink)
+        {
+            SqlParameter[] arParms = new SqlParameter[4];
+            arParms[0] = new SqlParameter("@toStationNumber", SqlDbType.NVarChar, 20);
+            arParms[0].Value = toStationNumber;
+            arParms[1] = new SqlParameter("@terminalNumber", SqlDbType.NVarChar, 20);
+            arParms[1].Value = terminalNumber;
+            arParms[2] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[2].Value = propertyID;
+            arParms[3] = new SqlParameter("@keyLink", SqlDbType.Int);
+            arParms[3].Value = keyLink;
+            return arParms;
+        }
+        /// <summary>
+        /// At check-out, when confirmed (isConfirm 1), posts the pending items of the reservation's
+        /// folios and the item that carries its balance to an account (autoTransferFItemID).
+        /// </summary>
         public void postFoliosOnCheckOut(int reservationID, int userID, Guid autoTransferFItemID, int isConfirm)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[4];
+            arParms[0] = new SqlParameter("@reservationID", SqlDbType.Int);
+            arParms[0].Value = reservationID;
+            arParms[1] = new SqlParameter("@userID", SqlDbType.Int);
+            arParms[1].Value = userID;
+            arParms[2] = new SqlParameter("@autoTransferFItemID", SqlDbType.UniqueIdentifier);
+            arParms[2].Value = autoTransferFItemID;
+            arParms[3] = new SqlParameter("@isConfirm", SqlDbType.Int);
+            arParms[3].Value = isConfirm;
+            SqlHelper.ExecuteNonQuery(ConnBraviRel, CommandType.StoredProcedure, "post_folios_on_checkout", arParms);
         }
+        /// <summary>
+        /// The CRS named so, or -1.
+        /// </summary>
         public int getInnCenterCrsId(string crsName)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@crsName", SqlDbType.NVarChar, 50);
+            arParms[0].Value = crsName;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_innCenter_crs_id", arParms));
         }
         public int getInnCenterCrsCCTypeId(int crsID, int clientID, string crsCCTypeName)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getCrsMappedID(crsID, "CCType", crsCCTypeName, clientID, innConstants.DefaultIDMinusOne);
         }
         public string getinnCenterRatePlanListValueByCrsRatePlanCode(int crsID, string ratePlanCode, int clientID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return Convert.ToString(getCrsMappedValue(crsID, "RatePlan", ratePlanCode, clientID, innConstants.DefaultIDMinusOne));
         }
         public int getinnCenterRoomClassIdByCrsRoomTypeCode(int crsID, string roomTypeCode, string propertyID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getCrsMappedID(crsID, "RoomType", roomTypeCode, innConstants.DefaultIDMinusOne, Convert.ToInt32(propertyID));
         }
+        /// <summary>
+        /// The CRS room type code of the room class, or an empty string.
+        /// </summary>
         public string getCrsRoomTypeCodeByinnCenterRoomClassId(int crsID, string roomClassID, string propertyID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[4];
+            arParms[0] = new SqlParameter("@crsID", SqlDbType.Int);
+            arParms[0].Value = crsID;
+            arParms[1] = new SqlParameter("@codeType", SqlDbType.NVarChar, 20);
+            arParms[1].Value = "RoomType";
+            arParms[2] = new SqlParameter("@innCenterValue", SqlDbType.NVarChar, 50);
+            arParms[2].Value = roomClassID;
+            arParms[3] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[3].Value = Convert.ToInt32(propertyID);
+            return Convert.ToString(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_crs_code", arParms));
         }
         public int getinnCenterResStatusIdByCrsResStatusId(int crsID, string crsStatusCode)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getCrsMappedID(crsID, "ResStatus", crsStatusCode, innConstants.DefaultIDMinusOne, innConstants.DefaultIDMinusOne);
         }
         public int getinnCenterSourceIdByCrsSourceId(int crsID, string crsSourceID, int clientID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getCrsMappedID(crsID, "Source", crsSourceID, clientID, innConstants.DefaultIDMinusOne);
         }
         public int GetPropertyIdInfo(int crsID, string crsPropertyID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getCrsMappedID(crsID, "Property", crsPropertyID, innConstants.DefaultIDMinusOne, innConstants.DefaultIDMinusOne);
         }
         public int GetListIdInfoBasedonCrsChainCode(int crsID, string crsChainCode)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getCrsMappedID(crsID, "ChainCode", crsChainCode, innConstants.DefaultIDMinusOne, innConstants.DefaultIDMinusOne);
         }
         public int GetListIdInfoBasedonOrigionCode(int crsID, string originCode)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            return getCrsMappedID(crsID, "OriginCode", originCode, innConstants.DefaultIDMinusOne, innConstants.DefaultIDMinusOne);
         }
+
+        /// <summary>
+        /// What a CRS code of the given kind (codeType) stands for here, for the client and the
+        /// property (-1: any); null when the code is not mapped.
+        /// </summary>
+        private object getCrsMappedValue(int crsID, string codeType, string crsCode, int clientID, int propertyID)
+        {
+            SqlParameter[] arParms = new SqlParameter[5];
+            arParms[0] = new SqlParameter("@crsID", SqlDbType.Int);
+            arParms[0].Value = crsID;
+            arParms[1] = new SqlParameter("@codeType", SqlDbType.NVarChar, 20);
+            arParms[1].Value = codeType;
+            arParms[2] = new SqlParameter("@crsCode", SqlDbType.NVarChar, 50);
+            arParms[2].Value = crsCode;
+            arParms[3] = new SqlParameter("@clientID", SqlDbType.Int);
+            arParms[3].Value = clientID;
+            arParms[4] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[4].Value = propertyID;
+            return SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_crs_mapped_value", arParms);
+        }
+
+        /// <summary>
+        /// The same as an ID: -1 when the code is not mapped.
+        /// </summary>
+        private int getCrsMappedID(int crsID, string codeType, string crsCode, int clientID, int propertyID)
+        {
+            object value = getCrsMappedValue(crsID, codeType, crsCode, clientID, propertyID);
+            return value == null ? innConstants.DefaultIDMinusOne : Convert.ToInt32(value);
+        }
+        /// <summary>
+        /// The state, by code or name, and its country (stateID, countryID); no row for an unknown
+        /// state.
+        /// </summary>
         public DataTable getStateIdAndCountryIdBasedOnState(string state)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@state", SqlDbType.NVarChar, 100);
+            arParms[0].Value = state;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_state_and_country_id", arParms).Tables[0];
         }
+        /// <summary>
+        /// The state's ID, or -1 for an unknown state.
+        /// </summary>
         public int getStateIdBasedOnState(string state)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            DataTable dtState = getStateIdAndCountryIdBasedOnState(state);
+            return dtState.Rows.Count == 0 ? innConstants.DefaultIDMinusOne : Convert.ToInt32(dtState.Rows[0]["stateID"]);
         }
+        /// <summary>
+        /// The country of the state, or -1 for an unknown state.
+        /// </summary>
         public int getCountryIdBasedOnState(string state)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            DataTable dtState = getStateIdAndCountryIdBasedOnState(state);
+            return dtState.Rows.Count == 0 ? innConstants.DefaultIDMinusOne : Convert.ToInt32(dtState.Rows[0]["countryID"]);
         }
+        /// <summary>
+        /// The country, by code or name, or -1.
+        /// </summary>
         public int getCountryIdInfoBasedonCountry(string country)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@country", SqlDbType.NVarChar, 100);
+            arParms[0].Value = country;
+            return Convert.ToInt32(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_country_id", arParms));
         }
+        /// <summary>
+        /// The country's name, or an empty string for an unknown ID.
+        /// </summary>
         public string getCountryNameBasedonCountryId(string countryID)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@countryID", SqlDbType.Int);
+            arParms[0].Value = Convert.ToInt32(countryID);
+            return Convert.ToString(SqlHelper.ExecuteScalar(ConnBraviRel, CommandType.StoredProcedure, "get_country_name", arParms));
         }
         /// <summary>
         /// The nightly amount of a derived rate for the party over fromDate to toDate (departure),

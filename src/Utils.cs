@@ -57,9 +57,15 @@ namespace braviRel
             paramArray[0].Value = propertyID;
             return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_initial_lock_date", paramArray);
         }
+        /// <summary>
+        /// The property (table 0, one row) with its credit-limit policy for reservations.
+        /// </summary>
         public static DataSet GetPropertyDetails(int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[0].Value = propertyID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_property_policy", arParms);
         }
         public static bool IsEmptyDataSet(DataSet ds)
         {
