@@ -98,7 +98,8 @@ namespace braviRel
                 int rowFolioID = Convert.ToInt32(row["folioID"]);
                 int rowPropertyID = Convert.IsDBNull(row["propertyID"]) ? innConstants.DefaultIDMinusOne : Convert.ToInt32(row["propertyID"]);
                 // The stored master folio gives this folio its id; the other folios become its
-                // sub-folios, keyed by folio id, with their items loaded.
+                // sub-folios with their items loaded, keyed by folio id (an account's room folios by
+                // room, the key SaveFolioDetails writes back as their room).
                 if (Convert.ToInt32(row["isDefault"]) == innConstants.MasterFolio && this.folioID == innConstants.DefaultIDMinusOne)
                 {
                     this.folioID = rowFolioID;
@@ -121,7 +122,14 @@ namespace braviRel
                 subFolio.MovieRestrictions = Convert.IsDBNull(row["movieRestrictions"]) ? innConstants.DEFAULTIDZERO : Convert.ToInt32(row["movieRestrictions"]);
                 subFolio.POSPosting = Convert.IsDBNull(row["posPosting"]) ? true : Convert.ToBoolean(row["posPosting"]);
                 subFolio.ChargeRoutingOption = Convert.ToString(Utils.getValueForDataColumn(row["chargeRoutingOption"]));
-                this.subFolios.setFolioObject(rowFolioID, subFolio);
+                if (this.folioEntityType == (int)Enums.Entity.Account && !Convert.IsDBNull(row["roomID"]))
+                {
+                    this.subFolios.setFolioObject(Convert.ToInt32(row["roomID"]), subFolio);
+                }
+                else
+                {
+                    this.subFolios.setFolioObject(rowFolioID, subFolio);
+                }
             }
         }
         /// <summary>

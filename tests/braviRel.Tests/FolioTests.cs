@@ -68,6 +68,8 @@ namespace braviRel.Tests
                 FolioClass account = AccountFolio(conn, (int)Enums.AccountType.TravelAgent);
                 Assert.Equal(92001, account.FolioID);
                 Assert.Equal(3, account.FolioItems.Count);
+                FolioClass block = new FolioClass((int)Enums.AccountType.Group, 9202, 2, 0, conn, "Account-Master", "Account-Master", 2);
+                Assert.Equal(9.0, block.SubFolios.getFolioObject(102).getFolioItem(0).amount);
             }
         }
 
