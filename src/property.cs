@@ -20,9 +20,14 @@ namespace braviRel
         /// </summary>
         private int preferencesPropertyID;
 
+        /// <summary>
+        /// Loads the property's settings row into PropertyDetail (table 0: propertyID, clientID,
+        /// propertyName, assignRoomsAutomatic).
+        /// </summary>
         public property(SqlConnection conn, int propertyID)
         {
             this.ConnBraviRel = conn;
+            this.PropertyDetail = new ReservationQueries(conn).getPropertyDetails(propertyID);
             this.preferencesPropertyID = propertyID;
         }
         public DataSet PropertyDetail { get; set; }
