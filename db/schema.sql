@@ -1892,8 +1892,8 @@ END//
 -- PBXReservation.getRoomIDAndRoomNobasedOnStationID: the room at a telephone station.
 CREATE PROCEDURE get_roomIDAndRoomNoBasedOnStationID(IN stationID VARCHAR(20), IN propertyID INT)
 BEGIN
-    SELECT m.roomID, m.roomNumber
-    FROM interfaceRoomMapping m
+    SELECT m.roomID, rm.roomNumber
+    FROM interfaceRoomMapping m JOIN room rm ON rm.roomID = m.roomID
     WHERE m.propertyID = propertyID AND m.stationID = stationID;
 END//
 
@@ -2017,6 +2017,68 @@ CREATE PROCEDURE update_POSRequestData(IN transID INT, IN propertyID INT)
 BEGIN
     UPDATE Pos_RequestInfo r SET r.itemStatus = 1 WHERE r.transID = transID AND r.propertyID = propertyID;
     UPDATE Pos_RequestDataInfo d SET d.itemStatus = 1 WHERE d.transID = transID AND d.propertyID = propertyID;
+END//
+
+-- PBXAdapter.getPBXDetailsBasedonStationID: the guest in the room at a telephone station on a day.
+-- errFlag 1 (and no result sets) when the station is not mapped or no reservation has the room that
+-- day; otherwise seven result sets: the reservation, the room, the station, the property, the stay,
+-- the guest and the reservation's master folio (its foliostatusID).
+CREATE PROCEDURE get_pbxDetailsBasedonStationID(IN StationID VARCHAR(20), IN DateEffective DATETIME,
+    IN pbxPropertyID VARCHAR(20), OUT errFlag INT)
+BEGIN
+    DECLARE v_roomID INT DEFAULT NULL;
+    DECLARE v_reservationID INT DEFAULT NULL;
+    SELECT MIN(m.roomID) INTO v_roomID FROM interfaceRoomMapping m
+    WHERE m.propertyID = CAST(pbxPropertyID AS SIGNED) AND m.stationID = StationID;
+    SELECT MAX(a.reservationID) INTO v_reservationID FROM roomAssignment a
+    WHERE a.roomID = v_roomID AND a.dateEffective = DATE(DateEffective) AND a.isExcluded = 0;
+    IF v_reservationID IS NULL THEN
+        SET errFlag = 1;
+    ELSE
+        SET errFlag = 0;
+        SELECT r.reservationID, r.confirmationNumber, r.statusID FROM reservation r WHERE r.reservationID = v_reservationID;
+        SELECT rm.roomID, rm.roomNumber FROM room rm WHERE rm.roomID = v_roomID;
+        SELECT m.stationID, m.roomID FROM interfaceRoomMapping m
+        WHERE m.propertyID = CAST(pbxPropertyID AS SIGNED) AND m.stationID = StationID;
+        SELECT rm.propertyID, p.propertyName FROM room rm LEFT JOIN property p ON p.propertyID = rm.propertyID
+        WHERE rm.roomID = v_roomID;
+        SELECT r.dateStart, r.dateEnd FROM reservation r WHERE r.reservationID = v_reservationID;
+        SELECT r.guestFirstName, r.guestLastName FROM reservation r WHERE r.reservationID = v_reservationID;
+        SELECT f.folioID, f.folioStatusID AS foliostatusID FROM folio f
+        WHERE f.reservationID = v_reservationID AND f.isDefault = 1;
+    END IF;
+END//
+
+-- POSAdapter.getReservationDetailsBasedonRoomNumber: the reservation that has the room today and
+-- the status of its folio folioId (of its master folio when folioId is -1). errFlag 1 (and no
+-- result set) when there is none, or folioId is not one of its folios. roomNo is the room's ID (the
+-- interface mapping's result).
+CREATE PROCEDURE get_pbxDetailsBasedonRoomNumber(IN roomNo VARCHAR(20), IN folioId INT, IN pbxPropertyID VARCHAR(20),
+    OUT errFlag INT)
+BEGIN
+    DECLARE v_reservationID INT DEFAULT NULL;
+    SELECT MAX(a.reservationID) INTO v_reservationID FROM roomAssignment a
+    WHERE a.roomID = CAST(roomNo AS SIGNED) AND a.propertyID = CAST(pbxPropertyID AS SIGNED)
+      AND a.dateEffective = CURDATE() AND a.isExcluded = 0;
+    IF v_reservationID IS NULL OR NOT EXISTS (SELECT 1 FROM folio f WHERE f.reservationID = v_reservationID
+            AND (f.folioID = folioId OR ((folioId IS NULL OR folioId = -1) AND f.isDefault = 1))) THEN
+        SET errFlag = 1;
+    ELSE
+        SET errFlag = 0;
+        SELECT v_reservationID AS reservationID, rm.roomID, rm.roomNumber, f.folioStatusID AS foliostatusID
+        FROM room rm
+             JOIN folio f ON f.reservationID = v_reservationID
+                AND (f.folioID = folioId OR ((folioId IS NULL OR folioId = -1) AND f.isDefault = 1))
+        WHERE rm.roomID = CAST(roomNo AS SIGNED);
+    END IF;
+END//
+
+-- Utils.GetAccountIDBasedonAccountNO: the account of the property's client whose number (its ID)
+-- the POS sent, or -1.
+CREATE PROCEDURE get_accountIDBasedonAccountNO(IN accountNO VARCHAR(50), IN propertyID INT)
+BEGIN
+    SELECT COALESCE((SELECT MIN(a.accountID) FROM account a JOIN property p ON p.clientID = a.clientID
+                     WHERE p.propertyID = propertyID AND CAST(a.accountID AS CHAR) = accountNO), -1) AS accountID;
 END//
 
 -- ==== Card tokens ==============================================================================

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
@@ -45,6 +46,18 @@ namespace braviRel.Tests
                 xml.Append("<" + keysAndValues[i] + ">" + SecurityElement.Escape(keysAndValues[i + 1]) + "</" + keysAndValues[i] + ">");
             }
             return xml.Append("</Event>").ToString();
+        }
+
+        private static string CheckEvent(int transID, string roomNumber, string checkNumber, string total)
+        {
+            return Event("pszRoomNumber", roomNumber, "pszStatus", "1", "pszAccountNumber", "", "pszGuestID", "", "pszTime", "1930",
+                "pszDuration", "", "pszExpirationDate", "", "pszChargeDescription", "Dinner", "nTotalChargeAmount", total,
+                "nPrepaymentAmount", "0", "nTipAmount", "0", "pszRevenueCode", "1", "pszFolioPostingTransCode", "2",
+                "pszTerminalNumber", "1", "pszPOSTransactionIDNumber", transID.ToString(), "pszAgentID", "", "pszTableID", "12",
+                "nNumberOfCovers", "2", "pszMealTimePeriod", "", "pszServerID", "5", "pszCheckNumber", checkNumber,
+                "pszChargeNumber", "1", "pszTenderKeyNumber", "1", "bSplitIndicator", "False", "pszFullName", "Di Eng",
+                "pszTrack2", "", "pszPOSIdentifier", "POS1", "pszAccountType", "", "pszPMSIdentifier", "PMS1",
+                "nNumberOfChildCovers", "0", "nTransID", transID.ToString(), "nSequenceNumber", "0");
         }
 
         private static string ItemEvent(int transID, int sequenceNumber, string chargeAmount)
@@ -114,6 +127,77 @@ namespace braviRel.Tests
                 }
             }
             return null;
+        }
+
+        [Fact]
+        public void CallCharge_IsPostedToTheGuestFolioWithItsTax()
+        {
+            PBXAdapter adapter = new PBXAdapter(ConnString);
+            string call = Event("pszStationNumber", "2101", "pszPhoneNumber", "5551234", "nAmount", "2.50", "pszTime", "1015",
+                "pszDuration", "3:00", "pszCallType", "L");
+
+            Assert.Equal("Success", adapter.CreateFolioItemForPBX(call, "CALLCHARGE", "601", new DateTime(2026, 3, 2)));
+
+            Assert.Equal("Local - 5551234 - 3:00 - 101", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6201 AND isMaster = 1 AND amount = 2.5"));
+            Assert.Equal(0.25m, Scalar("SELECT amount FROM folioItem WHERE folioID = 6201 AND ledgerAccountID = 6310"));
+        }
+
+        [Fact]
+        public void CallCharge_FromARoomWhoseFolioIsClosed_GoesToTheHouseAccount()
+        {
+            PBXAdapter adapter = new PBXAdapter(ConnString);
+
+            Assert.Equal("Success", adapter.PostCallChargeEvent("2102", "5550102", 1.0, new DateTime(2026, 3, 2), "0900", "1:00", "L", "601"));
+
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM folioItem WHERE folioID = 6202"));
+            Assert.Equal("Local - 5550102 - 1:00 - 102", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6250 AND isMaster = 1 AND displayCaption LIKE '%5550102%'"));
+        }
+
+        [Fact]
+        public void CallCharge_FromAStationWithNoRoomMapping_FailsWhenThereIsNoHouseAccount()
+        {
+            PBXAdapter adapter = new PBXAdapter(ConnString);
+
+            Assert.Equal("There is no default HouseAccount for this Property", adapter.PostCallChargeEvent("2999", "5550999", 1.0, new DateTime(2026, 3, 2), "0900", "1:00", "L", "603"));
+        }
+
+        [Fact]
+        public void VideoOnDemand_ByRoomNumber_IsPostedToTheGuestFolio()
+        {
+            PBXAdapter adapter = new PBXAdapter(ConnString);
+            string movie = Event("pszRoomNumber", "103", "pszStationNumber", "", "nChargeAmount", "9.99", "pszTime", "2000",
+                "pszDuration", "120", "pszDescription", "Movie");
+
+            Assert.Equal("Success", adapter.CreateFolioItemForVideoOnDemand(movie, "VIDEOONDEMAND", "601", "3", DateTime.Today));
+
+            Assert.Equal("Movie - 120", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6203 AND isMaster = 1 AND ledgerAccountID = 6303"));
+        }
+
+        [Fact]
+        public void ReservationForARoom_IsFound()
+        {
+            POSAdapter adapter = new POSAdapter(ConnString);
+
+            DataTable reservation = adapter.getReservationDetailsBasedonRoomNumber("6022", "-1", "602").Tables[0];
+
+            Assert.Equal(6105, reservation.Rows[0]["reservationID"]);
+            Assert.Equal("202", reservation.Rows[0]["roomNumber"]);
+        }
+
+        [Fact]
+        public void PosCheck_IsPostedToTheRoomsFolioAndAccepted()
+        {
+            using (PbxWebService service = new PbxWebService())
+            {
+                POSAdapter adapter = new POSAdapter(ConnString);
+
+                Assert.Equal("Success", adapter.PosRelatedEvents(CheckEvent(6401, "201", "77", "25.00"), "POSPOSTREQUESTEVENT", "602", "C1", "2", DateTime.Today));
+                Assert.Equal("Success", adapter.PosRelatedEvents(ItemEvent(6401, 1, "25.00"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "2", DateTime.Today));
+
+                Assert.Equal("BAR-Dinner", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6204 AND isMaster = 1 AND amount = 25"));
+                Assert.Contains("<GuestName>Di Eng</GuestName><ReservationID></ReservationID><GenericStatus>1</GenericStatus>", service.Recorded);
+                Assert.Contains("<GeneralRemark>Accepted</GeneralRemark><PmsIdentifier>PMS1</PmsIdentifier><TransID>6401</TransID>", service.Recorded);
+            }
         }
 
         [Fact]
