@@ -687,6 +687,43 @@ END //
 
 -- ==== Room charges, packages and lock dates ====================================================
 
+-- The components of a package (rate.packageID): what a stay on the rate posts beside its room
+-- charge, each to its ledger account, at its price for one interval of the rate (the rate's
+-- componentAmount is their sum). chargeBasis: 1 once for the room, 2 for each adult, 3 for each
+-- child.
+CREATE TABLE packageComponent (
+    packageComponentID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    packageID INT NOT NULL,
+    ledgerAccountID INT NOT NULL,
+    componentName VARCHAR(100) NOT NULL,
+    amount DECIMAL(12,2) NOT NULL,
+    chargeBasis INT NOT NULL DEFAULT 1
+)//
+
+-- FolioQueries.getPackageComponents: the package's components with their ledger accounts, priced
+-- for the party.
+CREATE PROCEDURE get_package_components(IN packageID INT, IN adults INT, IN children INT)
+BEGIN
+    SELECT c.packageComponentID, c.componentName, l.ledgerAccountID, l.ledgerAccountName, l.ledgerAccountTypeID,
+           CAST(c.amount * CASE c.chargeBasis WHEN 2 THEN COALESCE(adults, 0) WHEN 3 THEN COALESCE(children, 0) ELSE 1 END
+                AS DECIMAL(12,2)) AS amount
+    FROM packageComponent c
+    JOIN ledgerAccount l ON l.ledgerAccountID = c.ledgerAccountID
+    WHERE c.packageID = packageID
+    ORDER BY c.packageComponentID;
+END//
+
+-- ReservationQueries.getRatePlanList: the rate plan asked for (every one for -1 or NULL) of the
+-- client, shared plans (client -1) included.
+CREATE PROCEDURE get_rateplan_list(IN ratePlanID INT, IN clientID INT)
+BEGIN
+    SELECT rp.ratePlanID, rp.ratePlanDesc, rp.clientID
+    FROM ratePlan rp
+    WHERE (ratePlanID IS NULL OR ratePlanID = -1 OR rp.ratePlanID = ratePlanID)
+      AND (clientID IS NULL OR clientID = -1 OR rp.clientID = clientID OR rp.clientID = -1)
+    ORDER BY rp.ratePlanID;
+END//
+
 -- ==== Reservations, rooms and accounts =========================================================
 
 -- ==== Reservation look-ups: availability, credit limit, exemption, keys, CRS, addresses ========

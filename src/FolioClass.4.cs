@@ -56,12 +56,11 @@ namespace braviRel
                 {
                     roomsAssignment = (RoomAssignment)roomsAssignmentList[roomAssignment];
 
-                    // The rate ID is placed straight into the filter expression, so it must be a
-                    // bare numeric value.
-                    DataRow[] drPackageDetail = dSetRateDetails.Tables[0].Select("rateid = " + roomsAssignment.rateID);
-
                     if (roomsAssignment.rateID != string.Empty)
                     {
+                        // The rate ID is placed straight into the filter expression, so it must be a
+                        // bare numeric value; a night without one goes to the Errmsg branch below.
+                        DataRow[] drPackageDetail = dSetRateDetails.Tables[0].Select("rateid = " + roomsAssignment.rateID);
                         if (drPackageDetail != null && drPackageDetail.Length != 0)
                         {
                             count = Convert.ToInt32(drPackageDetail[0]["rateInterval"].ToString());
@@ -240,10 +239,10 @@ namespace braviRel
                                     {
                                         if (!transactionArrayList.Contains(roomsAssignment.dateEffective))
                                         {
-                                            int daysDifference = 0;
-                                            // daysDifference stays 0 when this date is not before
-                                            // the new end date. Any count of 1 or more then takes
-                                            // the truncating branch below.
+                                            int daysDifference = count;
+                                            // daysDifference stays at the whole block (which the
+                                            // list holds) when this date is not before the new end
+                                            // date, so the loop still moves on.
                                             if (Convert.ToDateTime(roomsAssignment.dateEffective) < Convert.ToDateTime(currentReservation.EndDate))
                                             {
                                                 daysDifference = (Convert.ToDateTime(currentReservation.EndDate) - Convert.ToDateTime(roomsAssignment.dateEffective)).Days;
@@ -265,10 +264,6 @@ namespace braviRel
                                                             roomsAssignment = (RoomAssignment)roomsAssignmentList[roomAssignment];
                                                         }
                                                     }
-                                                    // The per-night loop has already advanced
-                                                    // repeatCount assignments. This line advances the
-                                                    // same number again.
-                                                    roomAssignment = roomAssignment + repeatCount;
                                                 }
                                                 else
                                                 {
@@ -317,7 +312,6 @@ namespace braviRel
                                                         roomsAssignment = (RoomAssignment)roomsAssignmentList[roomAssignment];
                                                     }
                                                 }
-                                                roomAssignment = roomAssignment + count;
                                             }
                                             else
                                             {
@@ -337,6 +331,12 @@ namespace braviRel
                                             roomAssignment = roomAssignment + count;
                                         }
 
+                                    }
+                                    else
+                                    {
+                                        // A night inside the old stay is already charged: the loop
+                                        // goes on from the old departure date.
+                                        roomAssignment = roomAssignment + (Convert.ToDateTime(DepartDateBeforeRoomsChange) - Convert.ToDateTime(roomsAssignment.dateEffective)).Days;
                                     }
 
                                 }
@@ -402,7 +402,6 @@ namespace braviRel
                                             {
                                                 repeatCount = daysDifference;
                                                 count = daysDifference;
-                                                roomAssignment = roomAssignment + repeatCount;
                                             }
                                         }
                                         else if (Convert.ToDateTime(roomsAssignment.dateEffective) == Convert.ToDateTime(ArriveDateBeforeRoomsChange))
@@ -423,14 +422,15 @@ namespace braviRel
                                             }
                                         }
 
-                                        // After the charge, the loop advances by count, which is
-                                        // the full interval unless it was cut to daysDifference
-                                        // above.
+                                        // The run is charged once unless its night is already
+                                        // charged, and the loop then moves past the run (cut to
+                                        // daysDifference above). When repeatCount was set to 0
+                                        // above, the advance happened in that branch instead.
                                         if (!transactionArrayList.Contains(roomsAssignment.dateEffective) && repeatCount != innConstants.DEFAULTIDZERO)
                                         {
                                             CreateNewRoomChargeItem(drPackageDetail[0], roomsAssignment, ledgerAccountID, isTaxable, count, roomCount, amount,  numOfRecordsRead);
-                                            roomAssignment = roomAssignment + count;
                                         }
+                                        roomAssignment = roomAssignment + repeatCount;
                                     }
                                 }
                                 else
@@ -446,7 +446,6 @@ namespace braviRel
                                         {
                                             repeatCount = daysDifference;
                                             count = daysDifference;
-                                            roomAssignment = roomAssignment + repeatCount;
                                         }
                                     }
                                     else if (Convert.ToDateTime(roomsAssignment.dateEffective) == Convert.ToDateTime(ArriveDateBeforeRoomsChange))

@@ -342,7 +342,7 @@ namespace braviRel
 
         /// <summary>
         /// Type 2 sums room charges only (ledger type 2). Type 1 adds ledger types 1, 4 and 10.
-        /// Both skip status 3. Sub-folios are added by recursion.
+        /// Both skip status 3. Type 3 is the balance. Sub-folios are added by recursion.
         /// </summary>
         public double calPercentReservationCreditLimit(int creditLimitType, bool includeTaxes)
         {
@@ -367,9 +367,8 @@ namespace braviRel
                 }
                 else if (creditLimitType == 3)
                 {
-                    // Type 3 adds the whole folio balance once for every item, so the result grows
-                    // with the number of items rather than being a single balance.
-                    returnVal += CalculateFolioTotalBalance(propertyID);
+                    // Type 3 is the folio's balance, taken once whatever the number of items.
+                    returnVal = CalculateFolioTotalBalance(propertyID);
 
                 }
 

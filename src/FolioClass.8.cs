@@ -227,21 +227,68 @@ namespace braviRel
             }
             return rooms.Count;
         }
+        /// <summary>
+        /// Loads the package's components into PackageComponents for the room: each priced for the
+        /// party (a per-adult component for maxAdults, a per-child one for maxChildren) at its price
+        /// for one interval of the rate. The room charge has the rate's componentAmount taken off.
+        /// </summary>
         public void getComponentsForPackage(int packageID, int maxAdults, int maxChildren, int roomCount, int roomID, string roomNumber, bool isTaxable, int count)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            FolioQueries packageQueries = new FolioQueries(this.ConnBraviRel);
+            DataTable components = packageQueries.getPackageComponents(packageID, maxAdults, maxChildren).Tables[0];
+            foreach (DataRow row in components.Rows)
+            {
+                packageGrp component = new packageGrp();
+                component.packageID = packageID;
+                component.ledgerAccountID = Convert.ToInt32(row["ledgerAccountID"]);
+                component.ledgerAccountName = row["ledgerAccountName"].ToString();
+                component.ledgerAccountTypeID = Convert.ToInt32(row["ledgerAccountTypeID"]);
+                component.componentName = row["componentName"].ToString();
+                component.amount = Convert.ToDouble(row["amount"]);
+                component.roomID = roomID;
+                component.roomNumber = roomNumber;
+                this.PackageComponents.Add(component);
+            }
         }
+        /// <summary>
+        /// Posts one item for each loaded component on the date: its price for a rate interval
+        /// divided by interval (1 beside a whole interval's room charge, the rate's interval beside
+        /// each prorated night).
+        /// </summary>
         public void createFItemsForComponents(DateTime dateEffective, bool isTaxable, int interval)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            foreach (packageGrp component in this.PackageComponents)
+            {
+                this.CreateNewFolioItem(-1, dateEffective, component.ledgerAccountName, component.ledgerAccountID, component.componentName,
+                    component.roomID, component.roomNumber, -1, -1, Utils.getRoundValue(component.amount / interval), "1.gif",
+                    this.folioEntityType, isTaxable, component.ledgerAccountTypeID, 1);
+            }
         }
+        /// <summary>
+        /// Posts the loaded components for a long-stay line of interval nights from the date: each
+        /// component's monthly price spread over those nights by the user's long-reservation format
+        /// (LongStayRatesforPackages), one item for each part.
+        /// </summary>
         public void createFItemsForMonthlyComponents(DateTime dateEffective, bool isTaxable, int interval)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            foreach (packageGrp component in this.PackageComponents)
+            {
+                DataTable parts = LongStayRatesforPackages(dateEffective, dateEffective.AddDays(interval), component.amount, innUserContainer.LongReservationFormat);
+                foreach (DataRow part in parts.Rows)
+                {
+                    this.CreateNewFolioItem(-1, Convert.ToDateTime(part["DateEffective"]), component.ledgerAccountName, component.ledgerAccountID, component.componentName,
+                        component.roomID, component.roomNumber, -1, -1, Utils.getRoundValue(Convert.ToDouble(part["Amount"])), "1.gif",
+                        this.folioEntityType, isTaxable, component.ledgerAccountTypeID, Convert.ToInt32(part["Interval"]));
+                }
+            }
         }
+        /// <summary>
+        /// Shows (or hides) the item and its sub-transactions in the folio grid.
+        /// </summary>
         public void resetIsIncluded(FolioItem item, bool isIncluded)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            item.isIncludedInGrid = isIncluded;
+            resetFolioItemsToInclude(item.subTransactions, isIncluded);
         }
         /// <summary>
         /// Writes a new or changed item inside the caller's transaction; the item takes the

@@ -185,13 +185,32 @@ namespace braviRel
         {
             return this.MemberwiseClone();
         }
+        /// <summary>
+        /// Aggregates the item and clears isItemModified, so a later room change may move it again.
+        /// </summary>
         public void setIsModifiedToFalseFItem()
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            this.Aggregate();
+            this.isItemModified = false;
         }
+
+        /// <summary>
+        /// Moves the item and its sub-transactions to the room and date given. A stored item is
+        /// marked changed, so the next save writes the move.
+        /// </summary>
         public void changeRoomIdOnFitem(int roomID, DateTime dateEffective, string roomNumber)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            this.roomID = roomID;
+            this.roomNumber = roomNumber;
+            this.dateEffective = dateEffective;
+            if (this.DirtyFlag == innConstants.DIRTY_FLAG_NO_CHANGE)
+            {
+                this.DirtyFlag = innConstants.DIRTY_FLAG_UPDATE;
+            }
+            foreach (FolioItem subItem in this.subTransactions)
+            {
+                subItem.changeRoomIdOnFitem(roomID, dateEffective, roomNumber);
+            }
         }
         public void voidFolioItem(string voidNote)
         {

@@ -185,9 +185,31 @@ namespace braviRel
             list.DataValueField = "propertyID";
             list.DataBind();
         }
+        /// <summary>
+        /// The rate's details (get_rates_detail): rateDisplayName, ratePlanID, rateInterval and
+        /// packageID.
+        /// </summary>
         public DataSet getRateDetails(string rateID)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@rateID", SqlDbType.Int);
+            paramArray[0].Value = Convert.ToInt32(rateID);
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_rates_detail", paramArray);
+        }
+        /// <summary>
+        /// The package's components: ledgerAccountID, ledgerAccountName, ledgerAccountTypeID,
+        /// componentName and amount, priced for the party.
+        /// </summary>
+        public DataSet getPackageComponents(int packageID, int adults, int children)
+        {
+            SqlParameter[] paramArray = new SqlParameter[3];
+            paramArray[0] = new SqlParameter("@packageID", SqlDbType.Int);
+            paramArray[0].Value = packageID;
+            paramArray[1] = new SqlParameter("@adults", SqlDbType.Int);
+            paramArray[1].Value = adults;
+            paramArray[2] = new SqlParameter("@children", SqlDbType.Int);
+            paramArray[2].Value = children;
+            return SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_package_components", paramArray);
         }
         /// <summary>
         /// The inventory rates offered for the stay (get_inventory_rates), one row a rate.

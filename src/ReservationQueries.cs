@@ -21,9 +21,18 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// The client's rate plans (ratePlanID, ratePlanDesc): the one plan asked for, or all of
+        /// them for -1.
+        /// </summary>
         public static DataSet getRatePlanList(int ratePlanID, int clientID, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            SqlParameter[] paramArray = new SqlParameter[2];
+            paramArray[0] = new SqlParameter("@ratePlanID", SqlDbType.Int);
+            paramArray[0].Value = ratePlanID;
+            paramArray[1] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[1].Value = clientID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_rateplan_list", paramArray);
         }
         public static SqlParameter[] getConcurrencyParameters(string adults, string children, string startDate, string endDate, string sourceID, string townID, string clientID, string propertyID, string roomClassID, string roomID, string flag1, string flag2, string isBookByRoom, string reservationID, string blockID, string ratePlanID, string promoCode)
         {
