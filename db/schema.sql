@@ -685,6 +685,196 @@ END //
 
 -- ==== Payments, transfers, voids and authorisations =============================================
 
+-- Aged receivables: how much of a charge (itemID) a payment (paymentItemID; none for an advance
+-- deposit) paid. A voided allocation is kept with isVoid = 1 and no longer counts.
+CREATE TABLE folioItemPayment (
+    folioItemPaymentID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    folioID INT NOT NULL,
+    itemID CHAR(36) NOT NULL,
+    paymentItemID CHAR(36) NULL,
+    paidAmount DECIMAL(19,4) NOT NULL,
+    isAdvanceDeposit TINYINT(1) NOT NULL DEFAULT 0,
+    isAdvanceUtilised TINYINT(1) NOT NULL DEFAULT 0,
+    isVoid TINYINT(1) NOT NULL DEFAULT 0,
+    userInsert INT NULL,
+    dateInsert DATETIME NOT NULL,
+    dateVoid DATETIME NULL,
+    KEY (folioID),
+    KEY (itemID),
+    KEY (paymentItemID)
+) //
+
+-- Card authorisations held for a folio, each for a folio item (its itemID); statusID 1 is
+-- authorised, 2 cancelled. Cancelling only changes the status here: nothing is sent to the
+-- card processor.
+CREATE TABLE cardAuthorisation (
+    authorisationID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    folioID INT NOT NULL,
+    itemID CHAR(36) NOT NULL,
+    propertyID INT NULL,
+    authType INT NOT NULL DEFAULT 1,
+    amount DECIMAL(19,4) NOT NULL DEFAULT 0,
+    statusID INT NOT NULL DEFAULT 1,
+    dateAuthorised DATETIME NOT NULL,
+    dateCancelled DATETIME NULL,
+    KEY (folioID)
+) //
+
+-- The ways a folio can be paid: a payment ledger account of the client (at a property, or at
+-- all of them when NULL), or the direct bill of an account (accountID, for a room when roomID is
+-- set); paymentReferenceID is what the payment refers to (the account billed).
+CREATE TABLE paymentMethod (
+    paymentID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    clientID INT NOT NULL,
+    propertyID INT NULL,
+    accountID INT NULL,
+    roomID INT NULL,
+    ledgerAccountID INT NOT NULL,
+    paymentReferenceID VARCHAR(50) NULL
+) //
+
+-- Accounts (guest and company profiles) belong to the reservations area; until that area's table
+-- is on main, the plainest one the payment jobs read: its payment type (3 = auto).
+CREATE TABLE account (
+    accountID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    clientID INT NOT NULL,
+    accountType INT NOT NULL,
+    accountName VARCHAR(100) NULL,
+    accountPaymentTypeID INT NOT NULL DEFAULT 0
+) //
+
+-- AccountQuries.getAccountDetails (the reservations area's procedure of this name returns more
+-- columns): the account.
+CREATE PROCEDURE get_account_details(IN accountID INT)
+BEGIN
+    SELECT a.accountID, a.clientID, a.accountType, a.accountName, a.accountPaymentTypeID
+    FROM account a
+    WHERE a.accountID = accountID;
+END //
+
+-- FolioItemPayment.GetPaymentDetails: each live charge of the folio with its total (with its
+-- sub-transactions), the amount its live allocations paid and the balance left.
+CREATE PROCEDURE get_folio_item_payments(IN folioID INT)
+BEGIN
+    SELECT m.folioID AS FolioID, m.itemID AS ItemID, t.totalAmount AS TotalAmount,
+           COALESCE(p.paidAmount, 0) AS PaidAmount, t.totalAmount - COALESCE(p.paidAmount, 0) AS OpeningBalance
+    FROM folioItem m
+    JOIN (SELECT i.itemID, SUM(i.amount) AS totalAmount
+          FROM folioItem i
+          WHERE i.folioID = folioID AND i.transactionStatusID NOT IN (3, 9)
+          GROUP BY i.itemID) t ON t.itemID = m.itemID
+    LEFT JOIN (SELECT a.itemID, SUM(a.paidAmount) AS paidAmount
+               FROM folioItemPayment a
+               WHERE a.isVoid = 0
+               GROUP BY a.itemID) p ON p.itemID = m.itemID
+    WHERE m.folioID = folioID AND m.isMaster = 1 AND m.ledgerAccountTypeID <> 3
+      AND m.transactionStatusID NOT IN (3, 9)
+    ORDER BY m.dateEffective, m.transactionID;
+END //
+
+-- FolioItemPayment.getVoidItemId: the live item (at the property; any with -1) that names the
+-- item as its parent, as the other side of a transfer does, or the empty Guid.
+CREATE PROCEDURE get_void_item_id(IN itemID CHAR(36), IN propertyID INT)
+BEGIN
+    SELECT COALESCE((SELECT MIN(i.itemID) FROM folioItem i
+                     WHERE i.isMaster = 1 AND i.parentItemID = itemID AND i.transactionStatusID <> 3
+                       AND (propertyID IS NULL OR propertyID = -1 OR i.propertyID = propertyID)),
+                    '00000000-0000-0000-0000-000000000000') AS itemID;
+END //
+
+-- FolioItemPayment.InsertPaymentDetailsXMl: stores the allocations of the XML that
+-- FolioClass.InsertPaymentDetails writes (<FolioPaymentItems><FolioPaymentItem> with FolioID,
+-- itemID, paymentItemID, paidamount, userInsert, IsAdvanceDeposit, IsVoid); an empty Guid is no
+-- payment item.
+CREATE PROCEDURE insert_folio_item_payments(IN paymentsXml LONGTEXT, IN isItemAdvanceUtilised TINYINT(1))
+BEGIN
+    DECLARE v_count INT;
+    DECLARE v_i INT DEFAULT 1;
+    SET v_count = ExtractValue(paymentsXml, 'count(/FolioPaymentItems/FolioPaymentItem)');
+    WHILE v_i <= v_count DO
+        INSERT INTO folioItemPayment (folioID, itemID, paymentItemID, paidAmount, isAdvanceDeposit,
+            isAdvanceUtilised, isVoid, userInsert, dateInsert)
+        VALUES (ExtractValue(paymentsXml, '/FolioPaymentItems/FolioPaymentItem[$v_i]/FolioID'),
+            ExtractValue(paymentsXml, '/FolioPaymentItems/FolioPaymentItem[$v_i]/itemID'),
+            NULLIF(NULLIF(ExtractValue(paymentsXml, '/FolioPaymentItems/FolioPaymentItem[$v_i]/paymentItemID'), ''),
+                   '00000000-0000-0000-0000-000000000000'),
+            ExtractValue(paymentsXml, '/FolioPaymentItems/FolioPaymentItem[$v_i]/paidamount'),
+            COALESCE(NULLIF(ExtractValue(paymentsXml, '/FolioPaymentItems/FolioPaymentItem[$v_i]/IsAdvanceDeposit'), ''), 0),
+            COALESCE(isItemAdvanceUtilised, 0),
+            COALESCE(NULLIF(ExtractValue(paymentsXml, '/FolioPaymentItems/FolioPaymentItem[$v_i]/IsVoid'), ''), 0),
+            NULLIF(ExtractValue(paymentsXml, '/FolioPaymentItems/FolioPaymentItem[$v_i]/userInsert'), ''),
+            NOW());
+        SET v_i = v_i + 1;
+    END WHILE;
+END //
+
+-- FolioItemPayment.VoidFolioItemAdvanceDepositPayment: voids the live allocations of a charge, or
+-- of a payment (isPayment).
+CREATE PROCEDURE void_folio_item_payments(IN itemID CHAR(36), IN isPayment TINYINT(1))
+BEGIN
+    UPDATE folioItemPayment a
+    SET a.isVoid = 1, a.dateVoid = NOW()
+    WHERE a.isVoid = 0
+      AND ((isPayment = 1 AND a.paymentItemID = itemID) OR (COALESCE(isPayment, 0) = 0 AND a.itemID = itemID));
+END //
+
+-- FolioItemPayment.VoidFolioRoutingItemAdvanceDepositPayment: as void_folio_item_payments, for
+-- the allocations of the routed item held on the folio it was routed from or to.
+CREATE PROCEDURE void_folio_routing_item_payments(IN itemID CHAR(36), IN fromFolioID INT, IN toFolioID INT,
+    IN isPayment TINYINT(1))
+BEGIN
+    UPDATE folioItemPayment a
+    SET a.isVoid = 1, a.dateVoid = NOW()
+    WHERE a.isVoid = 0 AND a.folioID IN (fromFolioID, toFolioID)
+      AND ((isPayment = 1 AND a.paymentItemID = itemID) OR (COALESCE(isPayment, 0) = 0 AND a.itemID = itemID));
+END //
+
+-- FolioItemPayment.VoidFolioItemPost_Realization: voids every live allocation of the item, as
+-- charge or as payment.
+CREATE PROCEDURE void_folio_item_post_realization(IN itemID CHAR(36))
+BEGIN
+    UPDATE folioItemPayment a
+    SET a.isVoid = 1, a.dateVoid = NOW()
+    WHERE a.isVoid = 0 AND (a.itemID = itemID OR a.paymentItemID = itemID);
+END //
+
+-- PaymentGateways.getAuthList: the folio's card authorisations still held, of one type (any
+-- with -1).
+CREATE PROCEDURE get_auth_list(IN folioID INT, IN authType INT)
+BEGIN
+    SELECT a.authorisationID, a.itemID AS ItemId, a.authType, a.amount, a.dateAuthorised
+    FROM cardAuthorisation a
+    WHERE a.folioID = folioID AND a.statusID = 1
+      AND (authType IS NULL OR authType = -1 OR a.authType = authType)
+    ORDER BY a.authorisationID;
+END //
+
+-- Payment.CancelAuthorizeTransaction: marks the folio item's authorisation cancelled, on the
+-- date given (now when NULL).
+CREATE PROCEDURE cancel_card_authorisation(IN folioID INT, IN itemID CHAR(36), IN propertyID INT,
+    IN dateEffective DATETIME)
+BEGIN
+    UPDATE cardAuthorisation a
+    SET a.statusID = 2, a.dateCancelled = COALESCE(dateEffective, NOW())
+    WHERE a.folioID = folioID AND a.itemID = itemID AND a.statusID = 1
+      AND (propertyID IS NULL OR propertyID = -1 OR a.propertyID IS NULL OR a.propertyID = propertyID);
+END //
+
+-- FolioClass.FolioPaymentMethods: the client's payment methods at the property (any with -1) and
+-- the direct bills of the two accounts given (none with -1).
+CREATE PROCEDURE get_folio_payment_methods(IN clientID INT, IN propertyID INT, IN reservationID INT,
+    IN accountID INT, IN accountID2 INT, IN folioID INT)
+BEGIN
+    SELECT m.paymentID, m.ledgerAccountID AS ledgerAccountId, l.ledgerAccountName AS originalLedgerAccountName,
+           l.ledgerAccountDescription, m.roomID AS roomid, m.paymentReferenceID
+    FROM paymentMethod m
+    JOIN ledgerAccount l ON l.ledgerAccountID = m.ledgerAccountID
+    WHERE (clientID IS NULL OR clientID = -1 OR m.clientID = clientID)
+      AND (propertyID IS NULL OR propertyID = -1 OR m.propertyID IS NULL OR m.propertyID = propertyID)
+      AND (m.accountID IS NULL OR m.accountID = accountID OR m.accountID = accountID2)
+    ORDER BY m.paymentID;
+END //
+
 -- ==== Room charges, packages and lock dates ====================================================
 
 -- ==== Reservations, rooms and accounts =========================================================

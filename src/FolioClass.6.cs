@@ -457,7 +457,7 @@ namespace braviRel
                                         vIDValue,
                                         ledgerAccountName, roomID, roomNumber,
                                         innConstants.DefaultIDMinusOne, innConstants.DefaultIDMinusOne,
-                                        amountToPost, "1.gif", 3, isTaxExemp);
+                                        amountToPost, "1.gif", 3, !isTaxExemp);
             // A new charge always leaves the folio out of balance.
             FolioStatus = Convert.ToInt32(Enums.FolioStatus.OutOfBalance);
         }

@@ -265,9 +265,27 @@ namespace braviRel
             FolioQueries itemQueries = new FolioQueries(this.ConnBraviRel);
             return itemQueries.getFolioItemID(transactionID, cmd);
         }
+        /// <summary>
+        /// The ways the folio can be paid: the client's payment methods at the property (any with
+        /// -1) and the direct bills of the two accounts (none with -1): paymentID, ledgerAccountId,
+        /// originalLedgerAccountName, ledgerAccountDescription, roomid, paymentReferenceID.
+        /// </summary>
         public DataTable FolioPaymentMethods(int clientID, int propertyID, int reservationID, int accountID, int accountID2, int folioID)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            SqlParameter[] paramArray = new SqlParameter[6];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            paramArray[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[1].Value = propertyID;
+            paramArray[2] = new SqlParameter("@reservationID", SqlDbType.Int);
+            paramArray[2].Value = reservationID;
+            paramArray[3] = new SqlParameter("@accountID", SqlDbType.Int);
+            paramArray[3].Value = accountID;
+            paramArray[4] = new SqlParameter("@accountID2", SqlDbType.Int);
+            paramArray[4].Value = accountID2;
+            paramArray[5] = new SqlParameter("@folioID", SqlDbType.Int);
+            paramArray[5].Value = folioID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folio_payment_methods", paramArray).Tables[0];
         }
     }
 }

@@ -193,21 +193,135 @@ namespace braviRel
         {
             throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
         }
+        /// <summary>
+        /// Voids the item and its sub-transactions (status 3) with the note given; the next save
+        /// writes it. An item not saved yet keeps its insert flag.
+        /// </summary>
         public void voidFolioItem(string voidNote)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            this.transactionStatusID = (int)Enums.TransactionStatus.Voided;
+            this.note = voidNote;
+            if (this.DirtyFlag == innConstants.DIRTY_FLAG_NO_CHANGE)
+            {
+                this.DirtyFlag = innConstants.DIRTY_FLAG_UPDATE;
+            }
+            foreach (FolioItem subItem in this.subTransactions)
+            {
+                subItem.transactionStatusID = (int)Enums.TransactionStatus.Voided;
+                if (subItem.DirtyFlag == innConstants.DIRTY_FLAG_NO_CHANGE)
+                {
+                    subItem.DirtyFlag = innConstants.DIRTY_FLAG_UPDATE;
+                }
+            }
         }
-        public void voidPaymentItem(Reservation reservation, Account account, string voidNote, SqlConnection conn, string userName, bool flag)
+
+        /// <summary>
+        /// Voids a payment (or other) item as voidFolioItem does, in the user's name. With
+        /// isVoidLinkedItems, the items that the reservation's account folios or the account's
+        /// folios hold for it (naming it as their parent, as the other side of a transfer does)
+        /// are voided too; either of reservation and account may be null.
+        /// </summary>
+        public void voidPaymentItem(Reservation reservation, Account account, string voidNote, SqlConnection conn, string userName, bool isVoidLinkedItems)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            this.voidFolioItem(voidNote);
+            this.UserUpdateName = userName;
+            this.UserUpdateDate = DateTime.Now;
+            if (isVoidLinkedItems)
+            {
+                this.voidLinkedItems(reservation == null ? null : reservation.AccntFolios, voidNote, userName);
+                this.voidLinkedItems(account == null ? null : account.AccFolios, voidNote, userName);
+            }
         }
+
+        private void voidLinkedItems(FolioClasses folios, string voidNote, string userName)
+        {
+            if (folios == null || folios.HtFolioObjects == null)
+            {
+                return;
+            }
+            foreach (DictionaryEntry de in folios.HtFolioObjects)
+            {
+                foreach (FolioItem linkedItem in ((FolioClass)de.Value).FolioItems)
+                {
+                    if (linkedItem != this && linkedItem.parentItemID == this.itemID && linkedItem.transactionStatusID != (int)Enums.TransactionStatus.Voided)
+                    {
+                        linkedItem.voidFolioItem(voidNote);
+                        linkedItem.UserUpdateName = userName;
+                        linkedItem.UserUpdateDate = DateTime.Now;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Adds a new sub-transaction to this (master) item from positional values: [0] date,
+        /// [1] ledger account id, [2] ledger account name, [3] amount, [4] caption, [5] note,
+        /// [6] posted ("True"/"False"), [7] tax percent, [8] tax exempt, [9] receipt number and
+        /// [10] bill printed (not kept). The ledger account's type is read from the folio
+        /// categories; the sub-transaction is saved (insert) with its master.
+        /// </summary>
         public FolioItem CreateNewSubTransaction(ArrayList values, string transactionID, string itemID, int folioEntityType, bool isTaxable, bool isQuote, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            FolioItem subItem = this.newSubTransaction(new Guid(itemID));
+            subItem.dateEffective = Convert.ToDateTime(values[0].ToString());
+            subItem.ledgeraccountID = Convert.ToInt32(values[1].ToString());
+            subItem.ledgerAccountName = values[2].ToString();
+            subItem.Category = subItem.ledgerAccountName;
+            subItem.CategoryID = subItem.ledgeraccountID;
+            subItem.amount = Utils.getRoundValue(Convert.ToDouble(values[3].ToString()));
+            subItem.displayCaption = values[4].ToString();
+            subItem.note = values[5].ToString();
+            subItem.IsFolioItemPosted = Convert.ToBoolean(values[6].ToString());
+            subItem.taxItemValue = Convert.ToDouble(values[7].ToString());
+            subItem.isTaxable = isTaxable && !Convert.ToBoolean(values[8].ToString());
+            subItem.isIgnore = isQuote;
+
+            DataRow[] ledgerRows = new FolioQueries(conn).GetFolioCategories(this.Parent.ClientID, this.propertyID, subItem.ledgeraccountID,
+                subItem.ledgerAccountName, -1).Tables[0].Select();
+            subItem.ledgeraccounttypeid = ledgerRows.Length > 0 ? Convert.ToInt32(ledgerRows[0]["ledgerAccountTypeID"]) : this.ledgeraccounttypeid;
+            this.subTransactions.Add(subItem);
+            return subItem;
         }
+
+        /// <summary>
+        /// Adds a part of a POS check (tip, service charge, tax, discount or a sales category) as
+        /// a sub-transaction of this item, on the item's ledger account; "Tax" is counted as a
+        /// tax.
+        /// </summary>
         public void CreateSubTransactionForPOS(string description, string amount, int folioEntityType, bool isTaxable, string ledgerAccountName, string ledgerAccountID, SqlConnection conn, DateTime dateEffective)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            FolioItem subItem = this.newSubTransaction(this.itemID);
+            subItem.dateEffective = dateEffective;
+            subItem.ledgeraccountID = Convert.ToInt32(ledgerAccountID);
+            subItem.ledgerAccountName = ledgerAccountName;
+            subItem.Category = ledgerAccountName;
+            subItem.CategoryID = subItem.ledgeraccountID;
+            subItem.ledgeraccounttypeid = description == "Tax" ? LEDGER_TYPE_TAX : this.ledgeraccounttypeid;
+            subItem.displayCaption = description;
+            subItem.itemDetail = description;
+            subItem.amount = Utils.getRoundValue(Convert.ToDouble(amount));
+            subItem.isTaxable = isTaxable;
+            this.subTransactions.Add(subItem);
+        }
+
+        /// <summary>
+        /// A new sub-transaction of this item, not saved yet: the master's status, room, property
+        /// and reservation.
+        /// </summary>
+        private FolioItem newSubTransaction(Guid masterItemID)
+        {
+            FolioItem subItem = new FolioItem(false, this.Parent);
+            subItem.itemID = masterItemID;
+            subItem.transactionStatusID = this.transactionStatusID;
+            subItem.roomID = this.roomID;
+            subItem.roomNumber = this.roomNumber;
+            subItem.propertyID = this.propertyID;
+            subItem.propertyName = this.propertyName;
+            subItem.reservationID = this.reservationID;
+            subItem.isIncludedInGrid = this.isIncludedInGrid;
+            subItem.DateInsert = DateTime.Now;
+            subItem.DirtyFlag = innConstants.DIRTY_FLAG_INSERT;
+            return subItem;
         }
 
         /// <summary>

@@ -21,9 +21,18 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// The card authorisations still held for the folio (ItemId: the folio item each is for),
+        /// of one authorisation type, or of any type with -1. Every caller passes a null filter.
+        /// </summary>
         public DataTable getAuthList(int folioID, string filter, int authType = -1)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            SqlParameter[] paramArray = new SqlParameter[2];
+            paramArray[0] = new SqlParameter("@folioID", SqlDbType.Int);
+            paramArray[0].Value = folioID;
+            paramArray[1] = new SqlParameter("@authType", SqlDbType.Int);
+            paramArray[1].Value = authType;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_auth_list", paramArray).Tables[0];
         }
         #region Card tokens
 

@@ -14,9 +14,18 @@ namespace braviRel
 {
     public partial class Reservation : taldeNiaBase
     {
+        /// <summary>
+        /// The reference (paymentReferenceID, the account billed) of the payment method the folio
+        /// was given (its PaymentTypeId, a paymentID of the methods); empty when it has none.
+        /// </summary>
         public string GetPaymentReferenceIdForFolio(FolioClass folio, DataTable paymentMethods, bool flag, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            if (Utils.IsStringEmptyOrNull(folio.PaymentTypeId))
+            {
+                return string.Empty;
+            }
+            DataRow[] methodRows = paymentMethods.Select("paymentID = " + Convert.ToInt32(folio.PaymentTypeId).ToString());
+            return methodRows.Length > 0 ? Convert.ToString(methodRows[0]["paymentReferenceID"]) : string.Empty;
         }
         public void ChangeORRecreateFolioItems(string roomID, bool isTaxExempt, string startDate, string endDate, SqlConnection conn)
         {

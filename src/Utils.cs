@@ -204,9 +204,17 @@ namespace braviRel
         {
             throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
         }
+        /// <summary>
+        /// The payment methods with each repeated row listed once.
+        /// </summary>
         public static DataTable setDistinctValueToPayments(DataTable paymentMethods)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            string[] columnNames = new string[paymentMethods.Columns.Count];
+            for (int i = 0; i < paymentMethods.Columns.Count; i++)
+            {
+                columnNames[i] = paymentMethods.Columns[i].ColumnName;
+            }
+            return paymentMethods.DefaultView.ToTable(true, columnNames);
         }
         public static void InsertItemIntoDropDown(DropDownList list, string text, string value, int index)
         {
