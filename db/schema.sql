@@ -733,25 +733,6 @@ CREATE TABLE paymentMethod (
     paymentReferenceID VARCHAR(50) NULL
 ) //
 
--- Accounts (guest and company profiles) belong to the reservations area; until that area's table
--- is on main, the plainest one the payment jobs read: its payment type (3 = auto).
-CREATE TABLE account (
-    accountID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-    clientID INT NOT NULL,
-    accountType INT NOT NULL,
-    accountName VARCHAR(100) NULL,
-    accountPaymentTypeID INT NOT NULL DEFAULT 0
-) //
-
--- AccountQuries.getAccountDetails (the reservations area's procedure of this name returns more
--- columns): the account.
-CREATE PROCEDURE get_account_details(IN accountID INT)
-BEGIN
-    SELECT a.accountID, a.clientID, a.accountType, a.accountName, a.accountPaymentTypeID
-    FROM account a
-    WHERE a.accountID = accountID;
-END //
-
 -- FolioItemPayment.GetPaymentDetails: each live charge of the folio with its total (with its
 -- sub-transactions), the amount its live allocations paid and the balance left.
 CREATE PROCEDURE get_folio_item_payments(IN folioID INT)
