@@ -1,5 +1,9 @@
 using System.Configuration;
 using System.Data.SqlClient;
+using Xunit;
+
+// Tests share static session values (SessionData) and one database: they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace braviRel.Tests
 {
