@@ -98,7 +98,8 @@ namespace braviRel
                 int rowFolioID = Convert.ToInt32(row["folioID"]);
                 int rowPropertyID = Convert.IsDBNull(row["propertyID"]) ? innConstants.DefaultIDMinusOne : Convert.ToInt32(row["propertyID"]);
                 // The stored master folio gives this folio its id; the other folios become its
-                // sub-folios, keyed by folio id, with their items loaded.
+                // sub-folios with their items loaded, keyed by folio id (an account's room folios by
+                // room, the key SaveFolioDetails writes back as their room).
                 if (Convert.ToInt32(row["isDefault"]) == innConstants.MasterFolio && this.folioID == innConstants.DefaultIDMinusOne)
                 {
                     this.folioID = rowFolioID;
@@ -121,7 +122,14 @@ namespace braviRel
                 subFolio.MovieRestrictions = Convert.IsDBNull(row["movieRestrictions"]) ? innConstants.DEFAULTIDZERO : Convert.ToInt32(row["movieRestrictions"]);
                 subFolio.POSPosting = Convert.IsDBNull(row["posPosting"]) ? true : Convert.ToBoolean(row["posPosting"]);
                 subFolio.ChargeRoutingOption = Convert.ToString(Utils.getValueForDataColumn(row["chargeRoutingOption"]));
-                this.subFolios.setFolioObject(rowFolioID, subFolio);
+                if (this.folioEntityType == (int)Enums.Entity.Account && !Convert.IsDBNull(row["roomID"]))
+                {
+                    this.subFolios.setFolioObject(Convert.ToInt32(row["roomID"]), subFolio);
+                }
+                else
+                {
+                    this.subFolios.setFolioObject(rowFolioID, subFolio);
+                }
             }
         }
         /// <summary>
@@ -312,9 +320,27 @@ namespace braviRel
             FolioQueries itemQueries = new FolioQueries(this.ConnBraviRel);
             return itemQueries.getFolioItemID(transactionID, cmd);
         }
+        /// <summary>
+        /// The ways the folio can be paid: the client's payment methods at the property (any with
+        /// -1) and the direct bills of the two accounts (none with -1): paymentID, ledgerAccountId,
+        /// originalLedgerAccountName, ledgerAccountDescription, roomid, paymentReferenceID.
+        /// </summary>
         public DataTable FolioPaymentMethods(int clientID, int propertyID, int reservationID, int accountID, int accountID2, int folioID)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            SqlParameter[] paramArray = new SqlParameter[6];
+            paramArray[0] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[0].Value = clientID;
+            paramArray[1] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[1].Value = propertyID;
+            paramArray[2] = new SqlParameter("@reservationID", SqlDbType.Int);
+            paramArray[2].Value = reservationID;
+            paramArray[3] = new SqlParameter("@accountID", SqlDbType.Int);
+            paramArray[3].Value = accountID;
+            paramArray[4] = new SqlParameter("@accountID2", SqlDbType.Int);
+            paramArray[4].Value = accountID2;
+            paramArray[5] = new SqlParameter("@folioID", SqlDbType.Int);
+            paramArray[5].Value = folioID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(ConnBraviRel, CommandType.StoredProcedure, "get_folio_payment_methods", paramArray).Tables[0];
         }
     }
 }
