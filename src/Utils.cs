@@ -7,6 +7,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web.UI.WebControls;
 using System.Text.RegularExpressions;
+using System.Configuration;
+using System.Security.Cryptography;
+using System.Text;
 
 #endregion NameSpaces
 
@@ -21,9 +24,20 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// Folds two rate plans' nightly rates (ListItems: Value the rate id, Text the amount) into
+        /// one list that takes, night by night, the cheaper of the two; the first plan's on a tie.
+        /// </summary>
         public ArrayList getBestRates(ArrayList rates1, ArrayList rates2, int adults, int children, SqlConnection conn)
         {
-            throw new NotImplementedException("Rates: the rate engine, nightly rates for a stay, and extending a stay by a night");
+            ArrayList bestRates = new ArrayList(rates1.Count);
+            for (int night = 0; night < rates1.Count; night++)
+            {
+                ListItem rate1 = (ListItem)rates1[night];
+                ListItem rate2 = (ListItem)rates2[night];
+                bestRates.Add(Convert.ToDouble(rate2.Text) < Convert.ToDouble(rate1.Text) ? rate2 : rate1);
+            }
+            return bestRates;
         }
         public static double getRoundValue(double value)
         {
@@ -33,9 +47,15 @@ namespace braviRel
         {
             return Convert.IsDBNull(value) || value == null ? (object)0 : value;
         }
+        /// <summary>
+        /// The property (column 0) and its commission lock date (column 1).
+        /// </summary>
         public static DataSet getInitialLockDate(int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            SqlParameter[] paramArray = new SqlParameter[1];
+            paramArray[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            paramArray[0].Value = propertyID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_initial_lock_date", paramArray);
         }
         public static DataSet GetPropertyDetails(int propertyID, SqlConnection conn)
         {
@@ -99,13 +119,61 @@ namespace braviRel
             string year = parts[parts.Length - 1].Trim();
             return year.Length == 2 ? "20" + year : year;
         }
+        /// <summary>
+        /// Turns a card number stored by the vault (GetEncryptCCNumber) back into the number.
+        /// </summary>
         public static string GetDecryptCCNumber(string encrypted)
         {
-            throw new NotImplementedException("Card tokens: tokenize a card, read it back, update its billing details");
+            byte[] data = Convert.FromBase64String(encrypted);
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = GetCardDataKey();
+                byte[] iv = new byte[aes.BlockSize / 8];
+                Array.Copy(data, iv, iv.Length);
+                aes.IV = iv;
+                using (ICryptoTransform decryptor = aes.CreateDecryptor())
+                {
+                    byte[] plain = decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
+                    return Encoding.UTF8.GetString(plain);
+                }
+            }
         }
+        /// <summary>
+        /// Encrypts a card number for the vault: AES-256 (CBC) with the key in the CCEncryptionKey
+        /// setting (base64, 32 bytes) and a new IV each time, returned as base64 of IV + cipher text.
+        /// </summary>
+        public static string GetEncryptCCNumber(string ccNumber)
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = GetCardDataKey();
+                aes.GenerateIV();
+                using (ICryptoTransform encryptor = aes.CreateEncryptor())
+                {
+                    byte[] plain = Encoding.UTF8.GetBytes(ccNumber);
+                    byte[] cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
+                    byte[] data = new byte[aes.IV.Length + cipher.Length];
+                    Array.Copy(aes.IV, data, aes.IV.Length);
+                    Array.Copy(cipher, 0, data, aes.IV.Length, cipher.Length);
+                    return Convert.ToBase64String(data);
+                }
+            }
+        }
+        private static byte[] GetCardDataKey()
+        {
+            string key = ConfigurationManager.AppSettings["CCEncryptionKey"];
+            if (IsStringEmptyOrNull(key))
+            {
+                throw new ConfigurationErrorsException("The CCEncryptionKey setting (the card-data key) is missing.");
+            }
+            return Convert.FromBase64String(key);
+        }
+        /// <summary>
+        /// The message shown for an exception: the given text, or an empty string for none.
+        /// </summary>
         public static string getExceptionMessage(string message)
         {
-            throw new NotImplementedException("Card tokens: tokenize a card, read it back, update its billing details");
+            return message ?? string.Empty;
         }
         public static string ReplaceAllSpecialChar(string value)
         {
