@@ -999,8 +999,9 @@ BEGIN
 END//
 
 -- Inserts a new reservation (reservationID -1) with its confirmation number, or updates one whose
--- stored stamp is still dateLastUpdated. Returns the reservation's ID and its new stamp, or -1 when
--- another save came first.
+-- stored stamp is not newer than dateLastUpdated, the stamp of the version the caller read. Returns
+-- the reservation's ID and its new stamp, or -1 when another save came first. Stamps only grow, so
+-- a stamp from a save that was rolled back does not count as stale.
 CREATE PROCEDURE save_reservation_details(IN reservationID INT, IN dateLastUpdated DATETIME, IN userUpdate INT,
     IN statusID INT, IN clientID INT, IN propertyID INT, IN townID INT, IN guestFirstName VARCHAR(100),
     IN guestLastName VARCHAR(100), IN salutation VARCHAR(20), IN frequentGuestID INT, IN accountID INT,
@@ -1036,13 +1037,12 @@ BEGIN
         UPDATE reservation r SET r.confirmationNumber = CAST(100000 + savedID AS CHAR) WHERE r.reservationID = savedID;
     ELSE
         SELECT r.dateUpdate INTO storedStamp FROM reservation r WHERE r.reservationID = savedID FOR UPDATE;
-        IF NOT (storedStamp <=> dateLastUpdated) THEN
+        IF storedStamp IS NOT NULL AND (dateLastUpdated IS NULL OR storedStamp > dateLastUpdated) THEN
             SET savedID = -1;
         ELSE
             -- The stamp always moves on, even for two saves within one second.
-            IF storedStamp IS NOT NULL AND newStamp <= storedStamp THEN
-                SET newStamp = storedStamp + INTERVAL 1 SECOND;
-            END IF;
+            SET newStamp = GREATEST(newStamp, COALESCE(storedStamp, newStamp) + INTERVAL 1 SECOND,
+                COALESCE(dateLastUpdated, newStamp) + INTERVAL 1 SECOND);
             UPDATE reservation r SET r.statusID = statusID, r.clientID = clientID, r.propertyID = propertyID,
                 r.townID = COALESCE(townID, -1), r.guestFirstName = guestFirstName, r.guestLastName = guestLastName,
                 r.salutation = salutation, r.frequentGuestID = frequentGuestID, r.accountID = accountID,

@@ -145,7 +145,7 @@ namespace braviRel
                     nFolioStatus = 0;
                     sFolioName = masterRow["folioName"].ToString();
                     sFolioDesc = masterRow["folioDescription"].ToString();
-                    nPropertyID = Convert.ToInt32(masterRow["propertyID"].ToString());
+                    nPropertyID = Convert.IsDBNull(masterRow["propertyID"]) ? innConstants.DefaultIDMinusOne : Convert.ToInt32(masterRow["propertyID"]);
                 }
             }
             this.AccMasterFolio = new FolioClass(this.AccountID, this.FolioTypeMode, nFolioStatus, this.ConnBraviRel, sFolioName, sFolioDesc,

@@ -221,15 +221,16 @@ namespace braviRel.Tests
                 Reservation res = NewBooking(conn, new DateTime(2031, 6, 1), 3, 31);
                 Save(conn, res);
                 Reservation loaded = Load(conn, res.ReservationID);
+                RoomAssignment freeThatNight = (RoomAssignment)NewBooking(conn, new DateTime(2031, 6, 2), 1, 31).RoomsAssignmentList[0];
                 RoomAssignment middle = (RoomAssignment)loaded.RoomsAssignmentList[1];
-                middle.roomID = "3108";
-                middle.roomNumber = "108";
+                middle.roomID = freeThatNight.roomID;
+                middle.roomNumber = freeThatNight.roomNumber;
 
                 Save(conn, loaded, true);
 
                 Reservation reloaded = Load(conn, res.ReservationID);
                 string room = ((RoomAssignment)res.RoomsAssignmentList[0]).roomNumber;
-                Assert.Equal(new[] { "06/01/2031 " + room, "06/02/2031 108", "06/03/2031 " + room }, RoomsByNight(reloaded));
+                Assert.Equal(new[] { "06/01/2031 " + room, "06/02/2031 " + middle.roomNumber, "06/03/2031 " + room }, RoomsByNight(reloaded));
                 Assert.True(reloaded.IsRoomsSplit);
             }
         }
@@ -277,6 +278,30 @@ namespace braviRel.Tests
                 Assert.Equal("6", loaded.ReservationStatusValue);
                 Assert.Equal(250d, loaded.ResMasterFolio.CreditLimit);
                 Assert.Equal(new[] { 2, 1 }, new[] { res.getDefaultStatusValue(5, 300, conn), res.getDefaultStatusValue(6, 300, conn) });
+            }
+        }
+
+        [Fact]
+        public void FolioHelpers_ResetASavedFolioForTheNextSave_AndSaveAnAccountFolio()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                Reservation res = NewBooking(conn, new DateTime(2031, 8, 10), 2, 31);
+                Save(conn, res);
+                res.resetFolioStatus();
+                res.GuestLastName = "Again";
+                Save(conn, res);
+
+                Account company = new Account(0, 3002, string.Empty, conn);
+                SqlTransaction tran = conn.BeginTransaction();
+                res.resCommandObj = new SqlCommand { Connection = conn, Transaction = tran };
+                res.SaveAccountFolio(3002, company.AccMasterFolio);
+                tran.Commit();
+
+                Reservation loaded = Load(conn, res.ReservationID);
+                Assert.Equal("Again", loaded.GuestLastName);
+                Assert.Equal(res.ResMasterFolio.FolioID, loaded.ResMasterFolio.FolioID);
+                Assert.True(new Account(0, 3002, string.Empty, conn).AccMasterFolio.FolioID > 0);
             }
         }
 
