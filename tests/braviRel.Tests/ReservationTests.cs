@@ -250,7 +250,8 @@ namespace braviRel.Tests
                 block.RoomBlockStayInformation.DepartDate = "07/03/2031";
                 block.RoomBlockStayInformation.RatePlanID = "12";
                 block.RoomBlockStayInformation.PromoCode = string.Empty;
-                Reservation res = new Reservation(conn) { innUserContainer = new UserContainer { UserName = "reservations" } };
+                Reservation res = new Reservation(0, innConstants.defaultReservationID, 1, -1, false, false, false, false, conn);
+                res.innUserContainer = new UserContainer { UserName = "reservations" };
 
                 res.createReservationForGroup("3002", block, 32, 300, true);
                 Save(conn, res);
