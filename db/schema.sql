@@ -920,7 +920,7 @@ BEGIN
            r.numberOfAdults, r.numberOfChildren, r.dateStart, r.dateEnd, r.earlyCheckOut, r.billingTypeID,
            b.billingTypeName, r.paymentReferenceID, r.salutation AS Salutation, r.marketSegmentValue, r.referralsValue,
            r.userUpdate AS UserUpdate, r.dateUpdate AS dateupdate, u.loginID AS loginid, r.ratePlanID AS rateplanid,
-           CAST(NULL AS CHAR(100)) AS rateplanName, r.ratePromoCode, r.extConfirmationNumber, r.blockID, r.isBlockedRes,
+           rp.ratePlanDesc AS rateplanName, r.ratePromoCode, r.extConfirmationNumber, r.blockID, r.isBlockedRes,
            r.isPickedRes, r.blockRes_status, m.marketSegmentName AS marketSegment, f.referralName AS referral,
            r.cancellationNumber, r.adhocRateAmount, r.transferResID, r.subSourceID,
            r.dateBooked AS bookedon, r.userBooked AS userbooked, ub.loginID AS userbookedname
@@ -930,6 +930,7 @@ BEGIN
          LEFT JOIN billingType b ON b.billingTypeID = r.billingTypeID
          LEFT JOIN marketSegment m ON m.marketSegmentID = r.marketSegmentValue
          LEFT JOIN referral f ON f.referralID = r.referralsValue
+         LEFT JOIN ratePlan rp ON rp.ratePlanID = r.ratePlanID
          LEFT JOIN users u ON u.userID = r.userUpdate
          LEFT JOIN users ub ON ub.userID = r.userBooked
     WHERE r.reservationID = reservationID AND (statusID IS NULL OR statusID = -1 OR r.statusID = statusID);
