@@ -57,9 +57,15 @@ namespace braviRel
             paramArray[0].Value = propertyID;
             return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_initial_lock_date", paramArray);
         }
+        /// <summary>
+        /// The property (table 0, one row) with its credit-limit policy for reservations.
+        /// </summary>
         public static DataSet GetPropertyDetails(int propertyID, SqlConnection conn)
         {
-            throw new NotImplementedException("Reservations: availability, credit limit, tax exemption, key encoder, CRS and address look-ups, other reads");
+            SqlParameter[] arParms = new SqlParameter[1];
+            arParms[0] = new SqlParameter("@propertyID", SqlDbType.Int);
+            arParms[0].Value = propertyID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_property_policy", arParms);
         }
         public static bool IsEmptyDataSet(DataSet ds)
         {
@@ -204,9 +210,17 @@ namespace braviRel
         {
             throw new NotImplementedException("PBX and POS interfaces: call, video-on-demand, minibar, internet and restaurant postings, room status, replies");
         }
+        /// <summary>
+        /// The payment methods with each repeated row listed once.
+        /// </summary>
         public static DataTable setDistinctValueToPayments(DataTable paymentMethods)
         {
-            throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
+            string[] columnNames = new string[paymentMethods.Columns.Count];
+            for (int i = 0; i < paymentMethods.Columns.Count; i++)
+            {
+                columnNames[i] = paymentMethods.Columns[i].ColumnName;
+            }
+            return paymentMethods.DefaultView.ToTable(true, columnNames);
         }
         public static void InsertItemIntoDropDown(DropDownList list, string text, string value, int index)
         {
