@@ -215,7 +215,12 @@ namespace braviRel
 
         public enum TransactionStatus
         {
-            Unposted = 1,
+            /// <summary>
+            /// Not a status the folio's items carry (1 pending, 2 posted, 3 void): the interface's
+            /// own postings are pending, and POSAdapter counts them among a resent check's earlier
+            /// postings.
+            /// </summary>
+            Unposted = 0,
             Void = 3
         }
 

@@ -191,13 +191,28 @@ namespace braviRel.Tests
             {
                 POSAdapter adapter = new POSAdapter(ConnString);
 
-                Assert.Equal("Success", adapter.PosRelatedEvents(CheckEvent(6401, "201", "77", "25.00"), "POSPOSTREQUESTEVENT", "602", "C1", "2", DateTime.Today));
-                Assert.Equal("Success", adapter.PosRelatedEvents(ItemEvent(6401, 1, "25.00"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "2", DateTime.Today));
+                // A food-and-beverage check: its items become the posting's sub-transactions.
+                Assert.Equal("Success", adapter.PosRelatedEvents(CheckEvent(6401, "201", "77", "25.00"), "POSPOSTREQUESTEVENT", "602", "C1", "8", DateTime.Today));
+                Assert.Equal("Success", adapter.PosRelatedEvents(ItemEvent(6401, 1, "25.00"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "8", DateTime.Today));
 
-                Assert.Equal("BAR-Dinner", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6204 AND isMaster = 1 AND amount = 25"));
+                Assert.Equal("BAR-Dinner", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6204 AND isMaster = 1"));
+                Assert.Equal("Food 25.0000", Scalar("SELECT CONCAT(displayCaption, ' ', amount) FROM folioItem WHERE folioID = 6204 AND isMaster = 0"));
                 Assert.Contains("<GuestName>Di Eng</GuestName><ReservationID></ReservationID><GenericStatus>1</GenericStatus>", service.Recorded);
                 Assert.Contains("<GeneralRemark>Accepted</GeneralRemark><PmsIdentifier>PMS1</PmsIdentifier><TransID>6401</TransID>", service.Recorded);
             }
+        }
+
+        [Fact]
+        public void PosCheck_SentAgain_VoidsTheFirstPosting()
+        {
+            POSAdapter adapter = new POSAdapter(ConnString);
+            for (int transID = 6402; transID <= 6403; transID++)
+            {
+                adapter.PosRelatedEvents(CheckEvent(transID, "203", "78", "30.00"), "POSPOSTREQUESTEVENT", "602", "C1", "2", DateTime.Today);
+                Assert.Equal("Success", adapter.PosRelatedEvents(ItemEvent(transID, 1, "30.00"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "2", DateTime.Today));
+            }
+
+            Assert.Equal("3,1", Scalar("SELECT GROUP_CONCAT(transactionStatusID ORDER BY transactionID) FROM folioItem WHERE folioID = 6206 AND isMaster = 1"));
         }
 
         [Fact]
