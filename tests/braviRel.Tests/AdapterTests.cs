@@ -205,11 +205,14 @@ namespace braviRel.Tests
         [Fact]
         public void PosCheck_SentAgain_VoidsTheFirstPosting()
         {
-            POSAdapter adapter = new POSAdapter(ConnString);
-            for (int transID = 6402; transID <= 6403; transID++)
+            using (new PbxWebService())
             {
-                adapter.PosRelatedEvents(CheckEvent(transID, "203", "78", "30.00"), "POSPOSTREQUESTEVENT", "602", "C1", "2", DateTime.Today);
-                Assert.Equal("Success", adapter.PosRelatedEvents(ItemEvent(transID, 1, "30.00"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "2", DateTime.Today));
+                POSAdapter adapter = new POSAdapter(ConnString);
+                for (int transID = 6402; transID <= 6403; transID++)
+                {
+                    adapter.PosRelatedEvents(CheckEvent(transID, "203", "78", "30.00"), "POSPOSTREQUESTEVENT", "602", "C1", "2", DateTime.Today);
+                    Assert.Equal("Success", adapter.PosRelatedEvents(ItemEvent(transID, 1, "30.00"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "2", DateTime.Today));
+                }
             }
 
             Assert.Equal("3,1", Scalar("SELECT GROUP_CONCAT(transactionStatusID ORDER BY transactionID) FROM folioItem WHERE folioID = 6206 AND isMaster = 1"));
