@@ -181,9 +181,20 @@ namespace braviRel
         {
             return this.IsFolioItemPosted || !string.IsNullOrEmpty(this.dateAudited);
         }
+        /// <summary>
+        /// A copy of the item with copies of its sub-transactions and a summary of its own, so the
+        /// copy can be changed (as a stay's extended night is) without changing the item.
+        /// </summary>
         public object Clone()
         {
-            return this.MemberwiseClone();
+            FolioItem copy = (FolioItem)this.MemberwiseClone();
+            copy.bSummary = new ItemBalance();
+            copy.subTransactions = new ArrayList();
+            foreach (FolioItem subItem in this.subTransactions)
+            {
+                copy.subTransactions.Add(subItem.Clone());
+            }
+            return copy;
         }
         public void setIsModifiedToFalseFItem()
         {

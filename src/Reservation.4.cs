@@ -546,6 +546,7 @@ namespace braviRel
                     RateEngine r = new RateEngine(dtStart, dtEnd, adults, children, pRoomClassID, pSourceID,
                         Convert.ToInt32(dtChargeType.Rows[count]["ratePlanID"]), PromoCode, this.propertyID.ToString(),
                         SessionData.ClientID.ToString(), this.ConnBraviRel);
+                    r.innUserContainer = this.innUserContainer;
 
                     zenraLix.CombinedRate saCombinedRate = r.BestRate;
                     if (!saCombinedRate.IsNull)

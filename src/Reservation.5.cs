@@ -18,9 +18,55 @@ namespace braviRel
         {
             throw new NotImplementedException("Folios: payments, transfers, voids, card authorisations and charge routing");
         }
+        /// <summary>
+        /// Recreates the master folio's room charges for the stay from startDate to endDate (the
+        /// departure) after its nights changed, as a long stay extended by a night needs: the stay is
+        /// priced again (setRateDetails), its room charges that are not audited, stated or
+        /// commissioned are taken off (a stored one is marked deleted, a new one dropped) and the
+        /// folio generates the stay's charges again. roomID is not used: the charges of every room of
+        /// the stay are recreated. When no rate is found the charges are left as they are and
+        /// ErrorMsg says why.
+        /// </summary>
         public void ChangeORRecreateFolioItems(string roomID, bool isTaxExempt, string startDate, string endDate, SqlConnection conn)
         {
-            throw new NotImplementedException("Rates: the rate engine, nightly rates for a stay, and extending a stay by a night");
+            string exceptionMessage;
+            DataSet rateDetails = setRateDetails(this, SessionData.ClientID, this.SourceID, !this.IsRoomsSplit, innConstants.DEFAULTIDZERO, out exceptionMessage);
+            if (exceptionMessage != string.Empty)
+            {
+                this.ErrorMsg = exceptionMessage;
+                return;
+            }
+            DateTime arriveDate = Convert.ToDateTime(startDate);
+            DateTime departDate = Convert.ToDateTime(endDate);
+            TaxCalculation taxCalculation = new TaxCalculation(conn);
+            int ledgerAccountID = Convert.ToInt32(taxCalculation.getLedgerAccountByProperty(this.PropertyID, "Room Charge").Tables[0].Rows[0]["ledgeraccountId"]);
+            ArrayList folioItems = new ArrayList();
+            foreach (FolioItem item in this.ResMasterFolio.FolioItems)
+            {
+                if (item.ledgeraccountID == ledgerAccountID
+                    && item.transactionStatusID != (int)innConstants.TransactionStatusCodes.Delete
+                    && item.dateEffective >= arriveDate && item.dateEffective < departDate
+                    && item.dateAudited == null && item.dateStatement == null && item.dateCommission == null)
+                {
+                    if (item.transactionID == innConstants.DefaultIDMinusOne)
+                    {
+                        continue;
+                    }
+                    item.transactionStatusID = (int)innConstants.TransactionStatusCodes.Delete;
+                    item.DirtyFlag = innConstants.DIRTY_FLAG_UPDATE;
+                    foreach (FolioItem subItem in item.subTransactions)
+                    {
+                        subItem.transactionStatusID = (int)innConstants.TransactionStatusCodes.Delete;
+                        subItem.DirtyFlag = innConstants.DIRTY_FLAG_UPDATE;
+                    }
+                }
+                folioItems.Add(item);
+            }
+            this.ResMasterFolio.FolioItems = folioItems;
+            this.ResMasterFolio.innUserContainer = this.innUserContainer;
+            this.ResMasterFolio.CreateAutoGenerationItems(this.RoomsAssignmentList, ledgerAccountID, this.SourceID, rateDetails, !isTaxExempt,
+                innConstants.DEFAULTIDZERO, this);
+            this.ResMasterFolio.FolioStatus = (int)innConstants.FolioStatusType.OPEN;
         }
         /// <summary>
         /// Marks the room dirty for housekeeping, on the caller's command and transaction.

@@ -209,7 +209,7 @@ namespace braviRel
                     else
                     {
                         FolioClass localFolioObj = NoRateReservation.resMasterFolio;
-                        FolioQueries folioQueryObj = fQueries;
+                        FolioQueries folioQueryObj = new FolioQueries(this.ConnBraviRel);
                         // The second count passed is adults plus children, as in the mode 3 branch
                         // above.
                         int adultCount = adults;
@@ -374,6 +374,10 @@ namespace braviRel
                                                 roomAssignment.DepartDate = Convert.ToDateTime(this.endDate).AddDays(1).ToString();
                                                 roomAssignment.rateID = "-1";
                                                 roomAssignment.rateName = "Rate Override";
+                                                foreach (RoomAssignment stayNight in extendReservation.RoomsAssignmentList)
+                                                {
+                                                    stayNight.DepartDate = roomAssignment.DepartDate;
+                                                }
                                                 //Adding the cloned room assignment to the current room assignment
                                                 extendReservation.RoomsAssignmentList.Add(roomAssignment);
                                                 // ResDetails[3] is the departure date and
@@ -386,8 +390,6 @@ namespace braviRel
                                                 localFolioObj1.CreateNewFolioItem(-1, Convert.ToDateTime(roomAssignment.dateEffective), "Room Charge", Convert.ToInt32(ratePlanMO.Tables[0].Rows[0]["ledgeraccountId"]), roomAssignment.rateName, Convert.ToInt32(roomAssignment.roomID), roomAssignment.roomNumber, -1, (int)innConstants.TransactionReferenceType.ManualOverrideRate, Utils.getRoundValue(Convert.ToDouble(rOverrideRows[0]["amount"])), "1.gif", 1, !IsTaxExempt, (int)innConstants.TransactionStatusCodes.Normal, 1);
                                                 extendReason = (int)innConstants.ExtendReason.WITH_RATE;
                                                 canExtend = true;
-                                                // The early return skips the departure shift on the
-                                                // other assignments that the main path does.
                                                 return canExtend;
                                             }
 
