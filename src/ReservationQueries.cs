@@ -22,9 +22,18 @@ namespace braviRel
         {
             this.ConnBraviRel = conn;
         }
+        /// <summary>
+        /// The client's rate plans (ratePlanID, ratePlanDesc): the one plan asked for, or all of
+        /// them for -1.
+        /// </summary>
         public static DataSet getRatePlanList(int ratePlanID, int clientID, SqlConnection conn)
         {
-            throw new NotImplementedException("Folios: room charges generated from a stay's rates, long stays, room moves, cancellation and credit amounts");
+            SqlParameter[] paramArray = new SqlParameter[2];
+            paramArray[0] = new SqlParameter("@ratePlanID", SqlDbType.Int);
+            paramArray[0].Value = ratePlanID;
+            paramArray[1] = new SqlParameter("@clientID", SqlDbType.Int);
+            paramArray[1].Value = clientID;
+            return Microsoft.ApplicationBlocks.Data.SqlHelper.ExecuteDataset(conn, CommandType.StoredProcedure, "get_rateplan_list", paramArray);
         }
         /// <summary>
         /// The parameters of the availability look-ups, in the order of insert_room_details: the
