@@ -30,3 +30,34 @@ INSERT INTO rateSeason (rateID, propertyID, name, dateStart, dateEnd, daySunday,
 
 INSERT INTO rateOverride (clientID, propertyID, roomClassID, ratePlanID, dateEffective, baseRate) VALUES
     (40, 40, 40, 4005, '2026-03-03', 150.00);
+
+-- Stays priced and extended by RateEngineTests: property 41 of client 30 (the client the
+-- reservation tests give SessionData), Double rooms (class 41) and Twin rooms (class 42), a 10%
+-- tax on room charges, and plans 4101 (nightly rates and, for some nights, overrides), 4103 (a
+-- package: breakfast at 15 an adult) and 4104 (a monthly rate for long stays, 100 a night for part
+-- of a month). Room 4103 is taken on 2032-03-05 by reservation 4199.
+INSERT INTO property (propertyID, clientID, propertyName, assignRoomsAutomatic) VALUES (41, 30, 'Rate Lodge', 0);
+INSERT INTO roomClass (roomClassID, propertyID, roomClassName) VALUES (41, 41, 'Double'), (42, 41, 'Twin');
+INSERT INTO room (roomID, propertyID, roomClassID, roomNumber) VALUES
+    (4101, 41, 41, '11'), (4102, 41, 41, '12'), (4103, 41, 41, '13'), (4201, 41, 42, '21');
+INSERT INTO ledgerAccount (ledgerAccountID, clientID, propertyID, ledgerAccountName, ledgerAccountTypeID, isSystem) VALUES
+    (4100, 30, 41, 'Room Charge', 2, 1), (4104, 30, 41, 'Room Tax', 4, 0), (4105, 30, 41, 'Breakfast', 1, 0);
+INSERT INTO tax (propertyID, taxLedgerAccountID, chargeLedgerAccountID, taxValue, isPercent) VALUES (41, 4104, 4100, 10, 1);
+INSERT INTO ratePlan (ratePlanID, clientID, ratePlanDesc) VALUES (4101, 30, 'Lodge rack'), (4103, 30, 'Lodge breakfast'), (4104, 30, 'Lodge monthly');
+INSERT INTO rate (rateID, clientID, propertyID, ratePlanID, roomClassID, rateDisplayName, rateInterval, amount,
+                  componentAmount, packageID, isProrated, proRateAmount) VALUES
+    (4111, 30, 41, 4101, 41, 'Double rack', 1, 100.00, 0, NULL, 0, 0),
+    (4112, 30, 41, 4101, 42, 'Twin rack', 1, 80.00, 0, NULL, 0, 0),
+    (4131, 30, 41, 4103, 41, 'Double and breakfast', 1, 100.00, 30.00, 41, 0, 0),
+    (4141, 30, 41, 4104, 41, 'Double monthly', 1, 3100.00, 0, NULL, 1, 100.00);
+INSERT INTO rateSeason (rateID, propertyID, name, dateStart, dateEnd) VALUES
+    (4111, 41, '2032', '2032-01-01', '2032-12-31'), (4112, 41, '2032', '2032-01-01', '2032-12-31'),
+    (4131, 41, '2032', '2032-01-01', '2032-12-31'), (4141, 41, '2032', '2032-01-01', '2032-12-31');
+INSERT INTO rateOverride (clientID, propertyID, roomClassID, ratePlanID, dateEffective, baseRate) VALUES
+    (30, 41, 41, 4101, '2032-04-01', 90.00), (30, 41, 41, 4101, '2032-04-02', 90.00), (30, 41, 41, 4101, '2032-04-03', 95.00),
+    (30, 41, 41, 4101, '2032-04-11', 90.00), (30, 41, 41, 4101, '2032-04-21', 75.00);
+INSERT INTO packageComponent (packageID, ledgerAccountID, componentName, amount, chargeBasis) VALUES (41, 4105, 'Breakfast', 15.00, 2);
+INSERT INTO reservation (reservationID, statusID, clientID, propertyID, dateStart, dateEnd) VALUES
+    (4199, 1, 30, 41, '2032-03-05', '2032-03-06');
+INSERT INTO roomAssignment (reservationID, dateEffective, roomID, roomClassID, propertyID, statusID) VALUES
+    (4199, '2032-03-05', 4103, 41, 41, 1);
