@@ -222,7 +222,7 @@ namespace braviRel
                         {
                             // Here the override rateID is taken from RATEPLAN.ManualOverride,
                             // while the mode 3 branch uses "-1".
-                            roomAssignment.rateID = innConstants.RATEPLAN.ManualOverride.ToString();
+                            roomAssignment.rateID = ((int)innConstants.RATEPLAN.ManualOverride).ToString();
                             roomAssignment.rateName = "Rate Override";
                             // If no override row exists for the new night, the night is still
                             // appended but carries no charge, and false is returned.

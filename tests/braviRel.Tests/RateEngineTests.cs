@@ -352,7 +352,7 @@ namespace braviRel.Tests
                 bool isExtended = res.extendNightForReservation(res, 30, 1);
 
                 Assert.True(isExtended);
-                Assert.Equal(2, res.RoomsAssignmentList.Count);
+                Assert.Equal(((int)innConstants.RATEPLAN.ManualOverride).ToString(), ((RoomAssignment)res.RoomsAssignmentList[1]).rateID);
                 Assert.Equal(new[] { "04/20 Double rack 100 (04/20 10)", "04/21 Rate Override 75 (04/21 7.5)" }, charges(res));
             }
         }
