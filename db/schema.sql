@@ -1574,8 +1574,8 @@ BEGIN
          JOIN roomClass rc ON rc.roomClassID = rm.roomClassID
          JOIN property p ON p.propertyID = rm.propertyID
     WHERE (rm.propertyID = propertyID OR (COALESCE(propertyID, -1) = -1 AND p.clientID = clientID))
-      AND (COALESCE(roomClassID, -1) = -1 OR rm.roomClassID = roomClassID)
-      AND (COALESCE(roomID, -1) = -1 OR rm.roomID = roomID)
+      AND rm.roomClassID = IF(COALESCE(roomClassID, -1) = -1, rm.roomClassID, roomClassID)
+      AND rm.roomID = IF(COALESCE(roomID, -1) = -1, rm.roomID, roomID)
       AND room_is_free(rm.roomID, n.dateEffective, n.dateEffective + INTERVAL 1 DAY, COALESCE(reservationID, -1))
     ORDER BY n.dateEffective, rm.roomClassID, rm.roomID;
 END//
