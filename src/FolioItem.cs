@@ -2,11 +2,8 @@
 
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using System.Web.UI.WebControls;
-using System.Web.SessionState;
 
 #endregion NameSpaces
 
@@ -181,9 +178,20 @@ namespace braviRel
         {
             return this.IsFolioItemPosted || !string.IsNullOrEmpty(this.dateAudited);
         }
+        /// <summary>
+        /// A copy of the item with copies of its sub-transactions and a summary of its own, so the
+        /// copy can be changed (as a stay's extended night is) without changing the item.
+        /// </summary>
         public object Clone()
         {
-            return this.MemberwiseClone();
+            FolioItem copy = (FolioItem)this.MemberwiseClone();
+            copy.bSummary = new ItemBalance();
+            copy.subTransactions = new ArrayList();
+            foreach (FolioItem subItem in this.subTransactions)
+            {
+                copy.subTransactions.Add(subItem.Clone());
+            }
+            return copy;
         }
         /// <summary>
         /// Aggregates the item and clears isItemModified, so a later room change may move it again.

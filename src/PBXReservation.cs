@@ -1,16 +1,12 @@
 #region NameSpaces
 
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Security;
 using System.Text;
-using System.Web.UI.WebControls;
-using System.Web.SessionState;
 using Microsoft.ApplicationBlocks.Data;
 
 #endregion NameSpaces
