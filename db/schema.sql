@@ -683,6 +683,51 @@ BEGIN
     END IF;
 END //
 
+-- FolioQueries.SynchronizeTemplateItems: the template account's new master items (comma-separated
+-- item ids) are copied, with their sub-transactions, into the master folio of each reservation
+-- picked up from that account (reservation.blockID = the template's accountID, isPickedRes = 1),
+-- once each, when dated within the stay; the copies of its voided items are voided.
+CREATE PROCEDURE synchronize_template_items(IN newItemIDs TEXT, IN voidedItemIDs TEXT,
+    IN isCopyNewFolioItemToPickedReservation TINYINT(1))
+BEGIN
+    IF COALESCE(isCopyNewFolioItemToPickedReservation, 0) = 1 THEN
+        INSERT INTO folioItem (itemID, folioID, isMaster, templateItemID, dateEffective, ledgerAccountID,
+            ledgerAccountName, ledgerAccountTypeID, displayCaption, roomID, roomNumber, propertyID,
+            reservationID, itemDetail, note, referenceId, referenceTypeId, amount, transactionStatusID,
+            isTaxable, isIgnore, isPercent, taxItemValue, packageQuantity, isVAT, derivedRateID,
+            userInsert, dateInsert)
+        SELECT UUID(), rf.folioID, 1, t.itemID, t.dateEffective, t.ledgerAccountID, t.ledgerAccountName,
+            t.ledgerAccountTypeID, t.displayCaption, t.roomID, t.roomNumber, t.propertyID,
+            r.reservationID, t.itemDetail, t.note, t.referenceId, t.referenceTypeId, t.amount,
+            t.transactionStatusID, t.isTaxable, t.isIgnore, t.isPercent, t.taxItemValue,
+            t.packageQuantity, t.isVAT, t.derivedRateID, t.userInsert, NOW()
+        FROM folioItem t
+        JOIN folio tf ON tf.folioID = t.folioID
+        JOIN reservation r ON r.blockID = tf.accountID AND r.isPickedRes = 1
+        JOIN folio rf ON rf.folioID = (SELECT MIN(f.folioID) FROM folio f
+                                       WHERE f.reservationID = r.reservationID AND f.isDefault = 1)
+        WHERE t.isMaster = 1 AND FIND_IN_SET(t.itemID, newItemIDs) > 0
+          AND DATE(t.dateEffective) >= DATE(r.dateStart) AND DATE(t.dateEffective) < DATE(r.dateEnd)
+          AND NOT EXISTS (SELECT 1 FROM folioItem c WHERE c.folioID = rf.folioID AND c.templateItemID = t.itemID);
+        INSERT INTO folioItem (itemID, folioID, isMaster, dateEffective, ledgerAccountID, ledgerAccountName,
+            ledgerAccountTypeID, displayCaption, roomID, roomNumber, propertyID, reservationID, itemDetail,
+            note, referenceId, referenceTypeId, amount, transactionStatusID, isTaxable, isIgnore, isPercent,
+            taxItemValue, isVAT, userInsert, dateInsert)
+        SELECT m.itemID, m.folioID, 0, s.dateEffective, s.ledgerAccountID, s.ledgerAccountName,
+            s.ledgerAccountTypeID, s.displayCaption, s.roomID, s.roomNumber, s.propertyID, m.reservationID,
+            s.itemDetail, s.note, s.referenceId, s.referenceTypeId, s.amount, s.transactionStatusID,
+            s.isTaxable, s.isIgnore, s.isPercent, s.taxItemValue, s.isVAT, s.userInsert, NOW()
+        FROM folioItem s
+        JOIN folioItem m ON m.isMaster = 1 AND m.templateItemID = s.itemID
+        WHERE s.isMaster = 0 AND FIND_IN_SET(s.itemID, newItemIDs) > 0
+          AND NOT EXISTS (SELECT 1 FROM folioItem c WHERE c.isMaster = 0 AND c.itemID = m.itemID);
+    END IF;
+    UPDATE folioItem c
+    JOIN folioItem m ON m.itemID = c.itemID AND m.isMaster = 1
+    SET c.transactionStatusID = 3
+    WHERE FIND_IN_SET(m.templateItemID, voidedItemIDs) > 0;
+END //
+
 -- ==== Payments, transfers, voids and authorisations =============================================
 
 -- Aged receivables: how much of a charge (itemID) a payment (paymentItemID; none for an advance

@@ -306,8 +306,25 @@ namespace braviRel
             {
                 return;
             }
+            bool isNewItem = item.transactionID == innConstants.DefaultIDMinusOne;
             FolioQueries itemQueries = new FolioQueries(this.ConnBraviRel);
             item.transactionID = itemQueries.SaveFolioItem(item, folioID, userID, cmd);
+            // A template account's new and voided master items are listed (comma-separated item
+            // ids) for SaveFolioDetails to push to the reservations picked up from the template.
+            if (this.AccountType == innConstants.ACCOUNT_ATTRIB_TEMPLATE && item.masterItem)
+            {
+                bool isVoid = item.transactionStatusID == Convert.ToInt32(Enums.TransactionStatus.Voided);
+                if (isNewItem && !isVoid)
+                {
+                    string newItemID = itemQueries.getFolioItemID(item.transactionID, cmd).ToString();
+                    this.itemIdForNewItems = this.itemIdForNewItems == string.Empty ? newItemID : this.itemIdForNewItems + "," + newItemID;
+                }
+                else if (!isNewItem && isVoid)
+                {
+                    string voidedItemID = item.itemID.ToString();
+                    this.itemIdForVoidedItems = this.itemIdForVoidedItems == string.Empty ? voidedItemID : this.itemIdForVoidedItems + "," + voidedItemID;
+                }
+            }
         }
         /// <summary>
         /// The itemID the database gave the transaction.

@@ -290,9 +290,21 @@ namespace braviRel
             paramsRates[12] = new SqlParameter("@ratePromoCode", string.IsNullOrEmpty(promoCode) ? (object)DBNull.Value : promoCode);
             return paramsRates;
         }
+        /// <summary>
+        /// Pushes a template account's new items (copied) and voided items (their copies voided)
+        /// to the reservations picked up from the template, inside the caller's transaction. The
+        /// ids are comma-separated item ids.
+        /// </summary>
         public void SynchronizeTemplateItems(string itemIdForNewItems, string itemIdForVoidedItems, bool isCopyNewFolioItemToPickedReservation, SqlCommand cmd)
         {
-            throw new NotImplementedException("Folios: load, show, look up, add charges, summarise and save");
+            SqlParameter[] paramArray = new SqlParameter[3];
+            paramArray[0] = new SqlParameter("@newItemIDs", SqlDbType.NVarChar);
+            paramArray[0].Value = itemIdForNewItems;
+            paramArray[1] = new SqlParameter("@voidedItemIDs", SqlDbType.NVarChar);
+            paramArray[1].Value = itemIdForVoidedItems;
+            paramArray[2] = new SqlParameter("@isCopyNewFolioItemToPickedReservation", SqlDbType.Bit);
+            paramArray[2].Value = isCopyNewFolioItemToPickedReservation;
+            executeOnCommand("synchronize_template_items", paramArray, cmd);
         }
         /// <summary>
         /// Copies the room block's template items for the reservation's room and stay into the

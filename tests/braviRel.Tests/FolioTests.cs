@@ -305,6 +305,41 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void Save_PushesATemplateAccountsNewAndVoidedItemsToItsPickedReservations()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // Template account 9220; reservation 9120 was picked up from it over the charge's
+                // date, 9121 over other dates.
+                Account template = new Account(0, 9220, string.Empty, conn);
+                FolioClass folio = template.AccMasterFolio;
+                folio.AccountType = innConstants.ACCOUNT_ATTRIB_TEMPLATE;
+                folio.IsCopyNewFolioItemToPickedReservation = true;
+                folio.CreateNewFolioItem(-1, new DateTime(2026, 3, 11), "Minibar", 9902, "Welcome drinks", -1, string.Empty, -1, -1, 20, "2.gif", 2, true);
+                FolioItem charge = folio.getFolioItem(0);
+                // Saved as a page saves the account, then the picked reservations' copies read.
+                Func<FolioItem> saveAndReadCopy = () =>
+                {
+                    using (SqlTransaction transaction = conn.BeginTransaction())
+                    {
+                        SqlCommand command = conn.CreateCommand();
+                        command.Transaction = transaction;
+                        folio.SaveFolioDetails(template.AccountID, template.FolioTypeMode, template.ResFolios, command, 7, null, template.AccFolios);
+                        transaction.Commit();
+                    }
+                    Assert.Empty(new FolioClass(9121, 1, 0, conn, "Master", "Master Folio", 1, 901, -1).FolioItems);
+                    return new FolioClass(9120, 1, 0, conn, "Master", "Master Folio", 1, 901, -1).FolioItems.Cast<FolioItem>().Single();
+                };
+
+                FolioItem copy = saveAndReadCopy();
+                Assert.Equal(new object[] { charge.itemID, 20.0, 1.0, 9120, charge.transactionStatusID }, new object[] { copy.TemplateItemID, copy.amount,
+                    ((FolioItem)copy.subTransactions.Cast<FolioItem>().Single()).amount, copy.reservationID, copy.transactionStatusID });
+                folio.createVoidItemForSelectedRC(charge.itemID, "Voided");
+                Assert.Equal(3, saveAndReadCopy().transactionStatusID);
+            }
+        }
+
+        [Fact]
         public void SubFolios_AreKeptByKeyAndModeAndPackagesRemoved()
         {
             using (SqlConnection conn = Db.Open())

@@ -49,3 +49,14 @@ INSERT INTO folioItem (transactionID, itemID, folioID, isMaster, parentItemID, d
     (920002, 'b0000000-0000-0000-0000-000000000002', 92001, 1, NULL, '2026-02-20', 9903, 'Cash', 3, 'Cash', NULL, NULL, 901, NULL, NULL, NULL, -25, 2, 0, NULL, '2026-02-20'),
     (920003, 'b0000000-0000-0000-0000-000000000003', 92001, 1, NULL, '2026-03-05', 9902, 'Minibar', 1, 'Minibar', NULL, NULL, 901, NULL, NULL, NULL, 12, 2, 0, NULL, '2026-03-05'),
     (921001, 'c0000000-0000-0000-0000-000000000001', 92101, 1, NULL, '2026-03-07', 9902, 'Minibar', 1, 'Welcome basket', 102, '102', 901, NULL, NULL, NULL, 9, 2, 0, NULL, '2026-03-01');
+
+-- Template account 9220 (its master folio 92201); reservations 9120 (stay 10-13 March) and 9121
+-- (20-22 March) were picked up from it.
+INSERT INTO account (accountID, clientID, accountType, accountName) VALUES (9220, 90, 7, 'Harbour Wedding');
+INSERT INTO reservation (reservationID, statusID, clientID, propertyID, dateStart, dateEnd, blockID, isPickedRes) VALUES
+    (9120, 1, 90, 901, '2026-03-10', '2026-03-13', 9220, 1),
+    (9121, 1, 90, 901, '2026-03-20', '2026-03-22', 9220, 1);
+INSERT INTO folio (folioID, reservationID, accountID, folioName, folioDescription, folioTypeID, folioStatusID, isDefault, propertyID) VALUES
+    (92201, NULL, 9220, 'Account-Master', 'Account-Master', 2, 1, 1, 901),
+    (91201, 9120, NULL, 'Master', 'Master Folio', 1, 1, 1, 901),
+    (91211, 9121, NULL, 'Master', 'Master Folio', 1, 1, 1, 901);
