@@ -27,11 +27,19 @@ namespace braviRel.Tests
         /// <summary>
         /// A value read back from the database stand-in.
         /// </summary>
-        private static object Scalar(string sql)
+        /// <summary>
+        /// Reads one stored value; the values in the query are passed as @p0, @p1, ...
+        /// </summary>
+        private static object Scalar(string sql, params object[] values)
         {
             using (SqlConnection conn = Db.Open())
             {
-                return new SqlCommand(sql, conn).ExecuteScalar();
+                SqlCommand command = new SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                }
+                return command.ExecuteScalar();
             }
         }
 
@@ -138,8 +146,8 @@ namespace braviRel.Tests
 
             Assert.Equal("Success", adapter.CreateFolioItemForPBX(call, "CALLCHARGE", "601", new DateTime(2026, 3, 2)));
 
-            Assert.Equal("Local - 5551234 - 3:00 - 101", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6201 AND isMaster = 1 AND amount = 2.5"));
-            Assert.Equal(0.25m, Scalar("SELECT amount FROM folioItem WHERE folioID = 6201 AND ledgerAccountID = 6310"));
+            Assert.Equal("Local - 5551234 - 3:00 - 101", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = @p0 AND isMaster = @p1 AND amount = @p2", 6201, 1, 2.5m));
+            Assert.Equal(0.25m, Scalar("SELECT amount FROM folioItem WHERE folioID = @p0 AND ledgerAccountID = @p1", 6201, 6310));
         }
 
         [Fact]
@@ -149,8 +157,8 @@ namespace braviRel.Tests
 
             Assert.Equal("Success", adapter.PostCallChargeEvent("2102", "5550102", 1.0, new DateTime(2026, 3, 2), "0900", "1:00", "L", "601"));
 
-            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM folioItem WHERE folioID = 6202"));
-            Assert.Equal("Local - 5550102 - 1:00 - 102", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6250 AND isMaster = 1 AND displayCaption LIKE '%5550102%'"));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM folioItem WHERE folioID = @p0", 6202));
+            Assert.Equal("Local - 5550102 - 1:00 - 102", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = @p0 AND isMaster = @p1 AND displayCaption LIKE @p2", 6250, 1, "%5550102%"));
         }
 
         [Fact]
@@ -170,7 +178,7 @@ namespace braviRel.Tests
 
             Assert.Equal("Success", adapter.CreateFolioItemForVideoOnDemand(movie, "VIDEOONDEMAND", "601", "3", DateTime.Today));
 
-            Assert.Equal("Movie - 120", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6203 AND isMaster = 1 AND ledgerAccountID = 6303"));
+            Assert.Equal("Movie - 120", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = @p0 AND isMaster = @p1 AND ledgerAccountID = @p2", 6203, 1, 6303));
         }
 
         [Fact]
@@ -195,8 +203,8 @@ namespace braviRel.Tests
                 Assert.Equal("Success", adapter.PosRelatedEvents(CheckEvent(6401, "201", "77", "25.00"), "POSPOSTREQUESTEVENT", "602", "C1", "8", DateTime.Today));
                 Assert.Equal("Success", adapter.PosRelatedEvents(ItemEvent(6401, 1, "25.00"), "POSPOSTREQUESTDATAEVENT", "602", "C1", "8", DateTime.Today));
 
-                Assert.Equal("BAR-Dinner", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = 6204 AND isMaster = 1"));
-                Assert.Equal("Food 25.0000", Scalar("SELECT CONCAT(displayCaption, ' ', amount) FROM folioItem WHERE folioID = 6204 AND isMaster = 0"));
+                Assert.Equal("BAR-Dinner", Scalar("SELECT displayCaption FROM folioItem WHERE folioID = @p0 AND isMaster = @p1", 6204, 1));
+                Assert.Equal("Food 25.0000", Scalar("SELECT CONCAT(displayCaption, ' ', amount) FROM folioItem WHERE folioID = @p0 AND isMaster = @p1", 6204, 0));
                 Assert.Contains("<GuestName>Di Eng</GuestName><ReservationID></ReservationID><GenericStatus>1</GenericStatus>", service.Recorded);
                 Assert.Contains("<GeneralRemark>Accepted</GeneralRemark><PmsIdentifier>PMS1</PmsIdentifier><TransID>6401</TransID>", service.Recorded);
             }
@@ -215,7 +223,7 @@ namespace braviRel.Tests
                 }
             }
 
-            Assert.Equal("3,1", Scalar("SELECT GROUP_CONCAT(transactionStatusID ORDER BY transactionID) FROM folioItem WHERE folioID = 6206 AND isMaster = 1"));
+            Assert.Equal("3,1", Scalar("SELECT GROUP_CONCAT(transactionStatusID ORDER BY transactionID) FROM folioItem WHERE folioID = @p0 AND isMaster = @p1", 6206, 1));
         }
 
         [Fact]
@@ -225,7 +233,7 @@ namespace braviRel.Tests
 
             Assert.Equal("Success", adapter.UpdateMaidCodeStatus("2101", "2", "601", new DateTime(2026, 3, 2)));
 
-            Assert.Equal(4, Scalar("SELECT roomConditionID FROM housekeepingRoomCondition WHERE roomID = 6011"));
+            Assert.Equal(4, Scalar("SELECT roomConditionID FROM housekeepingRoomCondition WHERE roomID = @p0", 6011));
         }
 
         [Fact]
