@@ -164,8 +164,7 @@ namespace braviRel
         {
             cmd.CommandText = procedureName;
             cmd.CommandType = CommandType.StoredProcedure;
-            cmd.Parameters.Clear();
-            cmd.Parameters.AddRange(paramArray);
+            taldeNiaBase.setParametersToSqlCommand(paramArray, cmd);
             cmd.ExecuteNonQuery();
             cmd.Parameters.Clear();
         }

@@ -140,8 +140,7 @@ namespace braviRel
         {
             cmd.CommandType = CommandType.StoredProcedure;
             cmd.CommandText = procedureName;
-            cmd.Parameters.Clear();
-            cmd.Parameters.AddRange(paramArray);
+            setParametersToSqlCommand(paramArray, cmd);
             DataSet ds = new DataSet();
             using (SqlDataAdapter adapter = new SqlDataAdapter(cmd))
             {

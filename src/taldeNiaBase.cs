@@ -67,7 +67,7 @@ namespace braviRel
         /// <summary>
         /// Replaces the command's parameters with the given ones; null entries are skipped.
         /// </summary>
-        public void setParametersToSqlCommand(SqlParameter[] parameters, SqlCommand command)
+        public static void setParametersToSqlCommand(SqlParameter[] parameters, SqlCommand command)
         {
             command.Parameters.Clear();
             foreach (SqlParameter parameter in parameters)
