@@ -386,6 +386,7 @@ CREATE TABLE folio (
     paymentTypeID INT NULL,
     paymentTypeName VARCHAR(100) NULL,
     paymentReferenceID VARCHAR(50) NULL,
+    paymentMethodID INT NULL,
     userUpdate INT NULL,
     dateUpdate DATETIME NULL,
     KEY (reservationID),
@@ -449,7 +450,7 @@ BEGIN
     WHERE (reservationID <> -1 AND f.reservationID = reservationID)
        OR (accountID <> -1 AND f.accountID = accountID)
     ORDER BY f.isDefault DESC, f.folioID;
-    SELECT f.folioID AS folioid, f.paymentTypeID, f.paymentTypeName, f.paymentReferenceID
+    SELECT f.folioID AS folioid, f.paymentTypeID, f.paymentTypeName, f.paymentReferenceID, f.paymentMethodID
     FROM folio f
     WHERE ((reservationID <> -1 AND f.reservationID = reservationID)
         OR (accountID <> -1 AND f.accountID = accountID))
@@ -510,7 +511,7 @@ CREATE PROCEDURE save_folio_details(IN folioID INT, IN reservationID INT, IN acc
     IN transAccountRefID INT, IN creditLimit DECIMAL(19,4), IN accessLevel INT,
     IN movieRestrictions INT, IN posPosting TINYINT(1), IN chargeRoutingOption VARCHAR(20),
     IN paymentTypeID INT, IN paymentTypeName VARCHAR(100), IN paymentReferenceID VARCHAR(50),
-    IN userUpdate INT)
+    IN paymentMethodID INT, IN userUpdate INT)
 BEGIN
     DECLARE v_folioID INT DEFAULT -1;
     DECLARE v_reservationID INT;
@@ -528,12 +529,12 @@ BEGIN
             INSERT INTO folio (reservationID, accountID, folioName, folioDescription, folioTypeID,
                 folioStatusID, isDefault, propertyID, roomID, transAccountRefID, creditLimit, accessLevel,
                 movieRestrictions, posPosting, chargeRoutingOption, paymentTypeID, paymentTypeName,
-                paymentReferenceID, userUpdate, dateUpdate)
+                paymentReferenceID, paymentMethodID, userUpdate, dateUpdate)
             VALUES (v_reservationID, v_accountID, folioName, folioDescription, COALESCE(folioTypeID, 1),
                 COALESCE(folioStatusID, 1), COALESCE(isDefault, 0), NULLIF(propertyID, -1), v_roomID,
                 NULLIF(transAccountRefID, -1), COALESCE(creditLimit, 0), accessLevel, movieRestrictions,
                 posPosting, chargeRoutingOption, paymentTypeID, paymentTypeName, paymentReferenceID,
-                userUpdate, NOW());
+                paymentMethodID, userUpdate, NOW());
             SET v_folioID = LAST_INSERT_ID();
         END IF;
     ELSE
@@ -545,7 +546,7 @@ BEGIN
             f.movieRestrictions = movieRestrictions, f.posPosting = posPosting,
             f.chargeRoutingOption = chargeRoutingOption, f.paymentTypeID = paymentTypeID,
             f.paymentTypeName = paymentTypeName, f.paymentReferenceID = paymentReferenceID,
-            f.userUpdate = userUpdate, f.dateUpdate = NOW()
+            f.paymentMethodID = paymentMethodID, f.userUpdate = userUpdate, f.dateUpdate = NOW()
         WHERE f.folioID = folioID;
         SET v_folioID = folioID;
     END IF;

@@ -189,8 +189,8 @@ namespace braviRel
             return this.folioItems;
         }
         /// <summary>
-        /// Takes the folio's payment and billing type from the payment table of getFolios (by
-        /// folioid), and each sub-folio's likewise.
+        /// Takes the folio's billing type (paymentTypeID) and payment method (paymentMethodID) from
+        /// the payment table of getFolios (by folioid), and each sub-folio's likewise.
         /// </summary>
         public void getPaymentAndBillingInfo(int folioID, DataTable paymentTable)
         {
@@ -203,7 +203,7 @@ namespace braviRel
                 this.PayDetail.PaymentReferenceID = paymentRow["paymentReferenceID"].ToString();
                 this.BillInformation.BillingTypeID = paymentRow["paymentTypeID"].ToString();
                 this.BillInformation.BillingTypeName = paymentRow["paymentTypeName"].ToString();
-                this.PaymentTypeId = paymentRow["paymentTypeID"].ToString();
+                this.PaymentTypeId = paymentRow["paymentMethodID"].ToString();
                 this.PaymentReferenceID = paymentRow["paymentReferenceID"].ToString();
                 this.BillingTypeID = paymentRow["paymentTypeID"].ToString();
                 this.BillingTypeName = paymentRow["paymentTypeName"].ToString();

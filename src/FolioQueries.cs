@@ -75,7 +75,7 @@ namespace braviRel
         /// </summary>
         public int SaveFolioDetails(int folioID, int reservationID, int accountID, int folioStatusID, int mode, SqlCommand cmd, string roomID, FolioClass folio)
         {
-            SqlParameter[] paramArray = new SqlParameter[21];
+            SqlParameter[] paramArray = new SqlParameter[22];
             paramArray[0] = new SqlParameter("@folioID", SqlDbType.Int);
             paramArray[0].Value = folioID;
             paramArray[1] = new SqlParameter("@reservationID", SqlDbType.Int);
@@ -119,6 +119,9 @@ namespace braviRel
             paramArray[19].Value = Utils.IsStringEmptyOrNull(folio.PaymentReferenceID) ? (object)DBNull.Value : folio.PaymentReferenceID;
             paramArray[20] = new SqlParameter("@userUpdate", SqlDbType.Int);
             paramArray[20].Value = SessionData.UserID;
+            // The payment method (a paymentID of the methods), kept apart from the billing type.
+            paramArray[21] = new SqlParameter("@paymentMethodID", SqlDbType.Int);
+            paramArray[21].Value = Utils.IsStringEmptyOrNull(folio.PaymentTypeId) ? (object)DBNull.Value : Convert.ToInt32(folio.PaymentTypeId);
             return Convert.ToInt32(executeOnCommand("save_folio_details", paramArray, cmd));
         }
         /// <summary>

@@ -10,17 +10,22 @@ namespace braviRel
 {
     /// <summary>
     /// Base of the business objects: the shared connection, the signed-in user's settings, the
-    /// entity the object works for and the last error message.
+    /// entity the object works for and the last error message. Serializable, with the connection,
+    /// the user's container and the own session left out.
     /// </summary>
+    [Serializable]
     public class taldeNiaBase
     {
         #region Properties
 
+        [field: NonSerialized]
         public SqlConnection ConnBraviRel { get; set; }
+        [field: NonSerialized]
         public UserContainer innUserContainer { get; set; }
         public int EntityID { get; set; }
         public string ErrorMsg { get; set; }
 
+        [NonSerialized]
         private HttpSessionStateBase ownSession;
 
         /// <summary>

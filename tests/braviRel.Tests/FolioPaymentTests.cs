@@ -267,6 +267,29 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void Billing_ARoutedSubFolioKeepsItsPaymentMethodAndBillingTypeAfterASaveAndAReload()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                Reservation reservation = new Reservation(conn);
+                reservation.PropertyID = 951;
+                FolioClass folio = ReservationFolio(conn, 9511);
+                FolioClass routed = folio.SubFolios.getFolioObject(95111);
+                routed.AccountType = (int)Enums.AccountType.TravelAgent;
+                routed.AddBillingInfoForAutoType(reservation);
+                routed.FolioStatus = (int)innConstants.FolioStatusType.OPEN;
+                Save(conn, null, folio);
+
+                Reservation reloaded = new Reservation(conn);
+                reloaded.ReservationID = 9511;
+                reloaded.PropertyID = 951;
+                reloaded.createDefaultFolio();
+                FolioClass routedAfter = reloaded.ResMasterFolio.SubFolios.getFolioObject(95111);
+                Assert.Equal(new[] { "9522", "9515" }, new[] { routedAfter.PaymentTypeId, routedAfter.BillingTypeID });
+            }
+        }
+
+        [Fact]
         public void Rule_APaymentIsStoredNegativeAndMovesTheBalance()
         {
             using (SqlConnection conn = Db.Open())

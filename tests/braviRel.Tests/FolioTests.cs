@@ -74,6 +74,27 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void Open_AFolioBecomesTheCurrentFolioOfTheUsersOpenReservationOrAccount()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // Reservation 6101 and house account 6050 of data/60-adapters.sql.
+                UserContainer user = new UserContainer { UserName = "frontdesk" };
+                FolioClass resFolio = new FolioClass(6101, 1, 0, conn, "Master", "Master Folio", 1, 601, -1);
+                resFolio.innUserContainer = user;
+                resFolio.SetFolioToObject((int)Enums.FolioType.Reservation, 6101);
+                FolioClass accFolio = new FolioClass(6, 6050, 2, 0, conn, "Master", "Master", 2);
+                accFolio.innUserContainer = user;
+                accFolio.SetFolioToObject((int)Enums.FolioType.Account, 6050);
+
+                Assert.Same(resFolio, user.getReservationObject(6101).CurrentFolio);
+                Assert.Equal("Lee", user.getReservationObject(6101).GuestLastName);
+                Assert.Same(accFolio, user.getAccountObject(6050).CurrentFolio);
+                Assert.Equal("Lakeside House", user.getAccountObject(6050).AccountName);
+            }
+        }
+
+        [Fact]
         public void Show_BindsTheItemsWithThePendingVoidTaxPaidAndGiftFilters()
         {
             using (SqlConnection conn = Db.Open())

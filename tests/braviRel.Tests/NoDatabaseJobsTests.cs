@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using braviRel;
 using Xunit;
 
@@ -31,6 +32,28 @@ namespace braviRel.Tests
             Assert.Equal("gateway", back.Name);
             Assert.Equal(42, back.Value);
             Assert.Null(serializer.DeSerializeObject(file, typeof(SavedSetting)));
+        }
+
+        [Fact]
+        public void PaymentInfo_CrossesABinaryFormatterWithItsCardAndBillingAddress()
+        {
+            PaymentInfo card = new PaymentInfo("Ann Lee", "4111111111111111", "12/30", "123", "1 Shore Rd", string.Empty, "Lakeside",
+                "ME", "04101", true, string.Empty, string.Empty, 1);
+            card.ConnBraviRel = new System.Data.SqlClient.SqlConnection();
+            card.innUserContainer = new UserContainer { UserName = "frontdesk" };
+            BinaryFormatter formatter = new BinaryFormatter();
+            PaymentInfo back;
+            using (MemoryStream stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, card);
+                stream.Position = 0;
+                back = (PaymentInfo)formatter.Deserialize(stream);
+            }
+
+            Assert.Equal(new[] { "4111111111111111", "1 Shore Rd", "Lakeside", "ME", "04101" },
+                new[] { back.CreditCardNo, back.Address1, back.City, back.State, back.PostalCode });
+            Assert.Null(back.ConnBraviRel);
+            Assert.Null(back.innUserContainer);
         }
 
         [Fact]
