@@ -1939,12 +1939,23 @@ BEGIN
 END//
 
 -- The plan's rate overrides for the nights dateStart to dateEnd (departure), one row a night:
--- rateID -1 (an override is no rate), amount the base rate, dateStay the night.
+-- rateID -1 (an override is no rate), amount the night's price for the party, dateStay the night.
+-- The price is the base rate plus each adult beyond the included adults at adultAdditional and
+-- each other guest beyond the included places at childAdditional, the places being those of the
+-- plan's (first, not derived) rate for the override's room class, as get_inventory_rates prices a
+-- rate; with no such rate, the base rate.
 CREATE PROCEDURE get_rateOverride_rates(IN clientID INT, IN propertyID INT, IN roomClassID INT, IN sourceID INT,
     IN dateStart DATETIME, IN dateEnd DATETIME, IN adults INT, IN persons INT, IN ratePlanID INT, IN ratePromoCode VARCHAR(50))
 BEGIN
-    SELECT -1 AS rateID, o.baseRate AS amount, o.dateEffective AS dateStay, o.rateOverrideID
+    SELECT -1 AS rateID,
+           CAST(o.baseRate + COALESCE(GREATEST(adults - r.maxAdults, 0), 0) * o.adultAdditional
+                + COALESCE(GREATEST(persons - r.maxPersons - GREATEST(adults - r.maxAdults, 0), 0), 0) * o.childAdditional
+                AS DECIMAL(12,2)) AS amount,
+           o.dateEffective AS dateStay, o.rateOverrideID
     FROM rateOverride o
+    LEFT JOIN rate r ON r.rateID = (SELECT MIN(p.rateID) FROM rate p
+                                    WHERE p.ratePlanID = o.ratePlanID AND p.roomClassID = o.roomClassID
+                                      AND p.propertyID = o.propertyID AND p.derivedFromRateID IS NULL)
     WHERE o.ratePlanID = ratePlanID
       AND (clientID IS NULL OR clientID = -1 OR o.clientID = clientID)
       AND (propertyID IS NULL OR propertyID = -1 OR o.propertyID = propertyID)

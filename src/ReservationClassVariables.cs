@@ -60,6 +60,7 @@ namespace braviRel
                 }
     
                 NoRateReservation.RoomsAssignmentList.Add(roomAssignment);
+                NoRateReservation.endDate = Convert.ToDateTime(roomAssignment.DepartDate);
                 // Ad hoc rate plans have no inventory rates. They skip the lookup and post
                 // adhocRateAmount directly.
                 if (Convert.ToInt32(NoRateReservation.ratePlanID) != (int)innConstants.RATEPLAN.AdHocRate)
@@ -474,6 +475,7 @@ namespace braviRel
                 extendReservation.ResDetails[3] = roomAssignment.DepartDate;
                 // This adds one night to the stored night count.
                 extendReservation.ResDetails[6] = Convert.ToInt32(extendReservation.ResDetails[6]) + 1;
+                extendReservation.endDate = Convert.ToDateTime(roomAssignment.DepartDate);
 
                 //Getting with item id , need to be cloned and add with new date effective and departure dates on the same object
                 FolioClass localFolioObj = extendReservation.ResMasterFolio;

@@ -113,6 +113,19 @@ namespace braviRel.Tests
             }
         }
 
+        [Fact]
+        public void BestRate_PricesAnOverrideNightForTheParty()
+        {
+            using (SqlConnection connection = Db.Open())
+            {
+                // Three adults where the plan's rate includes two: 99, and 12.50 for the third.
+                RateEngine engine = new RateEngine(new DateTime(2026, 3, 10), new DateTime(2026, 3, 11), 3, 0, 40, 1, 4005, string.Empty, "40", "40", connection);
+                engine.innUserContainer = new UserContainer { UseRatesFrom = innConstants.ratesCalculationOption.RateOverrides };
+
+                Assert.Equal("-1:111.5", nights(engine.BestRate));
+            }
+        }
+
         /// <summary>
         /// A new booking of two adults at property 41 (in the room given, or the first free one of
         /// the class for -1), under the plan, for a user whose rates come from useRatesFrom.
@@ -254,6 +267,7 @@ namespace braviRel.Tests
                 Assert.Equal((int)innConstants.ExtendReason.WITH_RATE, reason);
                 Assert.Equal(3, res.RoomsAssignmentList.Count);
                 Assert.Equal(new DateTime(2032, 3, 4), Convert.ToDateTime(res.ResDetails[3]));
+                Assert.Equal(new DateTime(2032, 3, 4), res.EndDate);
                 Assert.Equal(new[] { "03/01 Double rack 100 (03/01 10)", "03/02 Double rack 100 (03/02 10)", "03/03 Double rack 100 (03/03 10)" }, charges(res));
             }
         }
@@ -339,6 +353,23 @@ namespace braviRel.Tests
                 Assert.True(isExtended);
                 Assert.Equal("03/12/2032 4111:100.00", nightlyRates(res)[2]);
                 Assert.Equal("03/12 Double rack 100 (03/12 10)", charges(res)[2]);
+            }
+        }
+
+        [Fact]
+        public void ExtendNightForReservation_SavedAndLoadedAgain_HasTheNewDeparture()
+        {
+            using (SqlConnection connection = Db.Open())
+            {
+                Reservation res = savedStay(connection, new DateTime(2032, 2, 26), 1, 4101, "4101", innConstants.ratesCalculationOption.RoomRates);
+                res.extendNightForReservation(res, 30, 1);
+                SqlTransaction transaction = connection.BeginTransaction();
+                res.saveReservation(new SqlCommand { Connection = connection, Transaction = transaction }, null, res.RoomsAssignmentList, null, false, 71, string.Empty, 1);
+                transaction.Commit();
+
+                Reservation loaded = Reservation.GetReservation(res.ReservationID, 1, -1, connection);
+                Assert.Equal(new DateTime(2032, 2, 28), loaded.EndDate);
+                Assert.Equal(2, loaded.RoomsAssignmentList.Count);
             }
         }
 

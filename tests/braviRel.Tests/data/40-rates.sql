@@ -30,6 +30,8 @@ INSERT INTO rateSeason (rateID, propertyID, name, dateStart, dateEnd, daySunday,
 
 INSERT INTO rateOverride (clientID, propertyID, roomClassID, ratePlanID, dateEffective, baseRate) VALUES
     (40, 40, 40, 4005, '2026-03-03', 150.00);
+INSERT INTO rateOverride (clientID, propertyID, roomClassID, ratePlanID, dateEffective, baseRate, adultAdditional) VALUES
+    (40, 40, 40, 4005, '2026-03-10', 99.00, 12.50);
 
 -- Stays priced and extended by RateEngineTests: property 41 of client 30 (the client the
 -- reservation tests give SessionData), Double rooms (class 41) and Twin rooms (class 42), a 10%
