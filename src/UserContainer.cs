@@ -1,6 +1,5 @@
 #region NameSpaces
 
-using System;
 using System.Collections;
 using System.Configuration;
 using System.Data.SqlClient;
