@@ -1850,6 +1850,16 @@ CREATE TABLE rateOverride (
     childAdditional DECIMAL(12,2) NOT NULL DEFAULT 0
 )//
 
+-- A night's price for the party: the base amount, each adult beyond pMaxAdults at pAdultAdditional
+-- and each other guest beyond pMaxPersons places at pChildAdditional.
+CREATE FUNCTION party_price(pAmount DECIMAL(12,2), pAdults INT, pPersons INT, pMaxAdults INT, pMaxPersons INT,
+    pAdultAdditional DECIMAL(12,2), pChildAdditional DECIMAL(12,2)) RETURNS DECIMAL(12,2)
+DETERMINISTIC
+BEGIN
+    RETURN pAmount + GREATEST(pAdults - pMaxAdults, 0) * pAdultAdditional
+           + GREATEST(pPersons - pMaxPersons - GREATEST(pAdults - pMaxAdults, 0), 0) * pChildAdditional;
+END//
+
 -- The plan's own rates (not derived ones) with an active season in the stay, one row a rate, in
 -- the columns RateEngine and the folio read. effectiveAmount is the interval's price for the
 -- party, components included. -1 or NULL for a plan, client, property or room class means any;
@@ -1859,8 +1869,7 @@ CREATE PROCEDURE get_inventory_rates(IN adults INT, IN persons INT, IN dateArriv
     IN FolioItemDate DATETIME, IN ratePlanID INT, IN ratePromoCode VARCHAR(50))
 BEGIN
     SELECT r.rateID AS rateId, r.rateDisplayName, r.ratePlanID, r.roomClassID, r.propertyID, r.rateInterval, r.amount,
-           CAST(r.amount + GREATEST(adults - r.maxAdults, 0) * r.adultAdditional
-                + GREATEST(persons - r.maxPersons - GREATEST(adults - r.maxAdults, 0), 0) * r.childAdditional
+           CAST(party_price(r.amount, adults, persons, r.maxAdults, r.maxPersons, r.adultAdditional, r.childAdditional)
                 + r.componentAmount AS DECIMAL(12,2)) AS effectiveAmount,
            CAST(r.proRateAmount + r.proRatedComponentAmount AS DECIMAL(12,2)) AS effectiveProrateAmount,
            r.proRateAmount, r.componentAmount, r.proRatedComponentAmount, r.maxAdults, r.maxPersons,
@@ -1884,8 +1893,7 @@ CREATE PROCEDURE get_monthly_inventory_rates(IN adults INT, IN persons INT, IN d
     IN FolioItemDate DATETIME, IN ratePlanID INT, IN ratePromoCode VARCHAR(50))
 BEGIN
     SELECT r.rateID AS rateId, r.rateDisplayName, r.ratePlanID, r.roomClassID AS roomClassId, r.propertyID, r.rateInterval, r.amount,
-           CAST(r.amount + GREATEST(adults - r.maxAdults, 0) * r.adultAdditional
-                + GREATEST(persons - r.maxPersons - GREATEST(adults - r.maxAdults, 0), 0) * r.childAdditional
+           CAST(party_price(r.amount, adults, persons, r.maxAdults, r.maxPersons, r.adultAdditional, r.childAdditional)
                 + r.componentAmount AS DECIMAL(12,2)) AS effectiveAmount,
            CAST(r.proRateAmount + r.proRatedComponentAmount AS DECIMAL(12,2)) AS effectiveProrateAmount,
            r.proRateAmount, r.componentAmount, r.proRatedComponentAmount, r.maxAdults, r.maxPersons,
@@ -1920,8 +1928,7 @@ BEGIN
            x.proRateAmount, x.componentAmount, x.proRatedComponentAmount, x.maxAdults, x.maxPersons,
            x.isProrated, x.lowestRate, x.packageID, x.derivedRateID AS derivedrateId
     FROM (SELECT p.rateID AS rateId, d.rateDisplayName, d.ratePlanID, d.roomClassID, d.propertyID, p.rateInterval, p.amount,
-                 p.amount + GREATEST(adults - p.maxAdults, 0) * p.adultAdditional
-                 + GREATEST(persons - p.maxPersons - GREATEST(adults - p.maxAdults, 0), 0) * p.childAdditional AS partyAmount,
+                 party_price(p.amount, adults, persons, p.maxAdults, p.maxPersons, p.adultAdditional, p.childAdditional) AS partyAmount,
                  p.proRateAmount, p.componentAmount, p.proRatedComponentAmount, p.maxAdults, p.maxPersons,
                  p.isProrated, d.lowestRate, d.packageID, d.rateID AS derivedRateID, d.derivedIsPercent, d.derivedOffsetAmount
           FROM rate d
@@ -1940,17 +1947,15 @@ END//
 
 -- The plan's rate overrides for the nights dateStart to dateEnd (departure), one row a night:
 -- rateID -1 (an override is no rate), amount the night's price for the party, dateStay the night.
--- The price is the base rate plus each adult beyond the included adults at adultAdditional and
--- each other guest beyond the included places at childAdditional, the places being those of the
--- plan's (first, not derived) rate for the override's room class, as get_inventory_rates prices a
--- rate; with no such rate, the base rate.
+-- The price is party_price of the base rate and the override's per-guest amounts, the places
+-- included being those of the plan's (first, not derived) rate for the override's room class, as
+-- get_inventory_rates prices a rate; with no such rate, the base rate.
 CREATE PROCEDURE get_rateOverride_rates(IN clientID INT, IN propertyID INT, IN roomClassID INT, IN sourceID INT,
     IN dateStart DATETIME, IN dateEnd DATETIME, IN adults INT, IN persons INT, IN ratePlanID INT, IN ratePromoCode VARCHAR(50))
 BEGIN
     SELECT -1 AS rateID,
-           CAST(o.baseRate + COALESCE(GREATEST(adults - r.maxAdults, 0), 0) * o.adultAdditional
-                + COALESCE(GREATEST(persons - r.maxPersons - GREATEST(adults - r.maxAdults, 0), 0), 0) * o.childAdditional
-                AS DECIMAL(12,2)) AS amount,
+           party_price(o.baseRate, adults, persons, COALESCE(r.maxAdults, adults), COALESCE(r.maxPersons, persons),
+                       o.adultAdditional, o.childAdditional) AS amount,
            o.dateEffective AS dateStay, o.rateOverrideID
     FROM rateOverride o
     LEFT JOIN rate r ON r.rateID = (SELECT MIN(p.rateID) FROM rate p
