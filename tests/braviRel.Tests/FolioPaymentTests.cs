@@ -246,18 +246,28 @@ namespace braviRel.Tests
             }
         }
 
+        /// <summary>
+        /// The master folio of reservation 9511, whose sub-folio 95111 (routed to travel agent 9601)
+        /// has been given the agent's auto-pay billing.
+        /// </summary>
+        private static FolioClass RoutedToTheAgent(SqlConnection conn)
+        {
+            Reservation reservation = new Reservation(conn);
+            reservation.PropertyID = 951;
+            FolioClass folio = ReservationFolio(conn, 9511);
+            FolioClass routed = folio.SubFolios.getFolioObject(95111);
+            routed.AccountType = (int)Enums.AccountType.TravelAgent;
+            routed.AddBillingInfoForAutoType(reservation);
+            return folio;
+        }
+
         [Fact]
         public void Billing_ARoutedSubFolioTakesItsAutoPayAccountsDirectBillAndTheRoutingOption()
         {
             using (SqlConnection conn = Db.Open())
             {
-                Reservation reservation = new Reservation(conn);
-                reservation.PropertyID = 951;
-                FolioClass folio = ReservationFolio(conn, 9511);
+                FolioClass folio = RoutedToTheAgent(conn);
                 FolioClass routed = folio.SubFolios.getFolioObject(95111);
-                routed.AccountType = (int)Enums.AccountType.TravelAgent;
-
-                routed.AddBillingInfoForAutoType(reservation);
 
                 Assert.Equal(new[] { "9522", "9515", "Direct Bill - Sunway Travel", "9601" }, new[] { routed.PaymentTypeId, routed.BillingTypeID, routed.BillingTypeName, routed.PaymentReferenceID });
                 FolioClass current = new FolioClass(conn);
@@ -271,13 +281,8 @@ namespace braviRel.Tests
         {
             using (SqlConnection conn = Db.Open())
             {
-                Reservation reservation = new Reservation(conn);
-                reservation.PropertyID = 951;
-                FolioClass folio = ReservationFolio(conn, 9511);
-                FolioClass routed = folio.SubFolios.getFolioObject(95111);
-                routed.AccountType = (int)Enums.AccountType.TravelAgent;
-                routed.AddBillingInfoForAutoType(reservation);
-                routed.FolioStatus = (int)innConstants.FolioStatusType.OPEN;
+                FolioClass folio = RoutedToTheAgent(conn);
+                folio.SubFolios.getFolioObject(95111).FolioStatus = (int)innConstants.FolioStatusType.OPEN;
                 Save(conn, null, folio);
 
                 Reservation reloaded = new Reservation(conn);

@@ -159,12 +159,21 @@ namespace braviRel.Tests
             DataSet rates = res.setRateDetails(res, 30, 1, true, 0, out message);
             res.ResMasterFolio.innUserContainer = res.innUserContainer;
             res.ResMasterFolio.CreateAutoGenerationItems(res.RoomsAssignmentList, RoomCharge, 1, rates, true, 0, res);
+            return saveAndLoad(connection, res);
+        }
+
+        /// <summary>
+        /// The stay saved as the reservation page saves it, then loaded again with the same user and
+        /// long-stay setting.
+        /// </summary>
+        private static Reservation saveAndLoad(SqlConnection connection, Reservation res)
+        {
             SqlTransaction transaction = connection.BeginTransaction();
             res.saveReservation(new SqlCommand { Connection = connection, Transaction = transaction }, null, res.RoomsAssignmentList, null, false, 71, string.Empty, 1);
             transaction.Commit();
             Reservation loaded = Reservation.GetReservation(res.ReservationID, 1, -1, connection);
             loaded.innUserContainer = res.innUserContainer;
-            loaded.IsLongRes = isLongRes;
+            loaded.IsLongRes = res.IsLongRes;
             return loaded;
         }
 
@@ -363,11 +372,8 @@ namespace braviRel.Tests
             {
                 Reservation res = savedStay(connection, new DateTime(2032, 2, 26), 1, 4101, "4101", innConstants.ratesCalculationOption.RoomRates);
                 res.extendNightForReservation(res, 30, 1);
-                SqlTransaction transaction = connection.BeginTransaction();
-                res.saveReservation(new SqlCommand { Connection = connection, Transaction = transaction }, null, res.RoomsAssignmentList, null, false, 71, string.Empty, 1);
-                transaction.Commit();
 
-                Reservation loaded = Reservation.GetReservation(res.ReservationID, 1, -1, connection);
+                Reservation loaded = saveAndLoad(connection, res);
                 Assert.Equal(new DateTime(2032, 2, 28), loaded.EndDate);
                 Assert.Equal(2, loaded.RoomsAssignmentList.Count);
             }
