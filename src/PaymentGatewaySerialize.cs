@@ -15,19 +15,21 @@ namespace braviRel
         // Serializes an object.
         public void SerializeObject(object o, string file)
         {
-            // Failures while writing are only printed to the console and are not rethrown, so the
-            // caller cannot tell whether the file was written.
+            // Failures while writing are printed to the console and rethrown, so the caller learns
+            // that the file was not written; the file is closed either way.
             try
             {
                 XmlSerializer serializer = new XmlSerializer(o.GetType());
-                TextWriter writer = new StreamWriter(file);
-
-                serializer.Serialize(writer, o);
-                writer.Close();
+                using (TextWriter writer = new StreamWriter(file))
+                {
+                    serializer.Serialize(writer, o);
+                    writer.Close();
+                }
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                throw;
             }
         }
 
@@ -37,12 +39,14 @@ namespace braviRel
             try
             {
                 XmlSerializer serializer = new XmlSerializer(type);
-                System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(new System.IO.FileStream(file, System.IO.FileMode.Open));
-                // A null resolver stops the reader from fetching external DTDs or entities named
-                // in the file.
-                reader.XmlResolver = null;
-                new object();
-                return serializer.Deserialize(reader);
+                using (System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(new System.IO.FileStream(file, System.IO.FileMode.Open)))
+                {
+                    // A null resolver stops the reader from fetching external DTDs or entities named
+                    // in the file.
+                    reader.XmlResolver = null;
+                    new object();
+                    return serializer.Deserialize(reader);
+                }
             }
             catch (FileNotFoundException ex)
             {

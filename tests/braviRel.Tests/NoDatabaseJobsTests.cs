@@ -27,11 +27,16 @@ namespace braviRel.Tests
 
             serializer.SerializeObject(new SavedSetting { Name = "gateway", Value = 42 }, file);
             SavedSetting back = (SavedSetting)serializer.DeSerializeObject(file, typeof(SavedSetting));
+            // The file read is closed again, so it can be written and read once more.
+            serializer.SerializeObject(new SavedSetting { Name = "gateway", Value = 43 }, file);
+            SavedSetting again = (SavedSetting)serializer.DeSerializeObject(file, typeof(SavedSetting));
             File.Delete(file);
 
             Assert.Equal("gateway", back.Name);
             Assert.Equal(42, back.Value);
+            Assert.Equal(43, again.Value);
             Assert.Null(serializer.DeSerializeObject(file, typeof(SavedSetting)));
+            Assert.Throws<DirectoryNotFoundException>(() => serializer.SerializeObject(back, Path.Combine(file, "setting.xml")));
         }
 
         [Fact]
