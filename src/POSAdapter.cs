@@ -9,6 +9,7 @@ using System.Messaging;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Text;
 #endregion
 
@@ -819,19 +820,19 @@ namespace braviRel
         /// <returns></returns>
         public static String PosPostResponseMessageBody(String pFullName, String pAccountNumber, String pGenericStatus, String pFolioPostingTransCode, String pGeneralResponseCode, String pGeneralRemark, String pPmsIdentifier, String pTransID, String pSeqID)
         {
-            // The values are appended as they are. ProcessResponse checks that the result is valid
-            // XML before sending it.
+            // The guest's values are escaped, so that markup in them stays text. ProcessResponse
+            // checks that the result is valid XML before sending it.
             StringBuilder retVal = new StringBuilder();
             try
             {
                 retVal.Append("<ReservationDetails>");
-                retVal.Append("<GuestName>" + pFullName + "</GuestName>");
-                retVal.Append("<ReservationID>" + pAccountNumber + "</ReservationID>");
+                retVal.Append("<GuestName>" + SecurityElement.Escape(pFullName) + "</GuestName>");
+                retVal.Append("<ReservationID>" + SecurityElement.Escape(pAccountNumber) + "</ReservationID>");
                 retVal.Append("<GenericStatus>" + pGenericStatus + "</GenericStatus>");
                 retVal.Append("<FolioPostingTransCode>" + pFolioPostingTransCode + "</FolioPostingTransCode>");
                 retVal.Append("<GeneralResponseCode>" + pGeneralResponseCode + "</GeneralResponseCode>");
                 retVal.Append("<GeneralRemark>" + pGeneralRemark + "</GeneralRemark>");
-                retVal.Append("<PmsIdentifier>" + pPmsIdentifier + "</PmsIdentifier>");
+                retVal.Append("<PmsIdentifier>" + SecurityElement.Escape(pPmsIdentifier) + "</PmsIdentifier>");
                 retVal.Append("<TransID>" + pTransID + "</TransID>");
                 retVal.Append("<SeqID>" + pSeqID + "</SeqID>");
                 retVal.Append("<AttemptCount>0</AttemptCount>");

@@ -272,6 +272,19 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void PosReply_ForAGuestNameWithMarkup_IsSentWithTheNameAsText()
+        {
+            using (PbxWebService service = new PbxWebService())
+            {
+                POSAdapter adapter = new POSAdapter(ConnString);
+
+                adapter.ProcessResponse(POSAdapter.PosPostResponseMessageBody("Lee & Sons <Ltd>", "A&1", "1", "0", "", "Accepted", "PMS1", "6204", "1"), "127.0.0.1");
+
+                Assert.Contains("<GuestName>Lee &amp; Sons &lt;Ltd&gt;</GuestName><ReservationID>A&amp;1</ReservationID><GenericStatus>1</GenericStatus>", service.Recorded);
+            }
+        }
+
+        [Fact]
         public void PosReply_ThatCannotReachTheWebService_IsQueued()
         {
             string body = POSAdapter.PosPostResponseMessageBody("Ann Lee", "6203", "1", "0", "", "Accepted", "PMS", "6203", "1");
