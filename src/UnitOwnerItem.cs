@@ -53,10 +53,10 @@ namespace braviRel
 
         bool netOfExpenses;
         /// <summary>
-        /// Held as a string so that an empty value can mean no rank. It must be empty or parse as
-        /// an integer, or saving throws.
+        /// Held as a string so that an empty value, the default, can mean no rank. It must be empty
+        /// or parse as an integer, or saving throws.
         /// </summary>
-        string rank;
+        string rank = String.Empty;
         bool includeOtherNetExpenses;
         
         int isPercent;

@@ -165,7 +165,7 @@ namespace braviRel.Tests
                 UnitOwnerItem item = new UnitOwnerItem(conn);
                 item.PropertyID = 208;
                 item.UnitOwnerItemName = "Cleaning";
-                item.Rank = string.Empty;
+                // Rank is never set: a new item has none.
                 item.UnitOwnerItemComObj = new SqlCommand { Connection = conn };
                 item.saveUnitOwnerItem(7);
 
