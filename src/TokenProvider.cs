@@ -432,7 +432,7 @@ namespace braviRel
                                                     dr["GatewayLoginID"].ToString(),
                                                     dr["GatewayPassword"].ToString(),
                                                     dr["GatewayTransactionKey"].ToString(),
-                                                    true
+                                                    Convert.ToBoolean(dr["testMode"])
                                                 )
                                                 );
                     CardAuthResponse arsp = new CardAuthResponse();

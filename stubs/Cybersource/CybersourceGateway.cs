@@ -2,7 +2,8 @@
 // zenraLix.PaymentProcessing.IPaymentGateway; PaymentGatewayManager loads this class by the provider
 // name "Cybersource" stored in the database. It talks to no one: it issues tokens for the cards it is
 // given and keeps them in memory for the life of the process, answers a token it never issued with a
-// failure code, and refuses a merchant account with no login. It never charges anything.
+// failure code, and refuses a merchant account with no login. As the processor's test and live systems
+// do, it keeps the cards of test mode and live mode apart. It never charges anything.
 
 using System;
 using System.Collections.Generic;
@@ -45,7 +46,7 @@ namespace Cybersource.Processor
             Copy(request, card);
             lock (cards)
             {
-                cards[token] = card;
+                cards[Key(token)] = card;
             }
             response.ResponseCode = response.ResponseCodes.SUCCESSFUL_TRANSACTION;
             response.CCTokenNo = token;
@@ -97,11 +98,19 @@ namespace Cybersource.Processor
             return true;
         }
 
-        private static bool Find(string token, CardAuthResponse response, out CardAuthRequestInfo card)
+        /// <summary>
+        /// A token's key among the cards: test-mode and live cards are held apart.
+        /// </summary>
+        private string Key(string token)
+        {
+            return (config.TestMode ? "test " : "live ") + token;
+        }
+
+        private bool Find(string token, CardAuthResponse response, out CardAuthRequestInfo card)
         {
             lock (cards)
             {
-                if (token != null && cards.TryGetValue(token, out card))
+                if (token != null && cards.TryGetValue(Key(token), out card))
                 {
                     return true;
                 }

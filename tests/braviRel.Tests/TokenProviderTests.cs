@@ -8,8 +8,9 @@ namespace braviRel.Tests
     /// <summary>
     /// Card tokens, as the reservation and front-desk pages ask for them: property 501 has no card
     /// processor, 502 uses the processor stand-in, 503 names a processor that refuses its login and
-    /// 504 keeps cards in the product's vault (data/50-tokens.sql). Gateway transaction type and
-    /// reference type are 1 (a new card for a reservation's folio); each test has its own folio ids.
+    /// 504 keeps cards in the product's vault (data/50-tokens.sql); 8300001 uses the processor live
+    /// (data/73-payment-mends.sql). Gateway transaction type and reference type are 1 (a new card for
+    /// a reservation's folio); each test has its own folio ids.
     /// </summary>
     public class TokenProviderTests
     {
@@ -66,11 +67,14 @@ namespace braviRel.Tests
                 SqlCommand cmd = conn.CreateCommand();
                 string vaultToken = TokenProvider.GetCCToken(Payment(Visa, null), 501, 20301, 1, 1, cmd);
                 string processorToken = TokenProvider.GetCCToken(Payment(Visa, null), 502, 20302, 1, 1, cmd);
+                string liveToken = TokenProvider.GetCCToken(Payment(Visa, null), 8300001, 8300101, 1, 1, cmd);
 
                 TokenProvider.UpdateTokenInfo(new CardAuthRequestInfo { TokenNumber = vaultToken, NameonCard = "Ann Lee-Moss", ExpirationMonth = "03",
                     ExpirationYear = "2031", Address1 = "9 Quay St", City = "Portwell", State = "ME", PostalCode = "04102" }, true, 501, 1, -1, cmd);
                 TokenProvider.UpdateTokenInfo(new CardAuthRequestInfo { TokenNumber = processorToken, NameonCard = "Ann Lee-Moss", ExpirationMonth = "03",
                     ExpirationYear = "2031", ExpiryDate = "03/2031" }, false, 502, 1, 5020, cmd);
+                TokenProvider.UpdateTokenInfo(new CardAuthRequestInfo { TokenNumber = liveToken, NameonCard = "Ann Lee-Moss", ExpirationMonth = "03",
+                    ExpirationYear = "2031", ExpiryDate = "03/2031" }, false, 8300001, 1, 8300001, cmd);
                 CardAuthRequestInfo stored = new CardAuthRequestInfo { TokenNumber = vaultToken };
                 TokenProvider.GetCCNumberByzenraLixToken(stored, cmd);
 
