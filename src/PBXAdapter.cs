@@ -203,11 +203,11 @@ namespace braviRel
                     string sOldFolioDate = innConstants.DefaultIDMinusOneString;
                     int iFolioStatusID = (int)innConstants.folioStatus.Close;
 
-                    // A station ID takes precedence over the room. The station lookup uses today's
-                    // date, not dateEffective.
+                    // A station ID takes precedence over the room. The station lookup uses the
+                    // posting's dateEffective.
                     if (pStationID != string.Empty)
                     {
-                        pbxDetaisSet = getPBXDetailsBasedonStationID(pStationID, DateTime.Today, pPropertyID, objSqlConnection);
+                        pbxDetaisSet = getPBXDetailsBasedonStationID(pStationID, dateEffective, pPropertyID, objSqlConnection);
                         if (pbxDetaisSet != null)
                         {
                             iReservationID = Convert.ToInt32(pbxDetaisSet.Tables[0].Rows[0]["reservationID"].ToString());
