@@ -147,7 +147,7 @@ namespace braviRel
                         {
                             fItem.ItemStatus = string.Empty;
                         }
-                        else if (fItem.transactionStatusID != 3 && fItem.ItemPaidAmount >= 0 && fItem.ItemPaidAmount >= fItem.ItemBalAmount && fItem.amount > 0 && fItem.masterItem)
+                        else if (fItem.transactionStatusID != 3 && fItem.ItemPaidAmount >= 0 && fItem.ItemPaidAmount >= fItem.ItemTotalAmount && fItem.amount > 0 && fItem.masterItem)
                         {
                             fItem.ItemStatus = "Folio_Images/fully-paid.png";
                         }

@@ -282,6 +282,21 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void Load_InAgedReceivablesMarksACharge60OfWhose100ArePaidAsPartlyPaid()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // Account 8100001 of data/71-folio-mends.sql, loaded again for a user in aged
+                // receivables mode.
+                FolioClass account = new FolioClass((int)Enums.AccountType.Company, 8100001, 2, 0, conn, "Account-Master", "Account-Master", 2);
+                account.innUserContainer = new UserContainer { RunningAgedReceivables = (int)Enums.RunningAgedReceivables.Active };
+                account.FolioItems = new ArrayList();
+                account.FillFolioItems();
+                Assert.Equal("Folio_Images/partially-paid.png", account.getFolioItem(0).ItemStatus);
+            }
+        }
+
+        [Fact]
         public void Save_WritesANewFolioItsItemsAndSubFoliosInTheCallersTransaction()
         {
             using (SqlConnection conn = Db.Open())
