@@ -481,7 +481,7 @@ namespace braviRel
                     drpDisplay.DataBind();
                     Utils.InsertItemIntoDropDown(drpDisplay, "--Select--", null, 0);
                     txtDisplay.Visible = true;
-                    drpDisplay.Visible = false;
+                    drpDisplay.Visible = true;
                     txtDisplay.Text = (string)drLedgerDetails["ledgerAccountName"];
                     break;
             }

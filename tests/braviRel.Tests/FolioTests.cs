@@ -195,6 +195,7 @@ namespace braviRel.Tests
                 Assert.Equal("Gift Certificate#42", caption.Text);
                 folio.FillDisplayDropDown(9904, caption, display);
                 Assert.Equal(new[] { "--Select--", "Room Tax", "Sales Tax" }, display.Items.Cast<ListItem>().Select(item => item.Text));
+                Assert.True(display.Visible);
             }
         }
 
