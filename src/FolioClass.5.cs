@@ -191,10 +191,13 @@ namespace braviRel
             tempItem.itemID = GetNextItemID();
 
             // A transfer item is not saved yet and takes its status and due date from the item
-            // being transferred.
+            // being transferred, when there is one.
             tempItem.transactionID = -1;
 
-            tempItem.transactionStatusID = fTransferItem.transactionStatusID;
+            if (fTransferItem != null)
+            {
+                tempItem.transactionStatusID = fTransferItem.transactionStatusID;
+            }
 
             tempItem.dateEffective = dateEffective;
 
@@ -234,7 +237,10 @@ namespace braviRel
             tempItem.UserUpdateName = innUserContainer.UserName;
 
             tempItem.isIncludedInGrid = true;
-            tempItem.DueDate = fTransferItem.DueDate.Date;	
+            if (fTransferItem != null)
+            {
+                tempItem.DueDate = fTransferItem.DueDate.Date;	
+            }
             AddFolioItemInDateOrder(folioItems, tempItem);
             
             // add subtransactions
@@ -286,7 +292,10 @@ namespace braviRel
 
             tempItem.transactionID = -1;
 
-            tempItem.transactionStatusID = fTransferItem.transactionStatusID;
+            if (fTransferItem != null)
+            {
+                tempItem.transactionStatusID = fTransferItem.transactionStatusID;
+            }
 
             tempItem.dateEffective = dateEffective;
 

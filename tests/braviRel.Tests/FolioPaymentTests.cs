@@ -336,6 +336,19 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void Transfer_OfAnAmountWithNoItemOnTheOtherSideIsAddedWithNoParent()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                FolioClass target = AccountFolio(conn, 9601);
+                target.createTransferFolioItem("", new DateTime(2026, 4, 5), "Reservation", "9518", "From Res 9505", "95050", "3", "40", "951", null, "", 2, null, true);
+                target.createAdvDepositTransferFolioItem("", new DateTime(2026, 4, 6), "Reservation", "9518", "Deposit of Res 9505", "95050", "3", "30", "951", null, "", 2, null, false, true);
+                Assert.Equal(new[] { 40.0, 30 }, target.FolioItems.Cast<FolioItem>().Select(item => item.amount));
+                Assert.All(target.FolioItems.Cast<FolioItem>(), item => Assert.Equal(innConstants.DefaultGuid, item.parentItemID));
+            }
+        }
+
+        [Fact]
         public void Rule_AVoidedItemStaysVoidAfterAReloadWithTheOtherSideOfItsTransfer()
         {
             using (SqlConnection conn = Db.Open())
