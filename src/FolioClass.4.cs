@@ -291,10 +291,9 @@ namespace braviRel
                                     else if (Convert.ToDateTime(roomsAssignment.dateEffective) >= Convert.ToDateTime(DepartDateBeforeRoomsChange))
                                     {
                                         int daysDifference;
-                                        // This is measured from the old departure, not from the
-                                        // new end date. A block starting 2 nights after the old
-                                        // departure is cut to 2 nights.
-                                        daysDifference = (Convert.ToDateTime(roomsAssignment.dateEffective) - Convert.ToDateTime(DepartDateBeforeRoomsChange)).Days;
+                                        // The block is cut only to the nights left before the new
+                                        // end date, as when it starts on the old departure.
+                                        daysDifference = (Convert.ToDateTime(currentReservation.EndDate) - Convert.ToDateTime(roomsAssignment.dateEffective)).Days;
                                         if (daysDifference < count)
                                         {
                                             count = daysDifference;

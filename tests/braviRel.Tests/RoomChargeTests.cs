@@ -129,7 +129,8 @@ namespace braviRel.Tests
             using (SqlConnection conn = Db.Open())
             {
                 // Booked 10-13 Jun, changed to 8-24 Jun: nightly to the 14th, then the weekly rate
-                // (a part week from the 15th, prorated), and no rate for the night of the 23rd.
+                // (a week from the 15th and a prorated night on the 22nd), and no rate for the night
+                // of the 23rd.
                 FolioClass folio = NewFolio(conn, 16003);
                 Reservation reservation = Stay(conn, new DateTime(2026, 6, 8), new DateTime(2026, 6, 24));
                 DataSet rates = Rates(conn, new DateTime(2026, 6, 8), new DateTime(2026, 6, 24));
@@ -142,7 +143,8 @@ namespace braviRel.Tests
 
                 folio.CreateAutoGenerationItemsForRecreation(nights, 16001, 1, rates, false, 0, reservation, "06/10/2026", "06/13/2026");
 
-                Assert.Equal(Enumerable.Range(8, 15), RoomCharges(folio).Select(item => item.dateEffective.Day));
+                Assert.Equal(new[] { 8, 9, 10, 11, 12, 13, 14, 15, 22 }, RoomCharges(folio).Select(item => item.dateEffective.Day));
+                Assert.Equal(new object[] { 630.0, 7, 100.0 }, new object[] { folio.getFolioItem(7).amount, folio.getFolioItem(7).ItemQuantity, folio.getFolioItem(8).amount });
                 Assert.Equal("The reservation is successfully extended, but a rate could not be determined", reservation.Errmsg);
             }
         }
