@@ -195,6 +195,7 @@ namespace braviRel.Tests
                 Assert.Equal("Gift Certificate#42", caption.Text);
                 folio.FillDisplayDropDown(9904, caption, display);
                 Assert.Equal(new[] { "--Select--", "Room Tax", "Sales Tax" }, display.Items.Cast<ListItem>().Select(item => item.Text));
+                Assert.True(display.Visible);
             }
         }
 
@@ -278,6 +279,21 @@ namespace braviRel.Tests
                 Assert.Equal(55.0, folio.GetAmount(PendingMinibar, 50));
                 folio.getFolioItem(0).transactionStatusID = (int)Enums.TransactionStatus.Authorized;
                 Assert.Equal(100.0, folio.calculateAuthAmount());
+            }
+        }
+
+        [Fact]
+        public void Load_InAgedReceivablesMarksACharge60OfWhose100ArePaidAsPartlyPaid()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // Account 8100001 of data/71-folio-mends.sql, loaded again for a user in aged
+                // receivables mode.
+                FolioClass account = new FolioClass((int)Enums.AccountType.Company, 8100001, 2, 0, conn, "Account-Master", "Account-Master", 2);
+                account.innUserContainer = new UserContainer { RunningAgedReceivables = (int)Enums.RunningAgedReceivables.Active };
+                account.FolioItems = new ArrayList();
+                account.FillFolioItems();
+                Assert.Equal("Folio_Images/partially-paid.png", account.getFolioItem(0).ItemStatus);
             }
         }
 
