@@ -578,11 +578,13 @@ namespace braviRel
                     itemQty = currFolioItem.ItemQuantity;
             }
 
+            // Sub-folio totals come back already scaled by their own items, so they are kept apart.
+            Double dSubFolioCharge = 0;
             if (SubFolios != null)
             {
                 foreach (DictionaryEntry de in SubFolios.HtFolioObjects)
                 {
-                    dPercentCharge += SubFolios.getFolioObject((Int32)de.Key).calNightsCancelNoShowCharge(arrDates, includeTaxes, reservationNights);
+                    dSubFolioCharge += SubFolios.getFolioObject((Int32)de.Key).calNightsCancelNoShowCharge(arrDates, includeTaxes, reservationNights);
                 }
             }
 
@@ -590,7 +592,7 @@ namespace braviRel
             if (itemQty > 1 && reservationNights > 0 && dPercentCharge > 0 && reservationNights > arrDates.Count)
                 dPercentCharge = dPercentCharge / reservationNights * arrDates.Count;
 
-            return dPercentCharge;
+            return dPercentCharge + dSubFolioCharge;
         }
 
         /// <summary>

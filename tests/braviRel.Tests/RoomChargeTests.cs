@@ -237,7 +237,13 @@ namespace braviRel.Tests
                 // A week charged at once counts its share for the nights chosen.
                 FolioClass week = NewFolio(conn, 16006);
                 week.CreateNewFolioItem(-1, new DateTime(2026, 10, 1), "Room Charge", 16001, "Weekly", 161, "161", 1602, 2, 630, "2.gif", 1, false, 2, 7);
-                Assert.Equal(180.0, week.calNightsCancelNoShowCharge(new ArrayList { new DateTime(2026, 10, 1), new DateTime(2026, 10, 2) }, false, 7));
+                ArrayList twoNights = new ArrayList { new DateTime(2026, 10, 1), new DateTime(2026, 10, 2) };
+                Assert.Equal(180.0, week.calNightsCancelNoShowCharge(twoNights, false, 7));
+                // A sub-folio's week counts its own share, added to the master's once.
+                FolioClass extras = new FolioClass(-1, 1, 16006, 1, 3, conn, false, "Extras", "Extras", 1);
+                extras.CreateNewFolioItem(-1, new DateTime(2026, 10, 1), "Room Charge", 16001, "Weekly", 161, "161", 1602, 2, 630, "2.gif", 1, false, 2, 7);
+                week.SubFolios.setFolioObject(1, extras);
+                Assert.Equal(360.0, week.calNightsCancelNoShowCharge(twoNights, false, 7));
             }
         }
 
