@@ -1270,12 +1270,15 @@ namespace braviRel
             }
             // In January, when fewer than 4 days remain in the month, the segment runs into
             // February. For example, a start on 29 Jan gives diff 2 and 28 + 2 = 30 nights in a
-            // non-leap year. Month + 1 is safe only because the month is January.
+            // non-leap year, or fewer when fewer nights remain. Month + 1 is safe only because the
+            // month is January.
             Int32 diff = totalDaysinMonth - iUserSelectedDay;
             if (diff < 4 && startDate.Month == 1)
             {
                 totalDaysinMonth = DateTime.DaysInMonth(startDate.Year, (startDate.Month + 1));
                 actualDaysLeft = totalDaysinMonth + diff;
+                if (actualDaysLeft > totalDays)
+                    actualDaysLeft = totalDays;
             }
             return actualDaysLeft;
         }
@@ -1310,12 +1313,14 @@ namespace braviRel
             else if (totalDays < totalDaysinMonth && iDays == 0)
             {
                 // For a first segment shorter than the month: if fewer than 25 days remain in the
-                // month, the segment ends at month end, for example 20 Jan gives 31 - 20 + 1 = 12.
-                // Otherwise the whole stay is one segment.
+                // month, the segment ends at month end, for example 20 Jan gives 31 - 20 + 1 = 12,
+                // or with the stay when it ends sooner. Otherwise the whole stay is one segment.
                 if ((totalDaysinMonth - iUserSelectedDay) < 25)
                 {
                     actualDaysLeft = totalDaysinMonth - iUserSelectedDay;
                     actualDaysLeft += 1;
+                    if (actualDaysLeft > totalDays)
+                        actualDaysLeft = totalDays;
                 }
                 else
                 {

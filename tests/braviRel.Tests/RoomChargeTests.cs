@@ -174,6 +174,21 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void LongStayRates_AStayShorterThanTheMonthEndsWithItsLastNight()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // 20 nights from 29 Jan by the date booked, 5 nights from 20 Jan by the first of
+                // each month: one line each, prorated from 3100 a month.
+                FolioClass folio = NewFolio(conn, 16004);
+                DateTime late = new DateTime(2026, 1, 29), mid = new DateTime(2026, 1, 20);
+                DataRow booked = folio.LongStayRates(late, late.AddDays(20), LongStayRates(conn, late, late.AddDays(20)).Tables[0], Nights(late, 20, "1606", "100"), (int)Enums.LongStayOptions.DateBooked).Rows[0];
+                DataRow firstDay = folio.LongStayRates(mid, mid.AddDays(5), LongStayRates(conn, mid, mid.AddDays(5)).Tables[0], Nights(mid, 5, "1606", "100"), (int)Enums.LongStayOptions.FirstDayEachMonth).Rows[0];
+                Assert.Equal(new object[] { 20, 2000.0, 5, 500.0 }, new[] { booked["Interval"], booked["Amount"], firstDay["Interval"], firstDay["Amount"] });
+            }
+        }
+
+        [Fact]
         public void ReRoom_MovesEachNightsItemsToItsRoomAndDateAndTheRestToTheFirstRoom()
         {
             using (SqlConnection conn = Db.Open())
