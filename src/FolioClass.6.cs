@@ -1069,6 +1069,7 @@ namespace braviRel
                 Boolean tmpIsProrated = false;
 
                 Int32 packageID = 0;
+                Int32 tmpPackageID = 0;
 
                 //Added for performance
                 DataRow[] drs = dtRates.Select("roomClassId =" + roomType.ToString());
@@ -1091,6 +1092,10 @@ namespace braviRel
                         {
                             packageID = Convert.ToInt32(dr1["packageID"].ToString());
                         }
+                        else
+                        {
+                            packageID = 0;
+                        }
                         /**Lowest rate % / Room rates + Package rates **/
                         if (amountToCompare == 0)
                         {
@@ -1105,7 +1110,7 @@ namespace braviRel
                         {
                             // When a covering row is dearer than the best so far, the cheaper
                             // values are put back. The lowest effectiveAmount among covering rows
-                            // wins, together with its rate id, name and proration settings.
+                            // wins, together with its rate id, name, proration settings and package.
                             if (effectiveRateAmount > amountToCompare)
                             {
                                 effectiveRateAmount = amountToCompare;
@@ -1114,6 +1119,7 @@ namespace braviRel
 
                                 proRateAmount = tmpProRateAmount;
                                 IsProrated = tmpIsProrated;
+                                packageID = tmpPackageID;
                             }
                         }
                     }
@@ -1126,6 +1132,7 @@ namespace braviRel
 
                     tmpProRateAmount = proRateAmount;
                     tmpIsProrated = IsProrated;
+                    tmpPackageID = packageID;
                 }
                 amountPerDay = amountToCompare;
 

@@ -189,6 +189,19 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void LongStayRates_TheCheapestCoveringRateComesWithItsOwnPackage()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // March on plan 8200000: 2900 without a package between 3100 and 3000 with parking.
+                DateTime march = new DateTime(2026, 3, 1);
+                DataTable rates = new FolioQueries(conn).getMonthlyInventoryRates(2, 2, march, march.AddDays(31), 1, -1, 16, -1, -1, -1, null, 8200000, null).Tables[0];
+                DataRow line = NewFolio(conn, 16004).LongStayRates(march, march.AddDays(31), rates, Nights(march, 31, "8200002", "100"), (int)Enums.LongStayOptions.DateBooked).Rows[0];
+                Assert.Equal(new object[] { 8200002, 2900.0, DBNull.Value }, new[] { line["rateID"], line["Amount"], line["packageID"] });
+            }
+        }
+
+        [Fact]
         public void ReRoom_MovesEachNightsItemsToItsRoomAndDateAndTheRestToTheFirstRoom()
         {
             using (SqlConnection conn = Db.Open())
