@@ -883,8 +883,7 @@ namespace braviRel
         /// <param name="isUseSubFolio"></param>
         public void CancelAuthorisedTransactions(Int32 identity, Int32 folioEntityType, Int32 propertyID, SqlConnection ConnBraviRel, Boolean isUseSubFolio, String dateEffective = "")
         {
-            // The main folio cancels authorisations only at zero balance. Sub-folios cancel theirs
-            // whatever their balance.
+            // The main folio and each sub-folio cancel their authorisations only at zero balance.
             if (GetAmountSummary().Balance == 0)
             {
                 CancelAuthorisedTransaction(identity, folioEntityType, propertyID, ConnBraviRel, dateEffective);
@@ -893,7 +892,7 @@ namespace braviRel
             {
                 foreach (DictionaryEntry de in SubFolios.HtFolioObjects)
                 {
-                    SubFolios.getFolioObject((Int32)de.Key).CancelAuthorisedTransaction(identity, folioEntityType, propertyID, ConnBraviRel, dateEffective);
+                    SubFolios.getFolioObject((Int32)de.Key).CancelAuthorisedTransactions(identity, folioEntityType, propertyID, ConnBraviRel, false, dateEffective);
                 }
             }
         }

@@ -246,6 +246,21 @@ namespace braviRel.Tests
             }
         }
 
+        [Fact]
+        public void CardAuthorisations_OfASubFolioThatStillOwesAreKept()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // Reservation 8200000 (data/72-folio-mends.sql): its master folio is settled, its
+                // sub-folio still owes 25, and both hold an authorisation.
+                FolioClass folio = ReservationFolio(conn, 8200000);
+                Assert.Equal(25.0, folio.SubFolios.getFolioObject(8200001).CalculateFolioTotalBalance(951));
+                folio.CancelAuthorisedTransactions(8200000, 1, 951, conn, true, new DateTime(2026, 4, 3).ToString());
+
+                Assert.Equal(new[] { false, true }, new[] { folio.CheckAuthorizeList(-1, conn, false), folio.CheckAuthorizeList(-1, conn, true) });
+            }
+        }
+
         /// <summary>
         /// The master folio of reservation 9511, whose sub-folio 95111 (routed to travel agent 9601)
         /// has been given the agent's auto-pay billing.
