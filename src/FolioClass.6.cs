@@ -249,9 +249,9 @@ namespace braviRel
                 }
                 else
                 {
-                    // Any item already locked by an audit, commission or statement sets the
-                    // message, even one outside the dates or not a room charge.
-                    if ((currFolioItem.dateAudited != null) || (currFolioItem.dateCommission != null) || (currFolioItem.dateStatement != null))
+                    // A room charge on the given dates that is locked by an audit, commission or
+                    // statement sets the message.
+                    if (arrlstDates.Contains(currFolioItem.dateEffective.Date) && currFolioItem.ledgerAccountName.Equals("Room Charge") && currFolioItem.transactionStatusID != Convert.ToInt32(Enums.TransactionStatus.Voided) && ((currFolioItem.dateAudited != null) || (currFolioItem.dateCommission != null) || (currFolioItem.dateStatement != null)))
                         ErrorMsg = ConfigurationSettings.AppSettings["FolioItemsRemoveMsg"].ToString();
                 }
             }
