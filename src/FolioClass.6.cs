@@ -249,9 +249,9 @@ namespace braviRel
                 }
                 else
                 {
-                    // Any item already locked by an audit, commission or statement sets the
-                    // message, even one outside the dates or not a room charge.
-                    if ((currFolioItem.dateAudited != null) || (currFolioItem.dateCommission != null) || (currFolioItem.dateStatement != null))
+                    // A room charge on the given dates that is locked by an audit, commission or
+                    // statement sets the message.
+                    if (arrlstDates.Contains(currFolioItem.dateEffective.Date) && currFolioItem.ledgerAccountName.Equals("Room Charge") && currFolioItem.transactionStatusID != Convert.ToInt32(Enums.TransactionStatus.Voided) && ((currFolioItem.dateAudited != null) || (currFolioItem.dateCommission != null) || (currFolioItem.dateStatement != null)))
                         ErrorMsg = ConfigurationSettings.AppSettings["FolioItemsRemoveMsg"].ToString();
                 }
             }
@@ -578,11 +578,13 @@ namespace braviRel
                     itemQty = currFolioItem.ItemQuantity;
             }
 
+            // Sub-folio totals come back already scaled by their own items, so they are kept apart.
+            Double dSubFolioCharge = 0;
             if (SubFolios != null)
             {
                 foreach (DictionaryEntry de in SubFolios.HtFolioObjects)
                 {
-                    dPercentCharge += SubFolios.getFolioObject((Int32)de.Key).calNightsCancelNoShowCharge(arrDates, includeTaxes, reservationNights);
+                    dSubFolioCharge += SubFolios.getFolioObject((Int32)de.Key).calNightsCancelNoShowCharge(arrDates, includeTaxes, reservationNights);
                 }
             }
 
@@ -590,7 +592,7 @@ namespace braviRel
             if (itemQty > 1 && reservationNights > 0 && dPercentCharge > 0 && reservationNights > arrDates.Count)
                 dPercentCharge = dPercentCharge / reservationNights * arrDates.Count;
 
-            return dPercentCharge;
+            return dPercentCharge + dSubFolioCharge;
         }
 
         /// <summary>
@@ -881,8 +883,7 @@ namespace braviRel
         /// <param name="isUseSubFolio"></param>
         public void CancelAuthorisedTransactions(Int32 identity, Int32 folioEntityType, Int32 propertyID, SqlConnection ConnBraviRel, Boolean isUseSubFolio, String dateEffective = "")
         {
-            // The main folio cancels authorisations only at zero balance. Sub-folios cancel theirs
-            // whatever their balance.
+            // The main folio and each sub-folio cancel their authorisations only at zero balance.
             if (GetAmountSummary().Balance == 0)
             {
                 CancelAuthorisedTransaction(identity, folioEntityType, propertyID, ConnBraviRel, dateEffective);
@@ -891,7 +892,7 @@ namespace braviRel
             {
                 foreach (DictionaryEntry de in SubFolios.HtFolioObjects)
                 {
-                    SubFolios.getFolioObject((Int32)de.Key).CancelAuthorisedTransaction(identity, folioEntityType, propertyID, ConnBraviRel, dateEffective);
+                    SubFolios.getFolioObject((Int32)de.Key).CancelAuthorisedTransactions(identity, folioEntityType, propertyID, ConnBraviRel, false, dateEffective);
                 }
             }
         }
@@ -1067,6 +1068,7 @@ namespace braviRel
                 Boolean tmpIsProrated = false;
 
                 Int32 packageID = 0;
+                Int32 tmpPackageID = 0;
 
                 //Added for performance
                 DataRow[] drs = dtRates.Select("roomClassId =" + roomType.ToString());
@@ -1089,6 +1091,10 @@ namespace braviRel
                         {
                             packageID = Convert.ToInt32(dr1["packageID"].ToString());
                         }
+                        else
+                        {
+                            packageID = 0;
+                        }
                         /**Lowest rate % / Room rates + Package rates **/
                         if (amountToCompare == 0)
                         {
@@ -1103,7 +1109,7 @@ namespace braviRel
                         {
                             // When a covering row is dearer than the best so far, the cheaper
                             // values are put back. The lowest effectiveAmount among covering rows
-                            // wins, together with its rate id, name and proration settings.
+                            // wins, together with its rate id, name, proration settings and package.
                             if (effectiveRateAmount > amountToCompare)
                             {
                                 effectiveRateAmount = amountToCompare;
@@ -1112,6 +1118,7 @@ namespace braviRel
 
                                 proRateAmount = tmpProRateAmount;
                                 IsProrated = tmpIsProrated;
+                                packageID = tmpPackageID;
                             }
                         }
                     }
@@ -1124,6 +1131,7 @@ namespace braviRel
 
                     tmpProRateAmount = proRateAmount;
                     tmpIsProrated = IsProrated;
+                    tmpPackageID = packageID;
                 }
                 amountPerDay = amountToCompare;
 
@@ -1268,12 +1276,15 @@ namespace braviRel
             }
             // In January, when fewer than 4 days remain in the month, the segment runs into
             // February. For example, a start on 29 Jan gives diff 2 and 28 + 2 = 30 nights in a
-            // non-leap year. Month + 1 is safe only because the month is January.
+            // non-leap year, or fewer when fewer nights remain. Month + 1 is safe only because the
+            // month is January.
             Int32 diff = totalDaysinMonth - iUserSelectedDay;
             if (diff < 4 && startDate.Month == 1)
             {
                 totalDaysinMonth = DateTime.DaysInMonth(startDate.Year, (startDate.Month + 1));
                 actualDaysLeft = totalDaysinMonth + diff;
+                if (actualDaysLeft > totalDays)
+                    actualDaysLeft = totalDays;
             }
             return actualDaysLeft;
         }
@@ -1308,12 +1319,14 @@ namespace braviRel
             else if (totalDays < totalDaysinMonth && iDays == 0)
             {
                 // For a first segment shorter than the month: if fewer than 25 days remain in the
-                // month, the segment ends at month end, for example 20 Jan gives 31 - 20 + 1 = 12.
-                // Otherwise the whole stay is one segment.
+                // month, the segment ends at month end, for example 20 Jan gives 31 - 20 + 1 = 12,
+                // or with the stay when it ends sooner. Otherwise the whole stay is one segment.
                 if ((totalDaysinMonth - iUserSelectedDay) < 25)
                 {
                     actualDaysLeft = totalDaysinMonth - iUserSelectedDay;
                     actualDaysLeft += 1;
+                    if (actualDaysLeft > totalDays)
+                        actualDaysLeft = totalDays;
                 }
                 else
                 {

@@ -176,6 +176,34 @@ namespace braviRel.Tests
         }
 
         [Fact]
+        public void LongStayRates_AStayShorterThanTheMonthEndsWithItsLastNight()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // 20 nights from 29 Jan by the date booked, 5 nights from 20 Jan by the first of
+                // each month: one line each, prorated from 3100 a month.
+                FolioClass folio = NewFolio(conn, 16004);
+                DateTime late = new DateTime(2026, 1, 29), mid = new DateTime(2026, 1, 20);
+                DataRow booked = folio.LongStayRates(late, late.AddDays(20), LongStayRates(conn, late, late.AddDays(20)).Tables[0], Nights(late, 20, "1606", "100"), (int)Enums.LongStayOptions.DateBooked).Rows[0];
+                DataRow firstDay = folio.LongStayRates(mid, mid.AddDays(5), LongStayRates(conn, mid, mid.AddDays(5)).Tables[0], Nights(mid, 5, "1606", "100"), (int)Enums.LongStayOptions.FirstDayEachMonth).Rows[0];
+                Assert.Equal(new object[] { 20, 2000.0, 5, 500.0 }, new[] { booked["Interval"], booked["Amount"], firstDay["Interval"], firstDay["Amount"] });
+            }
+        }
+
+        [Fact]
+        public void LongStayRates_TheCheapestCoveringRateComesWithItsOwnPackage()
+        {
+            using (SqlConnection conn = Db.Open())
+            {
+                // March on plan 8200000: 2900 without a package between 3100 and 3000 with parking.
+                DateTime march = new DateTime(2026, 3, 1);
+                DataTable rates = new FolioQueries(conn).getMonthlyInventoryRates(2, 2, march, march.AddDays(31), 1, -1, 16, -1, -1, -1, null, 8200000, null).Tables[0];
+                DataRow line = NewFolio(conn, 16004).LongStayRates(march, march.AddDays(31), rates, Nights(march, 31, "8200002", "100"), (int)Enums.LongStayOptions.DateBooked).Rows[0];
+                Assert.Equal(new object[] { 8200002, 2900.0, DBNull.Value }, new[] { line["rateID"], line["Amount"], line["packageID"] });
+            }
+        }
+
+        [Fact]
         public void ReRoom_MovesEachNightsItemsToItsRoomAndDateAndTheRestToTheFirstRoom()
         {
             using (SqlConnection conn = Db.Open())
@@ -239,7 +267,13 @@ namespace braviRel.Tests
                 // A week charged at once counts its share for the nights chosen.
                 FolioClass week = NewFolio(conn, 16006);
                 week.CreateNewFolioItem(-1, new DateTime(2026, 10, 1), "Room Charge", 16001, "Weekly", 161, "161", 1602, 2, 630, "2.gif", 1, false, 2, 7);
-                Assert.Equal(180.0, week.calNightsCancelNoShowCharge(new ArrayList { new DateTime(2026, 10, 1), new DateTime(2026, 10, 2) }, false, 7));
+                ArrayList twoNights = new ArrayList { new DateTime(2026, 10, 1), new DateTime(2026, 10, 2) };
+                Assert.Equal(180.0, week.calNightsCancelNoShowCharge(twoNights, false, 7));
+                // A sub-folio's week counts its own share, added to the master's once.
+                FolioClass extras = new FolioClass(-1, 1, 16006, 1, 3, conn, false, "Extras", "Extras", 1);
+                extras.CreateNewFolioItem(-1, new DateTime(2026, 10, 1), "Room Charge", 16001, "Weekly", 161, "161", 1602, 2, 630, "2.gif", 1, false, 2, 7);
+                week.SubFolios.setFolioObject(1, extras);
+                Assert.Equal(360.0, week.calNightsCancelNoShowCharge(twoNights, false, 7));
             }
         }
 
