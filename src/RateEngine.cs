@@ -332,8 +332,8 @@ namespace braviRel
 				var extraChildren = adults + children - (maxAdults + extraPersons) - extraAdults;
 				drRate["RateOverrideIdV1"] = Convert.ToInt32(result[0]["RateOverrideId"]);
 				var baseRate = Convert.ToDecimal(result[0]["BaseRate"]);
-				decimal adultsAdditional = Convert.ToInt32(result[0]["AdultAdditional"]);
-				decimal childAdditional = Convert.ToInt32(result[0]["ChildAdditional"]);
+				decimal adultsAdditional = Convert.ToDecimal(result[0]["AdultAdditional"]);
+				decimal childAdditional = Convert.ToDecimal(result[0]["ChildAdditional"]);
 				if (fromDerivedRates)
 				{
 					// An amount built from the parent plan's override is not tied to an override

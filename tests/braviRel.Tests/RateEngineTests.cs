@@ -123,6 +123,12 @@ namespace braviRel.Tests
                 engine.innUserContainer = new UserContainer { UseRatesFrom = innConstants.ratesCalculationOption.RateOverrides };
 
                 Assert.Equal("-1:111.5", nights(engine.BestRate));
+
+                // With no override of its own plan, a derived rate takes 90% of its parent plan's
+                // override (data/74-reservation-mends.sql): 90, and 11.25 for the third adult.
+                engine = new RateEngine(new DateTime(2026, 3, 20), new DateTime(2026, 3, 21), 3, 0, 40, 1, 4001, string.Empty, "40", "40", connection);
+                engine.innUserContainer = new UserContainer { UseRatesFrom = innConstants.ratesCalculationOption.RateOverrides };
+                Assert.Equal("4071:101.25", nights(engine.BestRate));
             }
         }
 
