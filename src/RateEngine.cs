@@ -715,9 +715,9 @@ namespace braviRel
 			ds.Tables.Add(tbRateMatrixResult);
 			ds.Tables.Add(tbRatePartsResult);
 			dSetRatePermu = ds;
-			// The season cache is released after one run; a second call to this method would fail
-			// on the null table.
-			HTSeasonObjects = null;
+			// The season cache is released after one run; a second call to this method starts
+			// from an empty one.
+			HTSeasonObjects = new Hashtable();
 
 			return ds;
 		}

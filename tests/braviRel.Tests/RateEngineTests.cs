@@ -59,6 +59,8 @@ namespace braviRel.Tests
                 Assert.Contains("<rate FromDate=\"2026-03-04\" ToDate=\"2026-03-04\" RateId=\"4071\">", xml);
                 Assert.Equal("4071:90 4071:90 4071:90", nights(best));
                 Assert.Equal(4012, best.InventoryRates[0].DerivedRateId);
+                // Read again after the best rate.
+                Assert.Equal(9, engine.RatePermutation.Tables[0].Rows.Count);
             }
         }
 
