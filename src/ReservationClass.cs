@@ -156,11 +156,11 @@ namespace braviRel
                             if (GDSModificationGDSCRSID != _defaultBlackoutCrsID)
                             {
                                 setReservDetailslist();
-                                SaveRoomAssignmentForGDSModification(startDate, endDate_String, Convert.ToInt32(tempresRoomsAssignmentClassObj.roomClassID), Convert.ToInt32(tempresRoomsAssignmentClassObj.roomID), ReservationStatusValue, UserUpdate == innConstants.DEFAULT_USERID ? String.Empty : UserUpdate.ToString(), tmpReservationID, PromoCode, tempresRoomsAssignmentClassObj.BlockID, loggedInSourceID, dtPrevStartDate, dtPrevEndDate, GDSModificationRoomclassID, roomAssignmentNumber);
+                                SaveRoomAssignmentForGDSModification(startDate, endDate_String, Convert.ToInt32(tempresRoomsAssignmentClassObj.roomClassID), Convert.ToInt32(tempresRoomsAssignmentClassObj.roomID), ReservationStatusValue, UserUpdate == innConstants.DEFAULT_USERID ? String.Empty : UserUpdate.ToString(), tmpReservationID, PromoCode == null ? String.Empty : promoCode, tempresRoomsAssignmentClassObj.BlockID, loggedInSourceID, dtPrevStartDate, dtPrevEndDate, GDSModificationRoomclassID, roomAssignmentNumber);
                             }
                             else
                             {
-                                SaveRoomAssignment(startDate, endDate_String, Convert.ToInt32(tempresRoomsAssignmentClassObj.roomClassID), Convert.ToInt32(tempresRoomsAssignmentClassObj.roomID), ReservationStatusValue, UserUpdate == innConstants.DEFAULT_USERID ? String.Empty : UserUpdate.ToString(), tmpReservationID, PromoCode, tempresRoomsAssignmentClassObj.BlockID, loggedInSourceID);
+                                SaveRoomAssignment(startDate, endDate_String, Convert.ToInt32(tempresRoomsAssignmentClassObj.roomClassID), Convert.ToInt32(tempresRoomsAssignmentClassObj.roomID), ReservationStatusValue, UserUpdate == innConstants.DEFAULT_USERID ? String.Empty : UserUpdate.ToString(), tmpReservationID, PromoCode == null ? String.Empty : promoCode, tempresRoomsAssignmentClassObj.BlockID, loggedInSourceID);
                             }
                         }
                     }

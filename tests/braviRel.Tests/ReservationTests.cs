@@ -232,6 +232,11 @@ namespace braviRel.Tests
                 string room = ((RoomAssignment)res.RoomsAssignmentList[0]).roomNumber;
                 Assert.Equal(new[] { "06/01/2031 " + room, "06/02/2031 " + middle.roomNumber, "06/03/2031 " + room }, RoomsByNight(reloaded));
                 Assert.True(reloaded.IsRoomsSplit);
+
+                // Saved again without a promo code.
+                reloaded.PromoCode = null;
+                Save(conn, reloaded, true);
+                Assert.Equal(RoomsByNight(reloaded), RoomsByNight(Load(conn, res.ReservationID)));
             }
         }
 
