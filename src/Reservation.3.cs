@@ -190,10 +190,13 @@ namespace braviRel
         public void loadRoomDetails(DataTable dtRoomDetails, FolioClass folioObj)
         {
             //Default values. The values will be set to zero if there is more than one records.
-            this.propertyID = Convert.ToInt32(dtRoomDetails.Rows[0]["propertyID"].ToString());
-            this.townID = Convert.ToInt32(dtRoomDetails.Rows[0]["townID"].ToString());
-            this.PropertyName = dtRoomDetails.Rows[0]["propertyName"].ToString();
-            this.InnClientID = Convert.IsDBNull(dtRoomDetails.Rows[0]["clientID"]) ? 0 : Convert.ToInt32(dtRoomDetails.Rows[0]["clientID"]);
+            if (dtRoomDetails.Rows.Count >= 1)
+            {
+                this.propertyID = Convert.ToInt32(dtRoomDetails.Rows[0]["propertyID"].ToString());
+                this.townID = Convert.ToInt32(dtRoomDetails.Rows[0]["townID"].ToString());
+                this.PropertyName = dtRoomDetails.Rows[0]["propertyName"].ToString();
+                this.InnClientID = Convert.IsDBNull(dtRoomDetails.Rows[0]["clientID"]) ? 0 : Convert.ToInt32(dtRoomDetails.Rows[0]["clientID"]);
+            }
             // Both lists are replaced, so loading again never adds to rooms from an earlier load.
             this.roomsAssignmentList = new ArrayList();
             this.reservDetails = new ArrayList();

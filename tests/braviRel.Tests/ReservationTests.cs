@@ -193,6 +193,11 @@ namespace braviRel.Tests
                 Reservation reloaded = Load(conn, res.ReservationID);
                 Assert.Equal(new[] { "05/01/2031", "05/03/2031" }, new[] { ((RoomAssignment)reloaded.RoomsAssignmentList[0]).dateEffective, ((RoomAssignment)reloaded.RoomsAssignmentList[1]).dateEffective });
                 Assert.Equal(2, reloaded.RoomsAssignmentList.Count);
+
+                // One whose every night was dropped (data/74-reservation-mends.sql) loads with no room.
+                Reservation noNights = Load(conn, 8400001);
+                Assert.Empty(noNights.RoomsAssignmentList);
+                Assert.Equal(0, noNights.RoomID);
             }
         }
 
