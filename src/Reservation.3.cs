@@ -25,7 +25,7 @@ namespace braviRel
         /// <param name="bAllResDetails">This boolean parameter determine if all the reservation details should be loaded.</param>
         private void loadReservationDetails(DataTable dtReservationDetails, bool bAllResDetails)
         {
-            this.statusID = Convert.IsDBNull(dtReservationDetails.Rows[0]["statusID"].ToString()) ? "1" : dtReservationDetails.Rows[0]["statusID"].ToString();
+            this.statusID = Convert.IsDBNull(dtReservationDetails.Rows[0]["statusID"]) ? "1" : dtReservationDetails.Rows[0]["statusID"].ToString();
             this.confirmationNumber = dtReservationDetails.Rows[0]["confirmationNumber"].ToString();
             this.guestFirstName = dtReservationDetails.Rows[0]["guestFirstName"].ToString();
             this.guestLastName = dtReservationDetails.Rows[0]["guestLastName"].ToString();
