@@ -1386,7 +1386,8 @@ BEGIN
 END//
 
 -- Advanced groups: the block's nights [dStartdate, dEnddate) go to the assigned room, or to the
--- group's unassigned room when none is assigned. Returns 1, or 0 when there is no such room.
+-- group's unassigned room when none is assigned. Returns 1, or 0 when there is no such room or
+-- another reservation holds the assigned room on one of the nights.
 CREATE PROCEDURE Save_AssignRooms_GQ(IN iClientID INT, IN iPropertyID INT, IN dStartdate DATETIME, IN dEnddate DATETIME,
     IN userUpdate INT, IN reservationID INT, IN blockID INT, IN assignRoomID INT, IN unassignRoomID INT,
     IN roomNumber VARCHAR(100), IN isNewlyassigned TINYINT(1), IN isNewReservation TINYINT(1), IN dateUpdate DATETIME)
@@ -1397,7 +1398,8 @@ BEGIN
     DECLARE theStatusID INT;
     SELECT rm.roomClassID INTO theClassID FROM room rm WHERE rm.roomID = theRoomID;
     SELECT r.statusID INTO theStatusID FROM reservation r WHERE r.reservationID = reservationID;
-    IF theClassID IS NULL OR theStatusID IS NULL THEN
+    IF theClassID IS NULL OR theStatusID IS NULL
+       OR (assignRoomID > 0 AND NOT room_is_free(assignRoomID, DATE(dStartdate), DATE(dEnddate), reservationID)) THEN
         SELECT 0 AS saved;
     ELSE
         WHILE night < DATE(dEnddate) DO

@@ -116,10 +116,8 @@ namespace braviRel
             this.resCommandObj.CommandText = "Save_AssignRooms_GQ";
             this.resCommandObj.CommandType = CommandType.StoredProcedure;
             setParametersToSqlCommand(arPrams, resCommandObj);
-            Convert.ToInt32(this.resCommandObj.ExecuteScalar());
-            // The stored procedure has already run when this check is made. The exception depends
-            // only on the reservation id passed in, not on the returned value.
-            if (pReservationID == innConstants.defaultReservationID)
+            // A zero result means the procedure saved no rooms.
+            if (Convert.ToInt32(this.resCommandObj.ExecuteScalar()) == 0)
             {
                 throw new Exception(innConstants.NO_ROOMS_ERROR_MESSAGE);
             }

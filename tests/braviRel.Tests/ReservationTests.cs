@@ -126,11 +126,14 @@ namespace braviRel.Tests
             {
                 Reservation first = NewBooking(conn, new DateTime(2031, 3, 1), 2, 32);
                 Reservation second = NewBooking(conn, new DateTime(2031, 3, 1), 2, 32);
+                Reservation advancedGroup = NewBooking(conn, new DateTime(2031, 3, 1), 2, 32);
+                advancedGroup.IsAdvancedGroupReservation = true;
                 Save(conn, first);
 
                 Exception e = Assert.Throws<Exception>(() => Save(conn, second));
 
                 Assert.Equal(innConstants.NO_ROOMS_ERROR_MESSAGE, e.Message);
+                Assert.Equal(innConstants.NO_ROOMS_ERROR_MESSAGE, Assert.Throws<Exception>(() => Save(conn, advancedGroup)).Message);
             }
         }
 
