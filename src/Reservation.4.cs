@@ -771,7 +771,7 @@ namespace braviRel
             {
                 // Split stays check availability per day. Otherwise only rooms free for the whole
                 // range are returned.
-                dsRoomsTOBeSplit = this.getRoomAvaliableforeachDay(ResDetails, sourceID, innCommand);
+                dsRoomsTOBeSplit = this.getRoomAvaliableforeachDay(ResDetails, pSourceID, innCommand);
             }
             else
             {                
