@@ -126,11 +126,14 @@ namespace braviRel.Tests
             {
                 Reservation first = NewBooking(conn, new DateTime(2031, 3, 1), 2, 32);
                 Reservation second = NewBooking(conn, new DateTime(2031, 3, 1), 2, 32);
+                Reservation advancedGroup = NewBooking(conn, new DateTime(2031, 3, 1), 2, 32);
+                advancedGroup.IsAdvancedGroupReservation = true;
                 Save(conn, first);
 
                 Exception e = Assert.Throws<Exception>(() => Save(conn, second));
 
                 Assert.Equal(innConstants.NO_ROOMS_ERROR_MESSAGE, e.Message);
+                Assert.Equal(innConstants.NO_ROOMS_ERROR_MESSAGE, Assert.Throws<Exception>(() => Save(conn, advancedGroup)).Message);
             }
         }
 
@@ -193,6 +196,11 @@ namespace braviRel.Tests
                 Reservation reloaded = Load(conn, res.ReservationID);
                 Assert.Equal(new[] { "05/01/2031", "05/03/2031" }, new[] { ((RoomAssignment)reloaded.RoomsAssignmentList[0]).dateEffective, ((RoomAssignment)reloaded.RoomsAssignmentList[1]).dateEffective });
                 Assert.Equal(2, reloaded.RoomsAssignmentList.Count);
+
+                // One whose every night was dropped (data/74-reservation-mends.sql) loads with no room.
+                Reservation noNights = Load(conn, 8400001);
+                Assert.Empty(noNights.RoomsAssignmentList);
+                Assert.Equal(0, noNights.RoomID);
             }
         }
 
@@ -232,6 +240,11 @@ namespace braviRel.Tests
                 string room = ((RoomAssignment)res.RoomsAssignmentList[0]).roomNumber;
                 Assert.Equal(new[] { "06/01/2031 " + room, "06/02/2031 " + middle.roomNumber, "06/03/2031 " + room }, RoomsByNight(reloaded));
                 Assert.True(reloaded.IsRoomsSplit);
+
+                // Saved again without a promo code.
+                reloaded.PromoCode = null;
+                Save(conn, reloaded, true);
+                Assert.Equal(RoomsByNight(reloaded), RoomsByNight(Load(conn, res.ReservationID)));
             }
         }
 
